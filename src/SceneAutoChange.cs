@@ -1,0 +1,56 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Measures how far the screen's aspect differs from the CanvasScaler's reference. Without a
+/// CanvasScaler the scale stays 1.
+/// </summary>
+public class SceneAutoChange : MonoBehaviour
+{
+    CanvasScaler canvas;
+
+    [SerializeField]
+    RectTransform[] rootPanels;
+
+    float canvasScaler = 1f;
+
+    // Use this for initialization
+    void Start()
+    {
+        int width = Screen.width;
+        int heigth = Screen.height;
+
+        canvas = transform.GetComponent<CanvasScaler>();
+
+        if (canvas != null)
+        {
+            //根据当前分辨率与设定分辨率的比值确定当前显示模式应该是哪种模式
+            float screenRatio = width / heigth;
+            float targetRatio = canvas.referenceResolution.x / canvas.referenceResolution.y;
+
+            if (targetRatio / screenRatio == 0)
+            {
+                canvas.matchWidthOrHeight = 1;
+            }
+            else
+            {
+                canvas.matchWidthOrHeight = 0;
+            }
+
+            // Screen aspect divided by reference aspect. For example, 1080x2160 (0.5) against
+            // 1080x1920 (0.5625) gives about 0.889.
+            canvasScaler = (float)width / (float)heigth / targetRatio;
+        }
+
+        AdaptScreen();
+    }
+
+    void AdaptScreen()
+    {
+    }
+
+    public float GetChangeScale()
+    {
+        return canvasScaler;
+    }
+}
