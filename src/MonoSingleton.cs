@@ -35,4 +35,11 @@ public abstract class MonoSingleton<T> : MonoBehaviour
             return instance;
         }
     }
+
+    /// <summary>
+    /// Makes sure the instance exists; reading Instance creates it.
+    /// </summary>
+    public void CheckExist()
+    {
+    }
 }

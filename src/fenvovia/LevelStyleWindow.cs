@@ -116,20 +116,20 @@ namespace fenvovia
 
         private void SetTitle()
         {
-            island_3d.fenvovia.GameType type = MonoSingleton<LevelStyleManager>.Instance.gameType;
+            fenvovia.GameType type = MonoSingleton<LevelStyleManager>.Instance.gameType;
             // A game type not listed here leaves the title text from the previous opening.
             switch (type)
             {
-                case island_3d.fenvovia.GameType.FillGame:
+                case fenvovia.GameType.FillGame:
                     title_text.text = MonoSingleton<LanguagesController>.Instance.GetTermTranslation("Fill_Play"); ;
                     break;
-                case island_3d.fenvovia.GameType.LineGame:
+                case fenvovia.GameType.LineGame:
                     title_text.text = MonoSingleton<LanguagesController>.Instance.GetTermTranslation("Draw_Line"); ;
                     break;
-                case island_3d.fenvovia.GameType.RollingGame:
+                case fenvovia.GameType.RollingGame:
                     title_text.text = MonoSingleton<LanguagesController>.Instance.GetTermTranslation("Rolling_Paint"); ;
                     break;
-                case island_3d.fenvovia.GameType.OneLineGame:
+                case fenvovia.GameType.OneLineGame:
                     title_text.text = MonoSingleton<LanguagesController>.Instance.GetTermTranslation("OneLine"); ;
                     break;
             }

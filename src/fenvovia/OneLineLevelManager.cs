@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using LTA.Utils;
 
 namespace fenvovia
 {

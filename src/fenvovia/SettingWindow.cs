@@ -5,7 +5,6 @@ using LitJson;
 using Facebook.Unity;
 using UnityEngine.Events;
 using System.Runtime.InteropServices;
-using UnityEngine.Advertisements;
 
 using DG.Tweening;
 

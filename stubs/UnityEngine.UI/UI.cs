@@ -1,0 +1,390 @@
+// Stand-in for the Unity engine's UI (UnityEngine.UI): graphics, text, buttons, the input field,
+// the scroll view and the layout groups. Nothing is drawn: each component keeps what the game sets,
+// graphics are the raycast targets of the EventSystem, and the layout groups place their children
+// once a frame as Unity's layout does.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+    public abstract class Graphic : UIBehaviour
+    {
+        [SerializeField] protected Color m_Color = Color.white;
+        [SerializeField] bool m_RaycastTarget = true;
+        public virtual Color color { get { return m_Color; } set { m_Color = value; } }
+        public bool raycastTarget { get { return m_RaycastTarget; } set { m_RaycastTarget = value; } }
+        public Material material { get; set; }
+        public RectTransform rectTransform => (RectTransform)transform;
+        public Canvas canvas => GetComponentInParent<Canvas>();
+        /// <summary>The alpha the renderer fades to; the colour itself is left as it is, as in Unity.</summary>
+        public float fadedAlpha { get; private set; } = 1;
+        public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) => fadedAlpha = alpha;
+        public void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha) { }
+        public virtual void SetNativeSize() { }
+        public virtual void SetAllDirty() { }
+    }
+
+    public abstract class MaskableGraphic : Graphic
+    {
+        public bool maskable { get; set; } = true;
+    }
+
+    public class Image : MaskableGraphic
+    {
+        public enum Type { Simple, Sliced, Tiled, Filled }
+        public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
+        [SerializeField] Sprite m_Sprite;
+        [SerializeField] Type m_Type;
+        [SerializeField] float m_FillAmount = 1;
+        public Sprite sprite { get { return m_Sprite; } set { m_Sprite = value; } }
+        public Sprite overrideSprite { get { return m_Sprite; } set { m_Sprite = value; } }
+        public Type type { get { return m_Type; } set { m_Type = value; } }
+        public float fillAmount { get { return m_FillAmount; } set { m_FillAmount = Mathf.Clamp01(value); } }
+        public FillMethod fillMethod { get; set; }
+        public bool fillClockwise { get; set; } = true;
+        public int fillOrigin { get; set; }
+        public bool preserveAspect { get; set; }
+    }
+
+    public class RawImage : MaskableGraphic
+    {
+        public Texture texture;
+    }
+
+    public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
+    public enum HorizontalWrapMode { Wrap, Overflow }
+    public enum VerticalWrapMode { Truncate, Overflow }
+
+    public class Text : MaskableGraphic
+    {
+        [SerializeField] string m_Text = "";
+        [SerializeField] int m_FontSize = 14;
+        [SerializeField] TextAnchor m_Alignment = TextAnchor.UpperLeft;
+        public Font font;
+        public FontStyle fontStyle;
+        public bool supportRichText = true;
+        public bool resizeTextForBestFit;
+        public float lineSpacing = 1;
+        public HorizontalWrapMode horizontalOverflow;
+        public VerticalWrapMode verticalOverflow;
+
+        public virtual string text { get { return m_Text; } set { m_Text = value ?? ""; } }
+        public int fontSize { get { return m_FontSize; } set { m_FontSize = value; } }
+        public TextAnchor alignment { get { return m_Alignment; } set { m_Alignment = value; } }
+
+        static float CharWidth(char c, int size) => c > 0x2E80 ? size : size * 0.55f;
+
+        /// <summary>The width of the longest line, measured with fixed character widths.</summary>
+        public float preferredWidth => m_Text.Split('\n').Select(l => l.Sum(c => CharWidth(c, m_FontSize))).DefaultIfEmpty(0).Max();
+
+        /// <summary>The height of the text wrapped to the rect's width.</summary>
+        public float preferredHeight
+        {
+            get
+            {
+                float width = rectTransform.rect.width;
+                int lines = 0;
+                foreach (string line in m_Text.Split('\n'))
+                {
+                    float w = line.Sum(c => CharWidth(c, m_FontSize));
+                    lines += horizontalOverflow == HorizontalWrapMode.Overflow || width <= 0 ? 1 : Math.Max(1, (int)Math.Ceiling(w / width));
+                }
+                return lines * m_FontSize * 1.2f * lineSpacing;
+            }
+        }
+    }
+
+    public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler
+    {
+        [SerializeField] bool m_Interactable = true;
+        public Graphic targetGraphic;
+        public Image image => targetGraphic as Image;
+        public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
+
+        public virtual bool IsInteractable()
+        {
+            if (!m_Interactable) return false;
+            for (Transform t = transform; t != null; t = t.parent)
+                if (t.gameObject.GetComponent<CanvasGroup>() is CanvasGroup g && g.enabled && !g.interactable) return false;
+            return true;
+        }
+
+        public virtual void OnPointerDown(PointerEventData eventData) { }
+        public virtual void OnPointerUp(PointerEventData eventData) { }
+        public virtual void OnPointerEnter(PointerEventData eventData) { }
+        public virtual void OnPointerExit(PointerEventData eventData) { }
+        public virtual void Select() { }
+    }
+
+    public class Button : Selectable, IPointerClickHandler
+    {
+        [Serializable] public class ButtonClickedEvent : UnityEvent { }
+        [SerializeField] ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
+        public ButtonClickedEvent onClick { get { return m_OnClick; } set { m_OnClick = value; } }
+
+        public virtual void OnPointerClick(PointerEventData eventData)
+        {
+            if (IsActive() && IsInteractable()) m_OnClick.Invoke();
+        }
+    }
+
+    public class Toggle : Selectable, IPointerClickHandler
+    {
+        [Serializable] public class ToggleEvent : UnityEvent<bool> { }
+        [SerializeField] bool m_IsOn;
+        public ToggleEvent onValueChanged = new ToggleEvent();
+        public Graphic graphic;
+        public bool isOn { get { return m_IsOn; } set { if (m_IsOn == value) return; m_IsOn = value; onValueChanged.Invoke(value); } }
+        public virtual void OnPointerClick(PointerEventData eventData) { if (IsActive() && IsInteractable()) isOn = !isOn; }
+    }
+
+    public class InputField : Selectable
+    {
+        [Serializable] public class OnChangeEvent : UnityEvent<string> { }
+        [Serializable] public class SubmitEvent : UnityEvent<string> { }
+        [SerializeField] string m_Text = "";
+        public Text textComponent;
+        public Graphic placeholder;
+        public int characterLimit;
+        public OnChangeEvent onValueChanged = new OnChangeEvent();
+        public SubmitEvent onEndEdit = new SubmitEvent();
+
+        public string text
+        {
+            get { return m_Text; }
+            set
+            {
+                string v = value ?? "";
+                if (characterLimit > 0 && v.Length > characterLimit) v = v.Substring(0, characterLimit);
+                if (v == m_Text) return;
+                m_Text = v;
+                if (textComponent != null) textComponent.text = v;
+                if (placeholder != null) placeholder.gameObject.SetActive(v == "");
+                onValueChanged.Invoke(v);
+            }
+        }
+
+        /// <summary>What the keyboard does: the text is typed, then editing ends.</summary>
+        internal void Type(string value)
+        {
+            text = value;
+            onEndEdit.Invoke(m_Text);
+        }
+    }
+
+    public class ScrollRect : UIBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler
+    {
+        [Serializable] public class ScrollRectEvent : UnityEvent<Vector2> { }
+        public RectTransform content;
+        public RectTransform viewport;
+        public bool horizontal;
+        public bool vertical = true;
+        public ScrollRectEvent onValueChanged = new ScrollRectEvent();
+        public Vector2 velocity { get; set; }
+        public void StopMovement() => velocity = Vector2.zero;
+
+        RectTransform View => viewport != null ? viewport : (RectTransform)transform;
+
+        float Normalized(int axis)
+        {
+            Rect view = View.rect, c = content.rect;
+            float hidden = axis == 0 ? c.width - view.width : c.height - view.height;
+            if (hidden <= 0) return 0;
+            float contentMin = (axis == 0 ? content.localPosition.x + c.xMin : content.localPosition.y + c.yMin);
+            float viewMin = axis == 0 ? view.xMin : view.yMin;
+            return (viewMin - contentMin) / hidden;
+        }
+
+        void SetNormalized(int axis, float value)
+        {
+            Rect view = View.rect, c = content.rect;
+            float hidden = Math.Max(0, axis == 0 ? c.width - view.width : c.height - view.height);
+            Vector3 p = content.localPosition;
+            if (axis == 0) p.x = view.xMin - value * hidden - c.xMin;
+            else p.y = view.yMin - value * hidden - c.yMin;
+            content.localPosition = p;
+            onValueChanged.Invoke(normalizedPosition);
+        }
+
+        public float verticalNormalizedPosition { get { return Normalized(1); } set { SetNormalized(1, Mathf.Clamp01(value)); } }
+        public float horizontalNormalizedPosition { get { return Normalized(0); } set { SetNormalized(0, Mathf.Clamp01(value)); } }
+        public Vector2 normalizedPosition
+        {
+            get { return new Vector2(Normalized(0), Normalized(1)); }
+            set { SetNormalized(0, value.x); SetNormalized(1, value.y); }
+        }
+
+        public virtual void OnBeginDrag(PointerEventData eventData) { }
+        public virtual void OnEndDrag(PointerEventData eventData) { }
+
+        /// <summary>The content follows the finger within its bounds.</summary>
+        public virtual void OnDrag(PointerEventData eventData)
+        {
+            if (content == null) return;
+            Rect view = View.rect, c = content.rect;
+            if (vertical && c.height > view.height)
+            {
+                float hidden = c.height - view.height;
+                verticalNormalizedPosition = Normalized(1) - eventData.delta.y / hidden;
+            }
+            if (horizontal && c.width > view.width)
+            {
+                float hidden = c.width - view.width;
+                horizontalNormalizedPosition = Normalized(0) - eventData.delta.x / hidden;
+            }
+        }
+    }
+
+    public class Mask : UIBehaviour { public bool showMaskGraphic = true; }
+    public class RectMask2D : UIBehaviour { }
+    public class GraphicRaycaster : BaseRaycaster { }
+
+    public class CanvasScaler : UIBehaviour
+    {
+        public enum ScaleMode { ConstantPixelSize, ScaleWithScreenSize, ConstantPhysicalSize }
+        public enum ScreenMatchMode { MatchWidthOrHeight, Expand, Shrink }
+        public ScaleMode uiScaleMode = ScaleMode.ScaleWithScreenSize;
+        public Vector2 referenceResolution = new Vector2(720, 1280);
+        public ScreenMatchMode screenMatchMode;
+        public float matchWidthOrHeight;
+    }
+
+    [Serializable]
+    public class RectOffset
+    {
+        public int left, right, top, bottom;
+        public RectOffset() { }
+        public RectOffset(int left, int right, int top, int bottom) { this.left = left; this.right = right; this.top = top; this.bottom = bottom; }
+        public int horizontal => left + right;
+        public int vertical => top + bottom;
+    }
+
+    public class LayoutElement : UIBehaviour
+    {
+        public bool ignoreLayout;
+    }
+
+    public class ContentSizeFitter : UIBehaviour
+    {
+        public enum FitMode { Unconstrained, MinSize, PreferredSize }
+        public FitMode horizontalFit;
+        public FitMode verticalFit;
+    }
+
+    /// <summary>Places the active children from the top left, in order, once a frame.</summary>
+    public abstract class LayoutGroup : UIBehaviour
+    {
+        public RectOffset padding = new RectOffset();
+        public TextAnchor childAlignment = TextAnchor.UpperLeft;
+
+        static LayoutGroup()
+        {
+            Runtime.OnFrame(LayoutAll);
+        }
+
+        internal static void LayoutAll()
+        {
+            foreach (LayoutGroup g in Object.FindObjectsOfType<LayoutGroup>())
+                if (g.enabled) g.Layout();
+        }
+
+        protected List<RectTransform> Children =>
+            transform.children.Where(t => t.gameObject.activeSelf && !(t.gameObject.GetComponent<LayoutElement>() is LayoutElement e && e.ignoreLayout))
+                .Cast<RectTransform>().ToList();
+
+        protected void Place(RectTransform child, float left, float top, Vector2 size)
+        {
+            child.anchorMin = child.anchorMax = new Vector2(0, 1);
+            child.sizeDelta = size;
+            child.anchoredPosition = new Vector2(left + size.x * child.pivot.x, -top - size.y * (1 - child.pivot.y));
+        }
+
+        protected void Fit(float width, float height)
+        {
+            if (!(GetComponent<ContentSizeFitter>() is ContentSizeFitter f) || !f.enabled) return;
+            var rt = (RectTransform)transform;
+            Vector2 size = rt.sizeDelta;
+            if (f.horizontalFit == ContentSizeFitter.FitMode.PreferredSize) size.x = width;
+            if (f.verticalFit == ContentSizeFitter.FitMode.PreferredSize) size.y = height;
+            rt.sizeDelta = size;
+        }
+
+        /// <summary>The offset that centres or right-aligns a run of the given length.</summary>
+        protected float AlignOffset(float free, bool horizontalAxis)
+        {
+            int column = (int)childAlignment % 3, row = (int)childAlignment / 3;
+            return Math.Max(0, free) * (horizontalAxis ? column : row) / 2f;
+        }
+
+        internal abstract void Layout();
+    }
+
+    public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
+    {
+        public float spacing;
+        public bool childForceExpandWidth, childForceExpandHeight;
+        public bool childControlWidth, childControlHeight;
+
+        protected void Stack(bool vertical)
+        {
+            Rect area = ((RectTransform)transform).rect;
+            float along = vertical ? padding.top : padding.left;
+            foreach (RectTransform child in Children)
+            {
+                Vector2 size = child.sizeDelta;
+                if (vertical)
+                {
+                    if (childControlWidth && childForceExpandWidth) size.x = area.width - padding.horizontal;
+                    float left = padding.left + AlignOffset(area.width - padding.horizontal - size.x, true);
+                    Place(child, left, along, size);
+                    along += size.y + spacing;
+                }
+                else
+                {
+                    if (childControlHeight && childForceExpandHeight) size.y = area.height - padding.vertical;
+                    float top = padding.top + AlignOffset(area.height - padding.vertical - size.y, false);
+                    Place(child, along, top, size);
+                    along += size.x + spacing;
+                }
+            }
+            along += (vertical ? padding.bottom : padding.right) - (Children.Count > 0 ? spacing : 0);
+            if (vertical) Fit(area.width, along); else Fit(along, area.height);
+        }
+    }
+
+    public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup
+    {
+        internal override void Layout() => Stack(true);
+    }
+
+    public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup
+    {
+        internal override void Layout() => Stack(false);
+    }
+
+    public class GridLayoutGroup : LayoutGroup
+    {
+        public enum Constraint { Flexible, FixedColumnCount, FixedRowCount }
+        public Vector2 cellSize = new Vector2(100, 100);
+        public Vector2 spacing;
+        public Constraint constraint;
+        public int constraintCount = 2;
+
+        internal override void Layout()
+        {
+            Rect area = ((RectTransform)transform).rect;
+            List<RectTransform> children = Children;
+            int columns = constraint == Constraint.FixedColumnCount ? constraintCount
+                : Math.Max(1, (int)((area.width - padding.horizontal + spacing.x) / (cellSize.x + spacing.x)));
+            float rowWidth = Math.Min(columns, children.Count) * (cellSize.x + spacing.x) - spacing.x;
+            float left = padding.left + AlignOffset(area.width - padding.horizontal - rowWidth, true);
+            for (int i = 0; i < children.Count; i++)
+                Place(children[i], left + (i % columns) * (cellSize.x + spacing.x), padding.top + (i / columns) * (cellSize.y + spacing.y), cellSize);
+            int rows = (children.Count + columns - 1) / columns;
+            Fit(area.width, padding.vertical + rows * (cellSize.y + spacing.y) - (rows > 0 ? spacing.y : 0));
+        }
+    }
+}

@@ -1,0 +1,210 @@
+// Stand-in for the Unity engine (UnityEngine.EventSystems): the event system of Unity's UI on a
+// touch screen. Each frame it takes the host's finger, finds the topmost raycast target under it
+// and sends pointer down/up/click/enter/exit and drag events up the hierarchy, as Unity's input
+// module does. Turning the EventSystem's object off stops all UI input.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine.UI;
+
+namespace UnityEngine.EventSystems
+{
+    public interface IEventSystemHandler { }
+    public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
+    public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
+    public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
+    public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
+    public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
+    public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
+    public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
+    public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
+
+    public class BaseEventData
+    {
+        public GameObject selectedObject { get; set; }
+    }
+
+    public struct RaycastResult
+    {
+        public GameObject gameObject { get; set; }
+    }
+
+    public class PointerEventData : BaseEventData
+    {
+        public enum InputButton { Left, Right, Middle }
+        public int pointerId { get; set; }
+        public Vector2 position { get; set; }
+        public Vector2 delta { get; set; }
+        public Vector2 pressPosition { get; set; }
+        public GameObject pointerEnter { get; set; }
+        public GameObject pointerPress { get; set; }
+        public GameObject rawPointerPress { get; set; }
+        public GameObject pointerDrag { get; set; }
+        public RaycastResult pointerCurrentRaycast { get; set; }
+        public RaycastResult pointerPressRaycast { get; set; }
+        public bool eligibleForClick { get; set; }
+        public bool dragging { get; set; }
+        public int clickCount { get; set; }
+        public InputButton button { get; set; }
+        public readonly List<GameObject> hovered = new List<GameObject>();
+    }
+
+    public abstract class UIBehaviour : MonoBehaviour
+    {
+        protected virtual void Awake() { }
+        protected virtual void OnEnable() { }
+        protected virtual void Start() { }
+        protected virtual void OnDisable() { }
+        protected virtual void OnDestroy() { }
+        public virtual bool IsActive() => isActiveAndEnabled;
+    }
+
+    public abstract class BaseRaycaster : UIBehaviour { }
+    public abstract class BaseInputModule : UIBehaviour { }
+    public class StandaloneInputModule : BaseInputModule { }
+
+    public static class ExecuteEvents
+    {
+        static bool Handles<T>(Component c) => c is T && (!(c is Behaviour b) || b.isActiveAndEnabled);
+
+        public static bool Execute<T>(GameObject target, Action<T> call) where T : IEventSystemHandler
+        {
+            if (target == null) return false;
+            bool any = false;
+            foreach (Component c in target.components.ToArray())
+                if (Handles<T>(c)) { any = true; call((T)(object)c); }
+            return any;
+        }
+
+        public static GameObject GetEventHandler<T>(GameObject root) where T : IEventSystemHandler
+        {
+            for (Transform t = root?.transform; t != null; t = t.parent)
+                if (t.gameObject.components.Any(Handles<T>)) return t.gameObject;
+            return null;
+        }
+
+        public static GameObject ExecuteHierarchy<T>(GameObject root, Action<T> call) where T : IEventSystemHandler
+        {
+            GameObject handler = GetEventHandler<T>(root);
+            if (handler != null) Execute(handler, call);
+            return handler;
+        }
+    }
+
+    public class EventSystem : UIBehaviour
+    {
+        public static EventSystem current { get; set; }
+        const float DragThreshold = 10;
+        PointerEventData pointer;
+
+        protected override void OnEnable() => current = this;
+
+        protected override void OnDisable()
+        {
+            if (current == this) current = null;
+            pointer = null;
+        }
+
+        /// <summary>The raycast targets under a screen point, topmost first.</summary>
+        public static List<GameObject> RaycastAll(Vector2 screenPoint)
+        {
+            var hits = new List<(int order, int index, GameObject go)>();
+            int index = 0;
+            foreach (GameObject root in Runtime.Roots.ToArray())
+                Walk(root.transform, screenPoint, null, false, true, hits, ref index);
+            return hits.OrderByDescending(h => h.order).ThenByDescending(h => h.index).Select(h => h.go).ToList();
+        }
+
+        static void Walk(Transform t, Vector2 point, Canvas canvas, bool clipped, bool raycastable, List<(int, int, GameObject)> hits, ref int index)
+        {
+            GameObject go = t.gameObject;
+            if (!go.activeFlag || go.destroyed) return;
+            if (go.GetComponent<Canvas>() is Canvas c && c.enabled && (canvas == null || c.overrideSorting)) canvas = c;
+            if (go.GetComponent<CanvasGroup>() is CanvasGroup g && g.enabled && !g.blocksRaycasts) raycastable = false;
+            bool inside = RectTransformUtility.RectangleContainsScreenPoint((RectTransform)t, point);
+            if ((go.GetComponent<Mask>() is Mask m && m.enabled) || (go.GetComponent<RectMask2D>() is RectMask2D r && r.enabled))
+                clipped |= !inside;
+            index++;
+            if (canvas != null && raycastable && !clipped && inside && go.GetComponent<Graphic>() is Graphic gr && gr.enabled && gr.raycastTarget)
+                hits.Add((canvas.sortingOrder, index, go));
+            foreach (Transform child in t.children.ToArray()) Walk(child, point, canvas, clipped, raycastable, hits, ref index);
+        }
+
+        protected virtual void Update()
+        {
+            if (current != this) return;
+            Touch? finger = Input.finger;
+            if (!finger.HasValue) return;
+            Touch touch = finger.Value;
+            if (touch.phase == TouchPhase.Began) pointer = new PointerEventData { pressPosition = touch.position, eligibleForClick = true };
+            if (pointer == null) return;
+            pointer.delta = touch.position - pointer.position;
+            pointer.position = touch.position;
+            if (touch.phase == TouchPhase.Stationary) return;
+            GameObject hit = RaycastAll(touch.position).FirstOrDefault();
+            pointer.pointerCurrentRaycast = new RaycastResult { gameObject = hit };
+            if (touch.phase == TouchPhase.Began) Press(hit);
+            else if (touch.phase == TouchPhase.Moved) Move(hit);
+            else Release(hit);
+        }
+
+        void Press(GameObject hit)
+        {
+            HandleEnterExit(hit);
+            pointer.pointerPressRaycast = pointer.pointerCurrentRaycast;
+            GameObject press = ExecuteEvents.ExecuteHierarchy<IPointerDownHandler>(hit, h => h.OnPointerDown(pointer));
+            pointer.pointerPress = press ?? ExecuteEvents.GetEventHandler<IPointerClickHandler>(hit);
+            pointer.rawPointerPress = hit;
+            pointer.pointerDrag = ExecuteEvents.GetEventHandler<IDragHandler>(hit);
+        }
+
+        void Move(GameObject hit)
+        {
+            HandleEnterExit(hit);
+            if (pointer.pointerDrag == null) return;
+            if (!pointer.dragging && (pointer.position - pointer.pressPosition).magnitude >= DragThreshold)
+            {
+                ExecuteEvents.Execute<IBeginDragHandler>(pointer.pointerDrag, h => h.OnBeginDrag(pointer));
+                pointer.dragging = true;
+                if (pointer.pointerPress != pointer.pointerDrag)
+                {
+                    ExecuteEvents.Execute<IPointerUpHandler>(pointer.pointerPress, h => h.OnPointerUp(pointer));
+                    pointer.eligibleForClick = false;
+                    pointer.pointerPress = null;
+                }
+            }
+            if (pointer.dragging) ExecuteEvents.Execute<IDragHandler>(pointer.pointerDrag, h => h.OnDrag(pointer));
+        }
+
+        void Release(GameObject hit)
+        {
+            ExecuteEvents.Execute<IPointerUpHandler>(pointer.pointerPress, h => h.OnPointerUp(pointer));
+            GameObject clickHandler = ExecuteEvents.GetEventHandler<IPointerClickHandler>(hit);
+            if (pointer.pointerPress != null && pointer.pointerPress == clickHandler && pointer.eligibleForClick)
+                ExecuteEvents.Execute<IPointerClickHandler>(clickHandler, h => h.OnPointerClick(pointer));
+            if (pointer.dragging) ExecuteEvents.Execute<IEndDragHandler>(pointer.pointerDrag, h => h.OnEndDrag(pointer));
+            HandleEnterExit(null);
+            pointer = null;
+        }
+
+        void HandleEnterExit(GameObject newEnter)
+        {
+            if (newEnter == pointer.pointerEnter && newEnter != null) return;
+            var newChain = new List<GameObject>();
+            for (Transform t = newEnter?.transform; t != null; t = t.parent) newChain.Add(t.gameObject);
+            foreach (GameObject old in pointer.hovered.ToArray())
+            {
+                if (newChain.Contains(old)) continue;
+                if (old != null) ExecuteEvents.Execute<IPointerExitHandler>(old, h => h.OnPointerExit(pointer));
+                pointer.hovered.Remove(old);
+            }
+            pointer.pointerEnter = newEnter;
+            foreach (GameObject go in newChain)
+            {
+                if (pointer.hovered.Contains(go)) continue;
+                ExecuteEvents.Execute<IPointerEnterHandler>(go, h => h.OnPointerEnter(pointer));
+                pointer.hovered.Add(go);
+            }
+        }
+    }
+}

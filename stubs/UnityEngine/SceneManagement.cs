@@ -1,0 +1,53 @@
+// Stand-in for the Unity engine (UnityEngine.SceneManagement): scenes are not files; the host
+// registers the scenes of the build, each as the code that creates its root objects. Loading a
+// scene destroys the root objects that DontDestroyOnLoad did not keep, at the end of the frame.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.SceneManagement
+{
+    public struct Scene
+    {
+        public string name { get; internal set; }
+        public int buildIndex { get; internal set; }
+        public bool IsValid() => name != null;
+    }
+
+    public static class SceneManager
+    {
+        static readonly List<(string name, Action create)> buildScenes = new List<(string, Action)>();
+        static Scene active;
+
+        /// <summary>Adds a scene to the build; create makes its root objects.</summary>
+        public static void AddToBuild(string name, Action create) => buildScenes.Add((name, create));
+
+        public static Scene GetActiveScene() => active;
+        public static int sceneCountInBuildSettings => buildScenes.Count;
+
+        public static void LoadScene(string sceneName) => LoadSceneAsync(sceneName);
+        public static void LoadScene(int buildIndex) => LoadSceneAsync(buildScenes[buildIndex].name);
+
+        public static AsyncOperation LoadSceneAsync(string sceneName)
+        {
+            int index = buildScenes.FindIndex(s => s.name == sceneName);
+            if (index < 0)
+            {
+                Debug.LogError("Scene '" + sceneName + "' couldn't be loaded because it has not been added to the build settings or the AssetBundle has not been loaded.\n"
+                    + "To add a scene to the build settings use the menu File->Build Settings...");
+                return null;
+            }
+            bool loaded = false;
+            var op = new AsyncOperation { done = () => loaded };
+            Action load = null;
+            load = () =>
+            {
+                Runtime.UnloadScene();
+                active = new Scene { name = sceneName, buildIndex = index };
+                buildScenes[index].create();
+                loaded = true;
+            };
+            Runtime.AtEndOfFrame(load);
+            return op;
+        }
+    }
+}

@@ -1,0 +1,71 @@
+// Stand-ins for vendor plug-ins whose types the game names: the Facebook SDK's AccessToken,
+// Tencent Bugly's crash reporter, the Android local-notification plug-in (records and prints what
+// it schedules and cancels), the AdMob adapter state, and Unity IAP's Product.
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Facebook.Unity
+{
+    public class AccessToken
+    {
+        public string UserId { get; set; }
+        public string TokenString { get; set; }
+    }
+}
+
+public static class BuglyAgent
+{
+    public static void EnableExceptionHandler() => StandIn.Host.Report("crash reporting on");
+}
+
+public class LocalNotification
+{
+    public class Action { }
+
+    /// <summary>The notifications scheduled and not cancelled, by id.</summary>
+    public static readonly Dictionary<int, string> scheduled = new Dictionary<int, string>();
+
+    public static int SendNotification(int id, long delayMs, string title, string message, Color32 bgColor, bool sound = true,
+        bool vibrate = true, bool lights = true, string bigIcon = "", string soundName = null, string channel = "default",
+        params Action[] actions)
+    {
+        scheduled[id] = message;
+        StandIn.Host.Report($"notification {id} in {delayMs / 1000} s: {title} / {message}");
+        return id;
+    }
+
+    public static void CancelNotification(int id)
+    {
+        if (scheduled.Remove(id)) StandIn.Host.Report("notification " + id + " cancelled");
+    }
+
+    public static void ClearNotifications() => scheduled.Clear();
+}
+
+namespace GoogleMobileAds.Api
+{
+    public enum AdapterState { NotReady = 0, Ready = 1 }
+}
+
+namespace UnityEngine.Purchasing
+{
+    public class ProductDefinition
+    {
+        public string id { get; set; }
+    }
+
+    public class Product
+    {
+        public ProductDefinition definition { get; set; }
+    }
+}
+
+namespace PlatformSupport.Collections.Specialized
+{
+    /// <summary>The arguments of a collection change, from the vendored collection polyfill.</summary>
+    public class NotifyCollectionChangedEventArgs : System.EventArgs
+    {
+        public NotifyCollectionChangedAction Action { get; }
+        public NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction action) { Action = action; }
+    }
+}
