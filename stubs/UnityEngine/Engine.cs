@@ -85,6 +85,10 @@ namespace UnityEngine
         public static void LoadLevel(string name) => SceneManagement.SceneManager.LoadScene(name);
 
         public static void Quit() => StandIn.Host.Quit();
+
+        public delegate void LogCallback(string condition, string stackTrace, LogType type);
+        public static event LogCallback logMessageReceived;
+        internal static void Logged(string text, LogType type) => logMessageReceived?.Invoke(text, "", type);
     }
 
     public static class Handheld
@@ -172,12 +176,11 @@ namespace UnityEngine
     public static class Debug
     {
         public static bool quiet = Environment.GetEnvironmentVariable("UNITY_LOG") != "1";
-        public static event Action<string, LogType> logged;
 
         static void Write(LogType type, object message)
         {
             string text = message?.ToString() ?? "Null";
-            logged?.Invoke(text, type);
+            Application.Logged(text, type);
             if (!quiet || type == LogType.Error || type == LogType.Exception) Console.Error.WriteLine("[" + type + "] " + text);
         }
 
@@ -258,6 +261,8 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         internal Func<bool> done = () => true;
+        public event Action<AsyncOperation> completed;
+        internal void Complete() => completed?.Invoke(this);
         public bool isDone => done();
         public float progress => isDone ? 1 : 0;
         public bool allowSceneActivation { get; set; } = true;

@@ -69,8 +69,9 @@ namespace UnityEngine.Networking
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
             task = Run();
-            Runtime.WaitForRequest(task, timeout > 0 ? timeout : 30);
-            return new UnityWebRequestAsyncOperation { webRequest = this, done = () => isDone };
+            var op = new UnityWebRequestAsyncOperation { webRequest = this, done = () => isDone };
+            Runtime.WaitForRequest(task, timeout > 0 ? timeout : 30, op);
+            return op;
         }
 
         async Task Run()

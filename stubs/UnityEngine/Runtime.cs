@@ -30,7 +30,7 @@ namespace UnityEngine
         static readonly Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
         static readonly List<Action> frameHooks = new List<Action>();
         static readonly List<Action> endOfFrame = new List<Action>();
-        static readonly List<(System.Threading.Tasks.Task task, int seconds)> requests = new List<(System.Threading.Tasks.Task, int)>();
+        static readonly List<(System.Threading.Tasks.Task task, int seconds, AsyncOperation op)> requests = new List<(System.Threading.Tasks.Task, int, AsyncOperation)>();
 
         internal static void Register(GameObject go) => objects.Add(go);
 
@@ -41,7 +41,7 @@ namespace UnityEngine
         internal static void AtEndOfFrame(Action action) => endOfFrame.Add(action);
 
         /// <summary>A web request in flight: the next frame waits for it, up to its timeout.</summary>
-        internal static void WaitForRequest(System.Threading.Tasks.Task task, int seconds) => requests.Add((task, seconds));
+        internal static void WaitForRequest(System.Threading.Tasks.Task task, int seconds, AsyncOperation op) => requests.Add((task, seconds, op));
 
         // ---- messages ----
 
@@ -282,8 +282,10 @@ namespace UnityEngine
 
         internal static void Frame()
         {
-            foreach (var r in requests.ToArray()) r.task.Wait(TimeSpan.FromSeconds(r.seconds));
+            var finished = requests.ToArray();
             requests.Clear();
+            foreach (var r in finished) r.task.Wait(TimeSpan.FromSeconds(r.seconds));
+            foreach (var r in finished) r.op.Complete();
             foreach (Component c in unstarted.ToArray())
             {
                 if (c.destroyed) { unstarted.Remove(c); continue; }

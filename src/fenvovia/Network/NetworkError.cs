@@ -1,0 +1,11 @@
+namespace fenvovia.Network
+{
+    /// <summary>
+    /// Why a request to the game server failed.
+    /// </summary>
+    public class NetworkError
+    {
+        public ErrorState errorState;
+        public string message;
+    }
+}

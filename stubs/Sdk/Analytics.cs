@@ -1,0 +1,38 @@
+// Stand-in for the game's analytics and attribution wrappers (the event logger, AppsFlyer). Events
+// are recorded in a list and written to the log; the install counts as organic.
+using System.Collections.Generic;
+using UnityEngine;
+
+public class EventLogger : fenvovia.Singleton<EventLogger>
+{
+    public readonly List<string> events = new List<string>();
+
+    public void Init(string group) => Debug.Log("analytics: group " + group);
+
+    public void LogEventTotal(string eventName, string key, string value, bool flag = false)
+    {
+        events.Add(eventName + " " + key + "=" + value);
+        Debug.Log("analytics: " + eventName + " " + key + "=" + value);
+    }
+
+    public static string GetNetworkstates() => "wifi";
+}
+
+public class AppsFlyerTrackerCallbacks
+{
+    public delegate void ReceiveConversionData(string conversionData);
+}
+
+public class AppsFlyerPlugin
+{
+    public void Init(string devKey, string appId, AppsFlyerTrackerCallbacks.ReceiveConversionData onConversion)
+    {
+        onConversion?.Invoke("{\"af_status\":\"Organic\",\"media_source\":\"Organic\"}");
+    }
+}
+
+public class AppsFlyerManager
+{
+    public static AppsFlyerManager Instance { get; } = new AppsFlyerManager();
+    public string MediaSource => "Organic";
+}
