@@ -365,15 +365,15 @@ namespace fenvovia
                 return;
             }
             //紧凑化popLaye  -> 保留低三位
-            popLayer = queue_PopUpWindow.Count + 3;
+            popLayer = 3;
             //中转
             Queue<BaseUIWindow> tempqueue = new Queue<BaseUIWindow>();
             while (queue_PopUpWindow.Count > 0)
             {
                 BaseUIWindow win = queue_PopUpWindow.Dequeue();
-                // Depth is Count+3 measured after the dequeue, so with three pop-ups the front
-                // gets 5, then 4, then 3; they are not multiplied by 10 like fresh ones.
-                win.SetWindowDepth(queue_PopUpWindow.Count + 3);
+                // The pop-ups keep their order: the oldest gets 40, the next 50, as fresh ones do.
+                popLayer = popLayer + 1;
+                win.SetWindowDepth(popLayer * 10);
                 tempqueue.Enqueue(win);
             }
             //返回

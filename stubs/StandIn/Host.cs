@@ -57,6 +57,7 @@ namespace StandIn
         public static void Reset()
         {
             Runtime.Reset();
+            Resources.Forget();
             PlayerPrefs.Reload();
             quit = false;
         }

@@ -109,6 +109,8 @@ namespace UnityEngine
         }
 
         public static void UnloadUnusedAssets() { }
+
+        internal static void Forget() => loaded.Clear();
     }
 
     /// <summary>Turns a JSON prefab file into a tree of asset objects (not in the scene).</summary>
