@@ -56,7 +56,7 @@ namespace fenvovia
         /// <summary>
         /// Saves straight away so the unlock survives a crash or forced quit.
         /// </summary>
-        public virtual void SetOpenInfo(bool IsOpen)
+        public virtual void SetOpenInfo(bool IsOpen = true)
         {
             PlayerPrefs.SetInt(finishedFile + "_open", IsOpen?1:0);
             PlayerPrefs.Save();

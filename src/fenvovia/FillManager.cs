@@ -413,6 +413,10 @@ namespace fenvovia
         }
         #endregion
 
+        public override void Line(int index)
+        {
+        }
+
         #region  方块绘制
         //清楚所有方块线条
         private void UpdateAllBlock()
