@@ -413,6 +413,9 @@ namespace fenvovia
         }
         #endregion
 
+        /// <summary>
+        /// Nothing calls this for Fill; the path is drawn by UpdateAllBlock.
+        /// </summary>
         public override void Line(int index)
         {
         }
