@@ -413,6 +413,13 @@ namespace fenvovia
         }
         #endregion
 
+        /// <summary>
+        /// Nothing calls this for Fill; the path is drawn by UpdateAllBlock.
+        /// </summary>
+        public override void Line(int index)
+        {
+        }
+
         #region  方块绘制
         //清楚所有方块线条
         private void UpdateAllBlock()
