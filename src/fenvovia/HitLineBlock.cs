@@ -8,6 +8,15 @@ namespace fenvovia
     [RequireComponent(typeof(RectTransform))]
     public class HitLineBlock : MonoBehaviour
     {
+        /// <summary>
+        /// Wall flags of a cell value above 1: that side of the cell is an edge of the board. Bit
+        /// 1 is left for the plain paintable value 1.
+        /// </summary>
+        public const int UP = 2;
+        public const int DOWN = 4;
+        public const int LEFT = 8;
+        public const int RIGHT = 16;
+
         [SerializeField]
         private RectTransform rectTransform;
         [SerializeField]
@@ -78,6 +87,11 @@ namespace fenvovia
         private List<BorderCornerStatus> cornerList = new List<BorderCornerStatus>();
 
         //初始化
+        public void Init(int index)
+        {
+            Init(index, true);
+        }
+
         public void Init(int index, bool canPaint)
         {
             cornerList.Clear();

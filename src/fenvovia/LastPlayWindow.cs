@@ -56,6 +56,14 @@ namespace fenvovia
             {
                 MonoSingleton<LevelStyleManager>.Instance.gameType = info.type;
                 MonoSingleton<LevelStyleManager>.Instance.playType = PlayType.Normal;
+                // Level -1 is saved when a style was finished and a next one exists: play on at
+                // the first level of that next style.
+                if (info.level == -1)
+                {
+                    var manager = MonoSingleton<LevelStyleManager>.Instance.GetLevelIndexManager(info.levelStyle);
+                    info.levelStyle = MonoSingleton<LevelStyleManager>.Instance.GetNextManager(manager).style;
+                    info.level = 1;
+                }
 
                 // If the saved style is locked, the style picker opens instead of starting the
                 // level.

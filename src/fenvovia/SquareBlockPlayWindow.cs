@@ -369,12 +369,15 @@ namespace fenvovia
         }
 
         /// <summary>
-        /// Always rebuilds the Normal-mode labels, including the stage text; in Activity mode
-        /// UpdateWindowValues still hides levelText, but the title becomes the current level index
-        /// rather than score plus one.
+        /// Rebuilds the labels in the new language, as OnShow does for the play type.
         /// </summary>
         public void LanguageCall()
         {
+            if (LevelStyleManager.Instance.playType == PlayType.Activity)
+            {
+                UpdateWindowValues(RandomLevelActivityManager.Instance.GetActivityScore() + 1, string.Empty);
+                return;
+            }
             var curLevelIndexManager = LevelStyleManager.Instance.GetCurrentLevelIndexManager();
             int finalIndex = LevelStyleManager.Instance.GetIndex(LevelStyleManager.Instance.gameType, curLevelIndexManager);
 
