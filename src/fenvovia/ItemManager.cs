@@ -12,7 +12,7 @@ namespace fenvovia
         private ItemModel itemModel;
         public const string ITEM_MODEL = "item";
 
-        public bool AddItem(int i)
+        public bool AddItem(int i = 1)
         {
             if (i <= 0)
             {

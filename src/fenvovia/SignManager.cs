@@ -37,8 +37,8 @@ namespace fenvovia
                 // Resets the request flag and the ad state before reading what was stored.
                 receiveNetInfo = -1;
                 currCanAd = -1;
-                currCanSign = PlayerPrefs.GetInt("allSignCount", -1);
-                int signCount = PlayerPrefs.GetInt("allSignCount", 0);
+                currCanSign = -1;
+                allSignCount = PlayerPrefs.GetInt("allSignCount", 0);
 
                 string lastSign = PlayerPrefs.GetString("lastSignDate", string.Empty);
                 if (lastSign != string.Empty)

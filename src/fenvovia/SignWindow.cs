@@ -89,10 +89,11 @@ namespace fenvovia
 
         private void OnDisable()
         {
-            // Unbinds only the button at the current allSignCount, which must match the index
-            // bound in OnEnable; if the count changed while the window was open, the old listener
-            // stays on its button.
-            buttonList[MonoSingleton<SignManager>.Instance.allSignCount].gameObject.GetComponent<Button>().onClick.RemoveAllListeners(); //解绑签到button
+            // Unbinds every tile, since allSignCount may have changed while the window was open.
+            foreach (SignButton button in buttonList)
+            {
+                button.gameObject.GetComponent<Button>().onClick.RemoveAllListeners(); //解绑签到button
+            }
             adButton.gameObject.GetComponent<Button>().onClick.RemoveAllListeners(); //解绑广告button
             closeButton.onClick.RemoveAllListeners(); //解绑关闭button
 
@@ -261,6 +262,7 @@ namespace fenvovia
             else
             {
                 adButton.gameObject.SetActive(true);
+                adButton.ChangeButtonState(currCanAd == 0);
                 TimeButton.ChangeButtonState(false);
             }
             vipEffect.SetActive(MonoSingleton<VipController>.Instance.IsVip);
