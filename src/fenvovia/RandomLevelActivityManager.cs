@@ -344,7 +344,7 @@ namespace fenvovia
             if (MonoSingleton<GameController>.Instance.bIsFunctionOpen(ENUM_FUNCTION_UNLOCK.EM_RANDOM_ACTIVITY, false))
             {
                 Networker.Instance.PushSend("ActivityScore", GetActivityScore().ToString());
-                Networker.Instance.Send();
+                Networker.Instance.Send(null, OnActivityScoreFail);
             }
         }
 

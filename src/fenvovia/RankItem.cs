@@ -20,7 +20,7 @@ namespace fenvovia
         [SerializeField] Image _vip;
         UnityAction<bool> visableFunc;
 
-        public void SetItemInfo(string userName, int rank, int level, Sprite headIcon, bool isVip, bool isSelf)
+        public void SetItemInfo(string userName, int rank, int level, Sprite headIcon = null, bool isVip = false, bool isSelf = false)
         {
             // Ranks 1–3 show a medal sprite. Higher ranks show the number, and 0 or below shows
             // "--".
@@ -65,7 +65,7 @@ namespace fenvovia
             _vip.gameObject.SetActive(isVip);
         }
 
-        public virtual void SetItemInfo(RankModel model, int rank, bool isSelf)
+        public virtual void SetItemInfo(RankModel model, int rank, bool isSelf = false)
         {
             Sprite headIcon = null;
             if (isSelf)

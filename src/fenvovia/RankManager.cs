@@ -222,7 +222,7 @@ namespace fenvovia
             }
 
             Networker.Instance.PushNotify("FriendsRank", MyFaceBookManager.GetFacebookFriend());
-            Networker.Instance.Notify(success, null);
+            Networker.Instance.Notify(success, fail);
         }
 
         void OnRankShowQuestSuccess(JsonData jsonData)

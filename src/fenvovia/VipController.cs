@@ -81,6 +81,7 @@ namespace fenvovia
                     // When not logged in, the reward is granted silently instead of through the
                     // window.
                     GoldManager.Instance.AddGoldNoAnimation(300);
+                    DisableDailyReward();
                 }
             }
 

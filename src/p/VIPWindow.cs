@@ -305,11 +305,12 @@ namespace p
             _yearBtn.gameObject.SetActive(false);
             _monthBtn.gameObject.SetActive(false);
             _trialBtn.gameObject.SetActive(false);
+            _weekBtn.gameObject.SetActive(false);
             _continue.gameObject.SetActive(false);
 
             // _owned and _claimBtn are never shown together. VipController.DailyReward decides
             // which one appears.
-            if (fenvovia.MonoSingleton<VipController>.Instance.DailyReward)
+            if (!fenvovia.MonoSingleton<VipController>.Instance.DailyReward)
             {
                 _owned.gameObject.SetActive(true);
                 _claimBtn.gameObject.SetActive(false);

@@ -1,6 +1,6 @@
 // Stand-ins for vendor plug-ins whose types the game names: the Facebook SDK's AccessToken,
 // Tencent Bugly's crash reporter, the Android local-notification plug-in (records and prints what
-// it schedules and cancels), the AdMob adapter state, and Unity IAP's Product.
+// it schedules and cancels) and the AdMob adapter state.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -45,19 +45,6 @@ public class LocalNotification
 namespace GoogleMobileAds.Api
 {
     public enum AdapterState { NotReady = 0, Ready = 1 }
-}
-
-namespace UnityEngine.Purchasing
-{
-    public class ProductDefinition
-    {
-        public string id { get; set; }
-    }
-
-    public class Product
-    {
-        public ProductDefinition definition { get; set; }
-    }
 }
 
 namespace PlatformSupport.Collections.Specialized
