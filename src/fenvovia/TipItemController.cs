@@ -93,7 +93,7 @@ namespace fenvovia
             }
             else
             {
-                MonoSingleton<ItemManager>.Instance.AddItem(1);
+                MonoSingleton<ItemManager>.Instance.AddItem();
                 MonoSingleton<AudioManager>.Instance.Play(AudioType.ClickRewardButton);
                 MonoSingleton<ItemManager>.Instance.LogEvent("props_purchase");
             }

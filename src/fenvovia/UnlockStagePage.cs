@@ -120,7 +120,7 @@ namespace fenvovia
 
             // The unlock is recorded on the level manager first. The button is then refreshed so
             // the list shows it as open.
-            manager.SetOpenInfo(true);
+            manager.SetOpenInfo();
             clickedButton.UnlcokButton();
             CloseWithAnimation();
         }

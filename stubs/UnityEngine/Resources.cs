@@ -129,7 +129,7 @@ namespace UnityEngine
             finally { Runtime.creatingAssets = was; }
             foreach (var (component, json) in fieldsToSet)
             {
-                try { Serialization.ReadFields(component, json, (p, t) => Resolve(root, p, t)); }
+                try { Serialization.ReadFields(component, json, (p, t) => Resolve(root, p, t), skip: "type"); }
                 catch (Exception e) { throw new InvalidDataException($"{path}: fields of {component.GetType().Name} on {component.name}: {e.Message}", e); }
             }
             return root;

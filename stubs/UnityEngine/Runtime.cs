@@ -331,6 +331,7 @@ namespace UnityEngine
 
         internal static Object Instantiate(Object original, Transform parent, bool worldPositionStays)
         {
+            if (Object.IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
             if (original is GameObject go) return Clone(go, parent, worldPositionStays);
             if (original is Component c)
             {

@@ -78,10 +78,11 @@ namespace UnityEngine
         // ---- reading JSON (prefabs, assets, JsonUtility) ----
 
         /// <summary>Sets the fields named in a JSON object; an object reference is resolved by resolveRef.</summary>
-        internal static void ReadFields(object target, JsonElement json, Func<string, Type, Object> resolveRef, int depth = 0)
+        internal static void ReadFields(object target, JsonElement json, Func<string, Type, Object> resolveRef, int depth = 0, string skip = null)
         {
             foreach (JsonProperty p in json.EnumerateObject())
             {
+                if (p.Name == skip) continue;
                 FieldInfo f = Field(target.GetType(), p.Name) ?? Field(target.GetType(), "m_" + char.ToUpperInvariant(p.Name[0]) + p.Name.Substring(1));
                 if (f != null) f.SetValue(target, ReadValue(p.Value, f.FieldType, resolveRef, depth));
             }
