@@ -150,60 +150,63 @@ namespace UnityEngine.EventSystems
 
         void Press(GameObject hit)
         {
-            HandleEnterExit(hit);
-            pointer.pointerPressRaycast = pointer.pointerCurrentRaycast;
-            GameObject press = ExecuteEvents.ExecuteHierarchy<IPointerDownHandler>(hit, h => h.OnPointerDown(pointer));
-            pointer.pointerPress = press ?? ExecuteEvents.GetEventHandler<IPointerClickHandler>(hit);
-            pointer.rawPointerPress = hit;
-            pointer.pointerDrag = ExecuteEvents.GetEventHandler<IDragHandler>(hit);
+            PointerEventData p = pointer;
+            HandleEnterExit(p, hit);
+            p.pointerPressRaycast = p.pointerCurrentRaycast;
+            GameObject press = ExecuteEvents.ExecuteHierarchy<IPointerDownHandler>(hit, h => h.OnPointerDown(p));
+            p.pointerPress = press ?? ExecuteEvents.GetEventHandler<IPointerClickHandler>(hit);
+            p.rawPointerPress = hit;
+            p.pointerDrag = ExecuteEvents.GetEventHandler<IDragHandler>(hit);
         }
 
         void Move(GameObject hit)
         {
-            HandleEnterExit(hit);
-            if (pointer.pointerDrag == null) return;
-            if (!pointer.dragging && (pointer.position - pointer.pressPosition).magnitude >= DragThreshold)
+            PointerEventData p = pointer;
+            HandleEnterExit(p, hit);
+            if (p.pointerDrag == null) return;
+            if (!p.dragging && (p.position - p.pressPosition).magnitude >= DragThreshold)
             {
-                ExecuteEvents.Execute<IBeginDragHandler>(pointer.pointerDrag, h => h.OnBeginDrag(pointer));
-                pointer.dragging = true;
-                if (pointer.pointerPress != pointer.pointerDrag)
+                ExecuteEvents.Execute<IBeginDragHandler>(p.pointerDrag, h => h.OnBeginDrag(p));
+                p.dragging = true;
+                if (p.pointerPress != p.pointerDrag)
                 {
-                    ExecuteEvents.Execute<IPointerUpHandler>(pointer.pointerPress, h => h.OnPointerUp(pointer));
-                    pointer.eligibleForClick = false;
-                    pointer.pointerPress = null;
+                    ExecuteEvents.Execute<IPointerUpHandler>(p.pointerPress, h => h.OnPointerUp(p));
+                    p.eligibleForClick = false;
+                    p.pointerPress = null;
                 }
             }
-            if (pointer.dragging) ExecuteEvents.Execute<IDragHandler>(pointer.pointerDrag, h => h.OnDrag(pointer));
+            if (p.dragging) ExecuteEvents.Execute<IDragHandler>(p.pointerDrag, h => h.OnDrag(p));
         }
 
         void Release(GameObject hit)
         {
-            ExecuteEvents.Execute<IPointerUpHandler>(pointer.pointerPress, h => h.OnPointerUp(pointer));
-            GameObject clickHandler = ExecuteEvents.GetEventHandler<IPointerClickHandler>(hit);
-            if (pointer.pointerPress != null && pointer.pointerPress == clickHandler && pointer.eligibleForClick)
-                ExecuteEvents.Execute<IPointerClickHandler>(clickHandler, h => h.OnPointerClick(pointer));
-            if (pointer.dragging) ExecuteEvents.Execute<IEndDragHandler>(pointer.pointerDrag, h => h.OnEndDrag(pointer));
-            HandleEnterExit(null);
+            PointerEventData p = pointer;
             pointer = null;
+            ExecuteEvents.Execute<IPointerUpHandler>(p.pointerPress, h => h.OnPointerUp(p));
+            GameObject clickHandler = ExecuteEvents.GetEventHandler<IPointerClickHandler>(hit);
+            if (p.pointerPress != null && p.pointerPress == clickHandler && p.eligibleForClick)
+                ExecuteEvents.Execute<IPointerClickHandler>(clickHandler, h => h.OnPointerClick(p));
+            if (p.dragging) ExecuteEvents.Execute<IEndDragHandler>(p.pointerDrag, h => h.OnEndDrag(p));
+            HandleEnterExit(p, null);
         }
 
-        void HandleEnterExit(GameObject newEnter)
+        static void HandleEnterExit(PointerEventData p, GameObject newEnter)
         {
-            if (newEnter == pointer.pointerEnter && newEnter != null) return;
+            if (newEnter == p.pointerEnter && newEnter != null) return;
             var newChain = new List<GameObject>();
             for (Transform t = newEnter?.transform; t != null; t = t.parent) newChain.Add(t.gameObject);
-            foreach (GameObject old in pointer.hovered.ToArray())
+            foreach (GameObject old in p.hovered.ToArray())
             {
                 if (newChain.Contains(old)) continue;
-                if (old != null) ExecuteEvents.Execute<IPointerExitHandler>(old, h => h.OnPointerExit(pointer));
-                pointer.hovered.Remove(old);
+                if (old != null) ExecuteEvents.Execute<IPointerExitHandler>(old, h => h.OnPointerExit(p));
+                p.hovered.Remove(old);
             }
-            pointer.pointerEnter = newEnter;
+            p.pointerEnter = newEnter;
             foreach (GameObject go in newChain)
             {
-                if (pointer.hovered.Contains(go)) continue;
-                ExecuteEvents.Execute<IPointerEnterHandler>(go, h => h.OnPointerEnter(pointer));
-                pointer.hovered.Add(go);
+                if (p.hovered.Contains(go)) continue;
+                ExecuteEvents.Execute<IPointerEnterHandler>(go, h => h.OnPointerEnter(p));
+                p.hovered.Add(go);
             }
         }
     }
