@@ -15,6 +15,13 @@ public sealed class GamePlayer : IDisposable
     public string ServerUrl = "http://127.0.0.1:" + FreePort();
     public string Errors { get; private set; } = "";
 
+    /// <summary>Saved preferences the game finds at its next start (a JSON object of key: value).</summary>
+    public void SavePrefs(string json)
+    {
+        Directory.CreateDirectory(DataPath);
+        File.WriteAllText(Path.Combine(DataPath, "PlayerPrefs.json"), json);
+    }
+
     public string Play(string commands)
     {
         string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".txt");
