@@ -10,8 +10,9 @@
 //   /checkin {UserID, AdvertiseId}  an empty or unknown id makes the user; replies the app config,
 //                                   the user's id and name, A/B group and country code
 //   /user {UserID}                  the user's record (User_Data)
-//   /gold {UserID, Gold}            adds Gold (negative takes away) and stamps the upload time
-//   /removead {UserID}              marks ads removed and stamps that time
+//   /gold {UserID, Gold, Last_uploadingTime}  adds Gold (negative takes away) and keeps the
+//                                   upload time the game stamped (its own time when none is sent)
+//   /removead {UserID, updateAdsStatusTime}    marks ads removed and keeps that time likewise
 //   /sign {UserID}                  today's sign-in: status, signDays, signAdStatus, serverTime
 //   /signfinish {UserID, isAD}      claims today: 0 free, 1 the ad bonus, 2 both
 //   /notify, /send, /quest {UserID, items:{name: value}}  Networker's batches, answered by name:
@@ -161,7 +162,8 @@ namespace GameServer
         }
 
         /// <summary>
-        /// One request at a time, so the state needs no locks.
+        /// One request at a time, so the state needs no locks. Each is logged with the start of
+        /// its reply.
         /// </summary>
         static void Serve(HttpListenerContext context)
         {
@@ -188,12 +190,13 @@ namespace GameServer
                 status = 400;
                 reply = new JsonObject { ["code"] = 0, ["message"] = e.Message };
             }
-            byte[] bytes = Encoding.UTF8.GetBytes(reply.ToJsonString(Compact));
+            string json = reply.ToJsonString(Compact);
+            byte[] bytes = Encoding.UTF8.GetBytes(json);
             context.Response.StatusCode = status;
             context.Response.ContentType = "application/json; charset=utf-8";
             context.Response.OutputStream.Write(bytes, 0, bytes.Length);
             context.Response.Close();
-            Console.WriteLine(context.Request.HttpMethod + " " + path + " " + status);
+            Console.WriteLine(context.Request.HttpMethod + " " + path + " " + status + " " + (json.Length > 160 ? json.Substring(0, 160) + "..." : json));
         }
 
         static JsonNode Answer(string path, JsonObject body, long now)
@@ -211,7 +214,7 @@ namespace GameServer
                         return Unknown();
                     }
                     user.Gold += (int)Num(body["Gold"]);
-                    user.Last_uploadingTime = now;
+                    user.Last_uploadingTime = body["Last_uploadingTime"] != null ? Num(body["Last_uploadingTime"]) : now;
                     return UserReply(user);
                 case "/removead":
                     if (user == null)
@@ -219,7 +222,7 @@ namespace GameServer
                         return Unknown();
                     }
                     user.isRemoveAD = 1;
-                    user.updateAdsStatusTime = now;
+                    user.updateAdsStatusTime = body["updateAdsStatusTime"] != null ? Num(body["updateAdsStatusTime"]) : now;
                     return UserReply(user);
                 case "/sign":
                     return user == null ? Unknown() : SignReply(user, now, true);

@@ -1,0 +1,116 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Text;
+using System.Text.Json;
+using fenvovia;
+using StandIn;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The flows that run on the server's answers, against the stand-in started on a free port.</summary>
+[Collection("player")]
+public class ServerTests
+{
+    static string Saved(GamePlayer game, string key) =>
+        JsonDocument.Parse(File.ReadAllText(Path.Combine(game.DataPath, "PlayerPrefs.json"))).RootElement.GetProperty(key).ToString();
+
+    [Fact]
+    public void CheckInKeepsTheUserAndTheHomePageShowsTheServersGold()
+    {
+        using var server = new ServerProcess();
+        using var game = new GamePlayer { ServerUrl = server.Url };
+        // Progress on a daily goal (type 5), dropped at the first login of the day.
+        game.SavePrefs("{\"AchieveData\":\"5:0:2:0\"}");
+        game.Play("wait 4\n");
+        string id = Saved(game, "CommonData_UserID");
+        Assert.Contains("5:0:0:0", Saved(game, "AchieveData"));
+
+        server.Admin("/admin/user", "{\"UserID\":\"" + id + "\",\"Gold\":750}");
+        string home = game.Play("wait 4\nprint CashPanel_Page\n");
+
+        Assert.Contains("Text \"750\"", home);
+        Assert.Equal(id, Saved(game, "CommonData_UserID"));
+        Assert.Single(JsonDocument.Parse(server.Admin("/admin/state")).RootElement.GetProperty("Users").EnumerateObject());
+        Assert.DoesNotContain("[Exception]", game.Errors);
+    }
+
+    [Fact]
+    public void GoldChangedWhileTheServerIsUnreachableReachesItAtTheNextStart()
+    {
+        using var server = new ServerProcess();
+        using var game = new GamePlayer { ServerUrl = server.Url };
+        game.Play("wait 4\n");
+
+        // The game, with the saved data of that start, adds gold while no server answers.
+        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", game.DataPath);
+        Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:" + GamePlayer.FreePort());
+        try
+        {
+            Host.Reset();
+            MonoSingleton<GoldManager>.Instance.AddGold(40);
+            Host.Step();
+            PlayerPrefs.Save();
+        }
+        finally
+        {
+            Host.Reset();
+            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", null);
+            Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
+        }
+
+        Assert.Contains("Text \"40\"", game.Play("wait 4\nprint CashPanel_Page\n"));
+        Assert.Contains("\"Gold\":40", server.Admin("/admin/state"));
+    }
+
+    [Fact]
+    public void ADayChangeOnTheServersClockReachesTheGameAtItsMidnight()
+    {
+        using var server = new ServerProcess();
+        using var game = new GamePlayer { ServerUrl = server.Url };
+        game.SavePrefs("{\"Guidance\":5}");
+        server.Admin("/admin/config", "{\"m_nUnlockSign\":0}");
+        long midnight = (DateTimeOffset.UtcNow.ToUnixTimeSeconds() / 86400 + 1) * 86400000;
+        server.Admin("/admin/clock", "{\"now\":" + (midnight - 60000) + "}");
+
+        // Today's sign-in is claimed and the window opened again; the clock passes midnight while
+        // the game waits for its own midnight, a minute of frames on.
+        string screens = PlayAround(game,
+            "wait 5\nclick Sign_Button\nwait 1\nclick Day1\nwait 1\nclick Confirm_Button\nwait 1\nclick Sign_Button\nwait 1\nprint Days\n",
+            () => server.Admin("/admin/clock", "{\"addSeconds\":60}"),
+            "wait 60\nprint Days\n");
+
+        Assert.Matches(@"Day2 \[button, off\] <Blue>[\s\S]*--- screen[\s\S]*Day2 \[button, off\] <Pink>", screens);
+        // The sign-in reward was sent by GoldManager.
+        Assert.Contains("\"Gold\":30", server.Admin("/admin/state"));
+    }
+
+    /// <summary>
+    /// Plays the first commands up to their last print, runs between while the game waits for
+    /// more, then plays the rest.
+    /// </summary>
+    static string PlayAround(GamePlayer game, string first, Action between, string rest)
+    {
+        ProcessStartInfo psi = GamePlayer.Start("Example.dll", "");
+        psi.RedirectStandardInput = true;
+        psi.Environment["UNITY_PERSISTENT_DATA_PATH"] = game.DataPath;
+        psi.Environment["GAME_SERVER_URL"] = game.ServerUrl;
+        psi.Environment.Remove("UNITY_RESOURCES_PATH");
+        using Process p = Process.Start(psi);
+        p.StandardInput.Write(first);
+        p.StandardInput.Flush();
+        var output = new StringBuilder();
+        string line;
+        while ((line = p.StandardOutput.ReadLine()) != null && !line.StartsWith("--- screen"))
+        {
+            output.AppendLine(line);
+        }
+        output.AppendLine(line);
+        between();
+        p.StandardInput.Write(rest);
+        p.StandardInput.Close();
+        output.Append(p.StandardOutput.ReadToEnd());
+        p.WaitForExit();
+        return output.ToString();
+    }
+}
