@@ -1,7 +1,8 @@
 // The start: the host's part of launching the game. It adds the build's scenes (the loading scene
 // with its main camera and loading canvas; the main scene, whose objects the game brings itself),
 // loads the first one and plays the commands read from the file named on the command line, or
-// from standard input. The commands are listed in stubs/StandIn/Host.cs.
+// from standard input. The commands are listed in stubs/StandIn/Host.cs. With the switch --entry
+// the first scene is the test menu (Entry) instead of the loading scene.
 using System;
 using System.IO;
 using fenvovia;
@@ -14,10 +15,19 @@ static class Program
 {
     static void Main(string[] args)
     {
+        bool entry = args.Length > 0 && args[0] == "--entry";
+        if (entry) args = args[1..];
+        SceneManager.AddToBuild("Entry", CreateEntryScene);
         SceneManager.AddToBuild("Loading", CreateLoadingScene);
         SceneManager.AddToBuild(ScenesDefine.MAIN, () => { });
-        Host.Boot("Loading");
+        Host.Boot(entry ? "Entry" : "Loading");
         Host.Run(args.Length > 0 ? File.OpenText(args[0]) : Console.In);
+    }
+
+    static void CreateEntryScene()
+    {
+        new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" };
+        new GameObject("Entry", typeof(Entry));
     }
 
     static void CreateLoadingScene()

@@ -22,13 +22,14 @@ public sealed class GamePlayer : IDisposable
         File.WriteAllText(Path.Combine(DataPath, "PlayerPrefs.json"), json);
     }
 
-    public string Play(string commands)
+    /// <summary>Plays the commands; switches go before the command file (e.g. "--entry").</summary>
+    public string Play(string commands, string switches = "")
     {
         string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".txt");
         File.WriteAllText(file, commands);
         try
         {
-            var psi = Start("Example.dll", file);
+            var psi = Start("Example.dll", switches + " " + file);
             psi.Environment["UNITY_PERSISTENT_DATA_PATH"] = DataPath;
             psi.Environment["GAME_SERVER_URL"] = ServerUrl;
             psi.Environment.Remove("UNITY_RESOURCES_PATH");

@@ -5,7 +5,8 @@ namespace fenvovia
 {
     /// <summary>
     /// The home page. A button per game mode opens that mode's stage list; the others open the
-    /// settings, shop, sign-in, achievement, mail and VIP windows (the rank button opens its own).
+    /// settings, shop, sign-in, achievement, mail, VIP and debug (GM) windows (the rank button opens
+    /// its own).
     /// </summary>
     public class StartWindow : BaseUIWindow
     {
@@ -31,6 +32,8 @@ namespace fenvovia
         private Button vipButton = null;
         [SerializeField]
         private Transform rankButton = null;
+        [SerializeField]
+        private Button gmButton = null;
 
         [SerializeField]
         private GameObject signNew = null;
@@ -54,6 +57,7 @@ namespace fenvovia
             signButton.onClick.AddListener(OnClickSignButton);
             achieveButton.onClick.AddListener(OnClickAchieveButton);
             emailButton.onClick.AddListener(OnClickEmailButton);
+            gmButton.onClick.AddListener(() => OpenWindow(UIWindowType.GM_Page));
         }
 
         private void OnEnable()

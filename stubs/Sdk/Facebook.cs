@@ -1,6 +1,6 @@
 // Stand-in for the game's Facebook sign-in wrapper. There is no Facebook: logging in signs in the
-// local user of this machine (name from the OS, a blank picture), kept in PlayerPrefs; the
-// friends list is empty.
+// local user of this machine (name from the OS, a blank picture), kept in PlayerPrefs; logging out
+// drops the picture and its saved copy; the friends list is empty.
 using System;
 using System.Collections;
 using System.IO;
@@ -28,6 +28,8 @@ public static class MyFaceBookManager
     public static void Logout()
     {
         PlayerPrefs.SetInt(LoginKey, 0);
+        m_FBImageIcon = null;
+        File.Delete(PicturePath);
         StandIn.Host.Report("facebook: logged out");
     }
 

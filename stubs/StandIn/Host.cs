@@ -75,7 +75,7 @@ namespace StandIn
             Time.Advance();
             GUI.drawn.Clear();
             Runtime.Frame();
-            foreach (MonoBehaviour mb in Object.FindObjectsOfType<MonoBehaviour>()) Runtime.Send(mb, "OnGUI");
+            foreach (MonoBehaviour mb in Object.FindObjectsOfType<MonoBehaviour>()) if (mb.enabled) Runtime.Send(mb, "OnGUI");
             Input.keysDown.Clear();
             if (Input.finger is Touch t)
                 Input.finger = t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled ? (Touch?)null : new Touch { position = t.position, phase = TouchPhase.Stationary };
