@@ -3,35 +3,35 @@ using System.Diagnostics;
 using System.IO;
 using System.Text;
 using System.Text.Json;
-using fenvovia;
-using StandIn;
-using UnityEngine;
 using Xunit;
 
 /// <summary>The flows that run on the server's answers, against the stand-in started on a free port.</summary>
-[Collection("player")]
 public class ServerTests
 {
     static string Saved(GamePlayer game, string key) =>
         JsonDocument.Parse(File.ReadAllText(Path.Combine(game.DataPath, "PlayerPrefs.json"))).RootElement.GetProperty(key).ToString();
 
     [Fact]
-    public void CheckInKeepsTheUserAndTheHomePageShowsTheServersGold()
+    public void CheckInKeepsTheUserShowsTheServersGoldAndTakesTheSettingsNameAndPicture()
     {
         using var server = new ServerProcess();
         using var game = new GamePlayer { ServerUrl = server.Url };
         // Progress on a daily goal (type 5), dropped at the first login of the day.
-        game.SavePrefs("{\"AchieveData\":\"5:0:2:0\"}");
+        game.SavePrefs("{\"Guidance\":5,\"AchieveData\":\"5:0:2:0\"}");
         game.Play("wait 4\n");
         string id = Saved(game, "CommonData_UserID");
         Assert.Contains("5:0:0:0", Saved(game, "AchieveData"));
 
         server.Admin("/admin/user", "{\"UserID\":\"" + id + "\",\"Gold\":750}");
-        string home = game.Play("wait 4\nprint CashPanel_Page\n");
+        string home = game.Play("wait 4\nprint CashPanel_Page\nclick Setting_Button\nclick ChangeName_Button\ntype InputField Alice\n"
+            + "click Continue_Button\nclick ChangePic_Button\nclick ImageIcon_3\n");
 
         Assert.Contains("Text \"750\"", home);
         Assert.Equal(id, Saved(game, "CommonData_UserID"));
-        Assert.Single(JsonDocument.Parse(server.Admin("/admin/state")).RootElement.GetProperty("Users").EnumerateObject());
+        JsonElement users = JsonDocument.Parse(server.Admin("/admin/state")).RootElement.GetProperty("Users");
+        Assert.Single(users.EnumerateObject());
+        Assert.Equal("Alice", users.GetProperty(id).GetProperty("UserName").GetString());
+        Assert.Equal("3", users.GetProperty(id).GetProperty("Picture").GetString());
         Assert.DoesNotContain("[Exception]", game.Errors);
     }
 
@@ -40,27 +40,14 @@ public class ServerTests
     {
         using var server = new ServerProcess();
         using var game = new GamePlayer { ServerUrl = server.Url };
+        game.SavePrefs("{\"Guidance\":5}");
         game.Play("wait 4\n");
+        game.ServerUrl = "http://127.0.0.1:" + GamePlayer.FreePort();
+        game.Play("wait 4\nclick GM_Button\nclick AddGold500_Button\nwait 1\n");
+        game.ServerUrl = server.Url;
 
-        // The game, with the saved data of that start, adds gold while no server answers.
-        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", game.DataPath);
-        Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:" + GamePlayer.FreePort());
-        try
-        {
-            Host.Reset();
-            MonoSingleton<GoldManager>.Instance.AddGold(40);
-            Host.Step();
-            PlayerPrefs.Save();
-        }
-        finally
-        {
-            Host.Reset();
-            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", null);
-            Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
-        }
-
-        Assert.Contains("Text \"40\"", game.Play("wait 4\nprint CashPanel_Page\n"));
-        Assert.Contains("\"Gold\":40", server.Admin("/admin/state"));
+        Assert.Contains("Text \"500\"", game.Play("wait 4\nprint CashPanel_Page\n"));
+        Assert.Contains("\"Gold\":500", server.Admin("/admin/state"));
     }
 
     [Fact]
