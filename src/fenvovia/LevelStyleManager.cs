@@ -513,7 +513,7 @@ namespace fenvovia
                 // The last played level is stored so play can resume there later.
                 Singleton<CommonDataManager>.Instance.LastPlayInfo = LitJson.JsonMapper.ToJson(info);
             }
-			int gameTypeIndex = (int)MonoSingleton<LevelStyleManager>.Instance.gameType;
+			int gameTypeIndex = MonoSingleton<AchievementController>.Instance.getConfigTypeFromEnumType(MonoSingleton<LevelStyleManager>.Instance.gameType);
 			MonoSingleton<AchievementController>.Instance.UpdateAchievement(7, 1, gameTypeIndex);
         }
 

@@ -1,5 +1,6 @@
 // Stand-in for the game's analytics and attribution wrappers (the event logger, AppsFlyer). Events
-// are recorded in a list and written to the log; the install counts as organic.
+// are recorded in a list and written to the log; the plug-in reports an organic install to the game,
+// while the manager's media source stays unset, as before any attribution reaches it.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -34,5 +35,5 @@ public class AppsFlyerPlugin
 public class AppsFlyerManager
 {
     public static AppsFlyerManager Instance { get; } = new AppsFlyerManager();
-    public string MediaSource => "Organic";
+    public string MediaSource => null;
 }
