@@ -68,27 +68,32 @@ public class RewardFlowTests
     }
 
     [Fact]
-    public void AFinishedAchievementIsClaimedDoubledByAnAdAndItsBadgeClears()
+    public void FinishedAchievementsAreClaimedOneDoubledByAnAdThenAllAndTheBadgeClears()
     {
         using var server = new ServerProcess();
         using var game = new GamePlayer { ServerUrl = server.Url };
-        // Twelve Fill levels finished, nothing claimed yet.
-        game.SavePrefs("{" + Player + ",\"AchieveData\":\"1:0:12:0\"}");
+        // Twelve Fill and ten Line levels finished, nothing claimed yet.
+        game.SavePrefs("{" + Player + ",\"AchieveData\":\"1:0:12:0#2:0:10:0\"}");
         string[] s = Screens(game.Play(
-            "wait 3\nprint Achieve_Button\nclick Achieve_Button\nwait 0.5\nprint Achievement_Page\nclick GetButton\nwait 0.5\nprint Reward_Page\n" +
-            "click AD_Button\nwait 0.5\nprint Reward_Page\nclick Confirm_Button\nwait 1\nprint Achievement_Page\nprint Achieve_Button\nprint CashPanel_Page\n"));
+            "wait 3\nclick Achieve_Button\nwait 0.5\nprint Achievement_Page\nclick GetButton\nwait 0.5\nprint Reward_Page\n" +
+            "click AD_Button\nwait 0.5\nprint Reward_Page\nclick Confirm_Button\nwait 1\nprint Achieve_Button\n" +
+            "click GetAll_Button\nwait 2.5\nprint Reward_Page\nclick Double/Confirm_Button\nwait 1\nprint Achievement_Page\nprint Achieve_Button\nprint CashPanel_Page\n"));
 
-        Assert.Contains("New <New>", s[0]);
-        Assert.Contains("Text \"Finish 10 Fill levels\"\nProgress \"10/10\"\nReward \"x50\"\nGetButton [button]\n", s[1]);
-        Assert.Contains("GetAll_Button [button]\n", s[1]);
-        Assert.Contains("Text \"x50\"", s[2]);
-        Assert.Contains("AD_Button [button]\nText \"x2\"", s[2]);
-        Assert.Contains("Text \"x100\"", s[3]);
-        Assert.Contains("Progress \"2/10\"\nReward \"x50\"\nGetButton [button, off]", s[4]);
-        Assert.Contains("GetAll_Button [button, off]", s[4]);
-        Assert.DoesNotContain("New", s[5]);
-        Assert.Contains("Text \"100\"", s[6]);
-        Assert.Equal(100, (int)OnlyUser(server)["Gold"]);
+        Assert.Contains("Text \"Finish 10 Fill levels\"\nProgress \"10/10\"\nReward \"x50\"\nGetButton [button]\n", s[0]);
+        Assert.Contains("Text \"Finish 10 Draw Line levels\"\nProgress \"10/10\"\nReward \"x50\"\nGetButton [button]\n", s[0]);
+        Assert.Contains("Gold <Gold>\nText \"x50\"", s[1]);
+        Assert.Contains("AD_Button [button]\nText \"x2\"", s[1]);
+        Assert.Contains("Gold <Gold>\nText \"x100\"", s[2]);
+        // The Line one is still to claim.
+        Assert.Contains("New <New>", s[3]);
+        Assert.Contains("Gold <Gold>\nText \"x50\"", s[4]);
+        Assert.Contains("Progress \"2/10\"\nReward \"x50\"\nGetButton [button, off]", s[5]);
+        Assert.Contains("Progress \"0/10\"\nReward \"x50\"\nGetButton [button, off]", s[5]);
+        Assert.Contains("GetAll_Button [button, off]", s[5]);
+        Assert.DoesNotContain("New", s[6]);
+        Assert.Contains("Text \"150\"", s[7]);
+        Assert.Equal(150, (int)OnlyUser(server)["Gold"]);
+        Assert.Contains("1:0:12:1#2:0:10:1", File.ReadAllText(Path.Combine(game.DataPath, "PlayerPrefs.json")));
         Assert.DoesNotContain("[Exception]", game.Errors);
     }
 }
