@@ -28,7 +28,7 @@ public class AppsFlyerPlugin
 {
     public void Init(string devKey, string appId, AppsFlyerTrackerCallbacks.ReceiveConversionData onConversion)
     {
-        onConversion?.Invoke("{\"af_status\":\"Organic\",\"media_source\":\"Organic\"}");
+        onConversion?.Invoke("{}");
     }
 }
 

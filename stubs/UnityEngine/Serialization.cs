@@ -85,6 +85,7 @@ namespace UnityEngine
                 if (p.Name == skip) continue;
                 FieldInfo f = Field(target.GetType(), p.Name) ?? Field(target.GetType(), "m_" + char.ToUpperInvariant(p.Name[0]) + p.Name.Substring(1));
                 if (f != null) f.SetValue(target, ReadValue(p.Value, f.FieldType, resolveRef, depth));
+                else if (skip != null) Debug.LogError("no serialized field " + p.Name + " on " + target.GetType().Name);
             }
             (target as ISerializationCallbackReceiver)?.OnAfterDeserialize();
         }
