@@ -433,7 +433,7 @@ namespace fenvovia
                     item.Value.ClearBlock();
                 }
                 int previous = -1;
-                LineDirection previousDir = LineDirection.None;
+                LineDirection previousDir = LineDirection.Middle;
                 for (int i = 0; i < paths.Count; i++)
                 {
                     if (i == 0)
@@ -472,7 +472,7 @@ namespace fenvovia
 
                 //tips
                 previous = -1;
-                previousDir = LineDirection.None;
+                previousDir = LineDirection.Middle;
                 for (int i = 0; i < tipedPath.Count; i++)
                 {
                     if (i == 0)

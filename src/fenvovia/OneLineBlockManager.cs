@@ -677,9 +677,10 @@ namespace fenvovia
                 int lastLineCount = 0;
                 foreach (int i in path_line)
                 {
-                    // lastLineCount counts how often the last line id appears in the path. A count
-                    // of 2 or more keeps the point marked, because it was reached before.
-                    if (i == path_line[lastIndex])
+                    // lastLineCount counts the drawn lines that touch the point being left, the last
+                    // one included. A count of 2 or more keeps the point marked, because another
+                    // drawn line still reaches it.
+                    if (lineInfo_list[i].x == currClickPoint || lineInfo_list[i].y == currClickPoint)
                     {
                         lastLineCount++;
                     }

@@ -201,7 +201,7 @@ namespace UnityEngine.UI
         void SetNormalized(int axis, float value)
         {
             Rect view = View.rect, c = content.rect;
-            float hidden = Math.Max(0, axis == 0 ? c.width - view.width : c.height - view.height);
+            float hidden = axis == 0 ? c.width - view.width : c.height - view.height;
             Vector3 p = content.localPosition;
             if (axis == 0) p.x = view.xMin - value * hidden - c.xMin;
             else p.y = view.yMin - value * hidden - c.yMin;
