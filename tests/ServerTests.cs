@@ -23,7 +23,7 @@ public class ServerTests
         Assert.Contains("5:0:0:0", Saved(game, "AchieveData"));
 
         server.Admin("/admin/user", "{\"UserID\":\"" + id + "\",\"Gold\":750}");
-        string home = game.Play("wait 4\nprint CashPanel_Page\nclick Setting_Button\nclick ChangeName_Button\ntype InputField Alice\n"
+        string home = game.Play("wait 4\nprint CashPanel_Page\nescape\nclick Setting_Button\nclick ChangeName_Button\ntype InputField Alice\n"
             + "click Continue_Button\nclick ChangePic_Button\nclick ImageIcon_3\n");
 
         Assert.Contains("Text \"750\"", home);
@@ -43,7 +43,7 @@ public class ServerTests
         game.SavePrefs("{\"Guidance\":5}");
         game.Play("wait 4\n");
         game.ServerUrl = "http://127.0.0.1:" + GamePlayer.FreePort();
-        game.Play("wait 4\nclick GM_Button\nclick AddGold500_Button\nwait 1\n");
+        game.Play("wait 4\nescape\nclick GM_Button\nclick AddGold500_Button\nwait 1\n");
         game.ServerUrl = server.Url;
 
         Assert.Contains("Text \"500\"", game.Play("wait 4\nprint CashPanel_Page\n"));
