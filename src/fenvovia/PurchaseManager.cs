@@ -24,15 +24,18 @@ namespace fenvovia
             get { return storeListener != null && storeController != null; }
         }
 
-        void Start()
+        /// <summary>
+        /// The store is set up once the products of the IAP config have been read.
+        /// </summary>
+        void Update()
         {
-            if (storeListener != null)
+            IapConfig config = Singleton<RemoteDataManager>.Instance.mIapConfig;
+            if (storeListener != null || config.DiamondPurchaseItems.Count == 0)
             {
                 return;
             }
             storeListener = this;
             storeController = null;
-            IapConfig config = Singleton<RemoteDataManager>.Instance.mIapConfig;
             ConfigurationBuilder builder = ConfigurationBuilder.Instance(StandardPurchasingModule.Instance());
             foreach (DiamondPurchaseItem item in config.DiamondPurchaseItems.Concat(config.purchaseItems.Values))
             {
