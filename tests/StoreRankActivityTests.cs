@@ -109,12 +109,14 @@ public class PaidStoreActivityTests
         using var server = new ServerProcess();
         using var game = new InProcessGame(server.Url, StoreRankTests.PastTutorial);
         StandInStore.pays = true;
-        string screen = game.Play("click VIP_Button\nclick Year_Button\nclick Continue_Button\nwait 1\nprint PopUpRoot\nwait 2\nprint PopUpRoot\nclick Confirm_Button\nwait 1\nprint\n");
+        string screen = game.Play("click VIP_Button\nclick Year_Button\nclick Continue_Button\nwait 1\nprint PopUpRoot\nwait 2\nprint PopUpRoot\nclick Confirm_Button\nwait 1\nprint\nclick VIP_Button\nprint Vip_Page\n");
 
         Assert.Contains("* store: year_vip paid", screen);
         Assert.Contains("VipTip_Page(Clone)\n    Mask #00000099\n    Panel\n      Enable\n        Text \"VIP\"", screen);
         Assert.Contains("Gold <Gold>\n        Text \"x300\"", screen);
-        string home = screen.Substring(screen.LastIndexOf("--- screen"));
+        // A VIP sees the daily gold, taken today, instead of the plans.
+        Assert.Matches("\n    DailyReward\n      Text \"300 Gold every day\"\n      Time\n        Text \"Next reward \\d\\d:\\d\\d:\\d\\d\"\n    Owned_Button", screen);
+        string home = screen.Split("--- screen")[^2];
         Assert.Contains("VipMark <VipCrown>", home);
         Assert.Contains("Gold <GoldBar>\n            Icon <Gold>\n            Text \"300\"", home);
         Assert.DoesNotContain("Vip_Page", home);
