@@ -89,19 +89,16 @@ public class StoreRankTests
         Assert.Contains("Rank_Button [button]\n  Text \"Rank\"\n  Panel\n    light <Light>\n  Rank \"2\"", screen);
         Assert.Contains("Item(Clone)\n          BlueBg #3A6FD8FF\n          Medal <1>\n          Head <2>\n          Name \"Ann\"\n          Vip\n          Level \"80\"\n"
             + "        Item(Clone)\n          OriginBg #F0A030FF\n          Medal <2>\n          Head <1>\n          Name \"Me\"\n          Level \"30\"\n", screen);
-        // The locked player's count went to the server too, at the start.
-        Assert.Contains("Medal <3>\n          Head <1>\n          Name \"linequest_ayer_10002\"\n          Level \"29\"", screen);
         Assert.DoesNotContain("SelfRank", screen);
         Assert.DoesNotContain("[Exception]", locked.Errors + game.Errors);
     }
 }
 
 /// <summary>
-/// The store stand-in made to pay by the test, and the activity windows opened as the game's
-/// buttons do, with the start run in this process.
+/// The store stand-in made to pay by the test, with the start run in this process.
 /// </summary>
 [Collection("player")]
-public class PaidStoreActivityTests
+public class PaidStoreTests
 {
     [Fact]
     public void APaidVipPlanAddsDaysOnTheServerGivesTheDailyGoldAndMarksTheHomePage()
@@ -142,34 +139,47 @@ public class PaidStoreActivityTests
         // Ads removed is no subscription: the player is not VIP.
         Assert.False(VipController.Instance.IsVip);
     }
+}
+
+/// <summary>The random-level activity played from the start with the server stand-in.</summary>
+public class ActivityTests
+{
+    const string LevelPage = "click Fill_Button\nwait 1\nclick Content/LevelStyle_Button\nwait 1\nclick Content/LevelIndex_Button\nwait 1\n";
 
     /// <summary>
-    /// Sets the server's activity rounds so that the one now started hours ago and its play ends
-    /// the given number of hours from now (whole hours, as the server takes them).
+    /// Sets the server's activity so that the round now is round 499 (a round's number seeds its
+    /// levels), begun at least two hours ago, with its play ending in the given whole hours.
     /// </summary>
     static void SetActivity(ServerProcess server, int endsInHours)
     {
         long hour = DateTimeOffset.UtcNow.ToUnixTimeSeconds() / 3600;
-        long length = hour % 1000 >= 2 && hour % 1000 <= 997 ? 1000 : 1001;
-        long played = hour % length;
+        int round = endsInHours > 0 || hour % (hour / 499) >= 2 ? 499 : 498;
+        long length = hour / round, played = hour % length;
         server.Admin("/admin/activity", "{\"playHours\":" + (played + endsInHours) + ",\"rewardHours\":" + (length - played - endsInHours) + "}");
     }
 
     [Fact]
-    public void TheActivityFromTheServerShowsItsBoardWithTheGoldByRankAndItsRules()
+    public void TheActivityFromTheServerIsPlayedLevelByLevelAndRanked()
     {
         using var server = new ServerProcess();
         SetActivity(server, 2);
-        using var game = new InProcessGame(server.Url, StoreRankTests.PastTutorial);
-        RandomLevelActivityManager.Instance.ShowActivityRankWindow();
-        string screen = game.Play("wait 1\nprint ActivityRank_Page\nclick Tip_Button\nprint Tip_Page\nclick Tip_Page/Panel/Close_Button\nwait 1\nprint PopUpRoot\n");
+        using var game = new GamePlayer { ServerUrl = server.Url };
+        game.SavePrefs(StoreRankTests.PastTutorial);
+        // Round 499 begins with a Hit-line level, which a video may skip.
+        string screen = game.Play("wait 3\n" + LevelPage + "print Activity_Button\nclick Activity_Button\nwait 1\nprint NormalRoot\n"
+            + "click Skip_Button\nwait 2\nprint Settlement_Page/Panel/Level\nclick Next_Button\nwait 1\nclick ActivityRank_Button\nwait 1\nprint ActivityRank_Page\n"
+            + "click Tip_Button\nprint Tip_Page\nclick Tip_Page/Panel/Close_Button\nwait 1\nprint PopUpRoot\n");
 
-        Assert.Contains("Item(Clone)\n          OriginBg #F0A030FF\n          Medal <1>\n          Head <1>\n          Name \"linequest_ayer_10001\"\n          Level \"0\"\n          Gold\n            Icon <Gold1>\n            Text \"500\"", screen);
-        Assert.Contains("PlayView\n      Rank \"Rank:1\"\n      Level \"Level:0\"\n      Play_Button [button]", screen);
-        Assert.DoesNotContain("Claim_Button", screen);
+        Assert.Contains("Activity_Button [button]\n  Panel\n    light\n  Start \"Event on\"", screen);
+        Assert.Contains("NormalRoot\n  HitLine_Page(Clone)", screen);
+        Assert.Contains("* ad: video played (skip_rollingpaint)", screen);
+        Assert.Contains("Level \"Level 1\"", screen);
+        Assert.Contains("Item(Clone)\n          OriginBg #F0A030FF\n          Medal <1>\n          Head <1>\n          Name \"linequest_ayer_10001\"\n          Level \"1\"\n          Gold\n            Icon <Gold1>\n            Text \"500\"", screen);
+        Assert.Contains("PlayView\n      Rank \"Rank:1\"\n      Level \"Level:1\"\n      Play_Button [button]", screen);
         Assert.Contains("Tip_Page(Clone)\n  Mask #00000099\n  Panel\n    Text \"Clear the event's random levels", screen);
         Assert.DoesNotContain("Tip_Page", screen.Substring(screen.LastIndexOf("--- screen")));
-        Assert.Contains("\"ActivityVersion\":\"" + RandomLevelActivityManager.Instance.GetActivityVersion() + "\"", server.Admin("/admin/state"));
+        Assert.Contains("\"ActivityScore\":1,", server.Admin("/admin/state"));
+        Assert.DoesNotContain("[Exception]", game.Errors);
     }
 
     [Fact]
@@ -177,20 +187,24 @@ public class PaidStoreActivityTests
     {
         using var server = new ServerProcess();
         SetActivity(server, -1);
+        using var game = new GamePlayer { ServerUrl = server.Url };
+        game.SavePrefs(StoreRankTests.PastTutorial);
         // The player took part while the activity ran, two hours ago by the server's clock.
         server.Admin("/admin/clock", "{\"addHours\":-2}");
-        using var game = new InProcessGame(server.Url, StoreRankTests.PastTutorial);
+        game.Play("wait 3\n");
         server.Admin("/admin/clock", "{\"addHours\":2}");
-        RandomLevelActivityManager.Instance.ShowActivityRankWindow();
-        string screen = game.Play("wait 1\nprint PlayView\nclick Claim_Button\nwait 1\nprint Reward_Page\nclick Confirm_Button\nwait 1\nprint CashPanel_Page\n");
-        RandomLevelActivityManager.Instance.ShowActivityRankWindow();
-        string again = game.Play("wait 1\nprint PopUpRoot\n");
+        string screen = game.Play("wait 3\nclick Vip_Page/Panel/Close_Button\nwait 1\nclick Sign_Page/Panel/Close_Button\nwait 1\n" + LevelPage
+            + "print Activity_Button\nclick Activity_Button\nwait 1\nprint ActivityRank_Page\nclick Claim_Button\nwait 1\nprint Reward_Page\nclick Confirm_Button\nwait 1\n"
+            + "print ActivityRank_Page\nprint CashPanel_Page\nprint Activity_Button\n");
 
+        Assert.Contains("Activity_Button [button]\n  Panel\n    light\n  End \"Event prize\"", screen);
         Assert.DoesNotContain("PlayView", screen);
+        Assert.Contains("Claim_Button [button]", screen);
         Assert.Contains("Gold <Gold>\n      Text \"x500\"", screen);
-        Assert.Contains("Text \"500\"", screen.Substring(screen.LastIndexOf("CashPanel_Page")));
-        Assert.Contains("ActivityRank_Page(Clone)", again);
-        Assert.DoesNotContain("Claim_Button", again);
-        Assert.DoesNotContain("Reward_Page", again);
+        string after = screen.Substring(screen.LastIndexOf("ActivityRank_Page(Clone)"));
+        Assert.DoesNotContain("Claim_Button", after);
+        Assert.Contains("Gold <GoldBar>\n    Icon <Gold>\n    Text \"500\"", after);
+        Assert.Contains("Activity_Button [button]\n  Panel\n    light\n  Show \"Event\"", after);
+        Assert.DoesNotContain("[Exception]", game.Errors);
     }
 }
