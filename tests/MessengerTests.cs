@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Xunit;
 
+[Collection("player")]
 public class MessengerTests
 {
     [Fact]
