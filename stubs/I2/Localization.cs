@@ -28,8 +28,6 @@ namespace I2.Loc
             }
         }
 
-        public bool HasLanguage(string code) { Load(); return codes.Contains(code); }
-
         public string GetTranslation(string term, string code)
         {
             Load();

@@ -233,7 +233,6 @@ namespace StandIn
             GameObject go = t.gameObject;
             if (go.GetComponent<InputField>() is InputField field) sb.Append(" [input \"").Append(field.text).Append("\"]");
             else if (go.GetComponent<Button>() is Button b) sb.Append(b.enabled && b.interactable ? " [button]" : " [button, off]");
-            else if (go.GetComponent<Toggle>() is Toggle tg) sb.Append(tg.isOn ? " [on]" : " [off]");
             if (go.GetComponent<Text>() is Text text && text.enabled) sb.Append(" \"").Append(text.text.Replace("\n", "\\n")).Append('"');
             if (go.GetComponent<Image>() is Image image && image.enabled)
             {

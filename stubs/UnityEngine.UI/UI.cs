@@ -22,41 +22,25 @@ namespace UnityEngine.UI
         /// <summary>The alpha the renderer fades to; the colour itself is left as it is, as in Unity.</summary>
         public float fadedAlpha { get; private set; } = 1;
         public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) => fadedAlpha = alpha;
-        public void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha) { }
         public virtual void SetNativeSize() { }
-        public virtual void SetAllDirty() { }
     }
 
     public abstract class MaskableGraphic : Graphic
     {
-        public bool maskable { get; set; } = true;
     }
 
     public class Image : MaskableGraphic
     {
         public enum Type { Simple, Sliced, Tiled, Filled }
-        public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
         [SerializeField] Sprite m_Sprite;
         [SerializeField] Type m_Type;
         [SerializeField] float m_FillAmount = 1;
         public Sprite sprite { get { return m_Sprite; } set { m_Sprite = value; } }
-        public Sprite overrideSprite { get { return m_Sprite; } set { m_Sprite = value; } }
         public Type type { get { return m_Type; } set { m_Type = value; } }
         public float fillAmount { get { return m_FillAmount; } set { m_FillAmount = Mathf.Clamp01(value); } }
-        public FillMethod fillMethod { get; set; }
-        public bool fillClockwise { get; set; } = true;
-        public int fillOrigin { get; set; }
-        public bool preserveAspect { get; set; }
     }
 
-    public class RawImage : MaskableGraphic
-    {
-        public Texture texture;
-    }
-
-    public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
     public enum HorizontalWrapMode { Wrap, Overflow }
-    public enum VerticalWrapMode { Truncate, Overflow }
 
     public class Text : MaskableGraphic
     {
@@ -64,12 +48,8 @@ namespace UnityEngine.UI
         [SerializeField] int m_FontSize = 14;
         [SerializeField] TextAnchor m_Alignment = TextAnchor.UpperLeft;
         public Font font;
-        public FontStyle fontStyle;
-        public bool supportRichText = true;
-        public bool resizeTextForBestFit;
         public float lineSpacing = 1;
         public HorizontalWrapMode horizontalOverflow;
-        public VerticalWrapMode verticalOverflow;
 
         public virtual string text { get { return m_Text; } set { m_Text = value ?? ""; } }
         public int fontSize { get { return m_FontSize; } set { m_FontSize = value; } }
@@ -106,10 +86,7 @@ namespace UnityEngine.UI
 
         public virtual bool IsInteractable()
         {
-            if (!m_Interactable) return false;
-            for (Transform t = transform; t != null; t = t.parent)
-                if (t.gameObject.GetComponent<CanvasGroup>() is CanvasGroup g && g.enabled && !g.interactable) return false;
-            return true;
+            return m_Interactable;
         }
 
         public virtual void OnPointerDown(PointerEventData eventData) { }
@@ -129,16 +106,6 @@ namespace UnityEngine.UI
         {
             if (IsActive() && IsInteractable()) m_OnClick.Invoke();
         }
-    }
-
-    public class Toggle : Selectable, IPointerClickHandler
-    {
-        [Serializable] public class ToggleEvent : UnityEvent<bool> { }
-        [SerializeField] bool m_IsOn;
-        public ToggleEvent onValueChanged = new ToggleEvent();
-        public Graphic graphic;
-        public bool isOn { get { return m_IsOn; } set { if (m_IsOn == value) return; m_IsOn = value; onValueChanged.Invoke(value); } }
-        public virtual void OnPointerClick(PointerEventData eventData) { if (IsActive() && IsInteractable()) isOn = !isOn; }
     }
 
     public class InputField : Selectable
@@ -184,7 +151,6 @@ namespace UnityEngine.UI
         public bool vertical = true;
         public ScrollRectEvent onValueChanged = new ScrollRectEvent();
         public Vector2 velocity { get; set; }
-        public void StopMovement() => velocity = Vector2.zero;
 
         RectTransform View => viewport != null ? viewport : (RectTransform)transform;
 
@@ -238,17 +204,12 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Mask : UIBehaviour { public bool showMaskGraphic = true; }
     public class RectMask2D : UIBehaviour { }
     public class GraphicRaycaster : BaseRaycaster { }
 
     public class CanvasScaler : UIBehaviour
     {
-        public enum ScaleMode { ConstantPixelSize, ScaleWithScreenSize, ConstantPhysicalSize }
-        public enum ScreenMatchMode { MatchWidthOrHeight, Expand, Shrink }
-        public ScaleMode uiScaleMode = ScaleMode.ScaleWithScreenSize;
         public Vector2 referenceResolution = new Vector2(720, 1280);
-        public ScreenMatchMode screenMatchMode;
         public float matchWidthOrHeight;
     }
 
@@ -260,11 +221,6 @@ namespace UnityEngine.UI
         public RectOffset(int left, int right, int top, int bottom) { this.left = left; this.right = right; this.top = top; this.bottom = bottom; }
         public int horizontal => left + right;
         public int vertical => top + bottom;
-    }
-
-    public class LayoutElement : UIBehaviour
-    {
-        public bool ignoreLayout;
     }
 
     public class ContentSizeFitter : UIBehaviour
@@ -292,8 +248,7 @@ namespace UnityEngine.UI
         }
 
         protected List<RectTransform> Children =>
-            transform.children.Where(t => t.gameObject.activeSelf && !(t.gameObject.GetComponent<LayoutElement>() is LayoutElement e && e.ignoreLayout))
-                .Cast<RectTransform>().ToList();
+            transform.children.Where(t => t.gameObject.activeSelf).Cast<RectTransform>().ToList();
 
         protected void Place(RectTransform child, float left, float top, Vector2 size)
         {
@@ -312,57 +267,35 @@ namespace UnityEngine.UI
             rt.sizeDelta = size;
         }
 
-        /// <summary>The offset that centres or right-aligns a run of the given length.</summary>
-        protected float AlignOffset(float free, bool horizontalAxis)
+        /// <summary>The offset that centres or right-aligns a row of the given free width.</summary>
+        protected float AlignOffset(float free)
         {
-            int column = (int)childAlignment % 3, row = (int)childAlignment / 3;
-            return Math.Max(0, free) * (horizontalAxis ? column : row) / 2f;
+            return Math.Max(0, free) * ((int)childAlignment % 3) / 2f;
         }
 
         internal abstract void Layout();
     }
 
-    public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
+    public class VerticalLayoutGroup : LayoutGroup
     {
         public float spacing;
-        public bool childForceExpandWidth, childForceExpandHeight;
-        public bool childControlWidth, childControlHeight;
+        public bool childForceExpandWidth;
+        public bool childControlWidth;
 
-        protected void Stack(bool vertical)
+        internal override void Layout()
         {
             Rect area = ((RectTransform)transform).rect;
-            float along = vertical ? padding.top : padding.left;
-            foreach (RectTransform child in Children)
+            List<RectTransform> children = Children;
+            float top = padding.top;
+            foreach (RectTransform child in children)
             {
                 Vector2 size = child.sizeDelta;
-                if (vertical)
-                {
-                    if (childControlWidth && childForceExpandWidth) size.x = area.width - padding.horizontal;
-                    float left = padding.left + AlignOffset(area.width - padding.horizontal - size.x, true);
-                    Place(child, left, along, size);
-                    along += size.y + spacing;
-                }
-                else
-                {
-                    if (childControlHeight && childForceExpandHeight) size.y = area.height - padding.vertical;
-                    float top = padding.top + AlignOffset(area.height - padding.vertical - size.y, false);
-                    Place(child, along, top, size);
-                    along += size.x + spacing;
-                }
+                if (childControlWidth && childForceExpandWidth) size.x = area.width - padding.horizontal;
+                Place(child, padding.left + AlignOffset(area.width - padding.horizontal - size.x), top, size);
+                top += size.y + spacing;
             }
-            along += (vertical ? padding.bottom : padding.right) - (Children.Count > 0 ? spacing : 0);
-            if (vertical) Fit(area.width, along); else Fit(along, area.height);
+            Fit(area.width, top + padding.bottom - (children.Count > 0 ? spacing : 0));
         }
-    }
-
-    public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup
-    {
-        internal override void Layout() => Stack(true);
-    }
-
-    public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup
-    {
-        internal override void Layout() => Stack(false);
     }
 
     public class GridLayoutGroup : LayoutGroup
@@ -380,7 +313,7 @@ namespace UnityEngine.UI
             int columns = constraint == Constraint.FixedColumnCount ? constraintCount
                 : Math.Max(1, (int)((area.width - padding.horizontal + spacing.x) / (cellSize.x + spacing.x)));
             float rowWidth = Math.Min(columns, children.Count) * (cellSize.x + spacing.x) - spacing.x;
-            float left = padding.left + AlignOffset(area.width - padding.horizontal - rowWidth, true);
+            float left = padding.left + AlignOffset(area.width - padding.horizontal - rowWidth);
             for (int i = 0; i < children.Count; i++)
                 Place(children[i], left + (i % columns) * (cellSize.x + spacing.x), padding.top + (i / columns) * (cellSize.y + spacing.y), cellSize);
             int rows = (children.Count + columns - 1) / columns;

@@ -17,22 +17,13 @@ namespace UnityEngine
                 return null;
             }
         }
-        public float orthographicSize { get; set; } = 5;
-        public Vector3 ScreenToWorldPoint(Vector3 p) => RectTransformUtility.ScreenToWorld(p);
-        public Vector3 WorldToScreenPoint(Vector3 p) => RectTransformUtility.WorldToScreenPoint(this, p);
     }
-
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
 
     public sealed class Canvas : Behaviour
     {
         [SerializeField] int m_SortingOrder;
         [SerializeField] bool m_OverrideSorting;
-        public RenderMode renderMode = RenderMode.ScreenSpaceCamera;
         public Camera worldCamera { get; set; }
-        public float scaleFactor { get; set; } = 1;
-        public float planeDistance { get; set; } = 100;
-        public string sortingLayerName { get; set; } = "Default";
         public int sortingOrder { get { return m_SortingOrder; } set { m_SortingOrder = value; } }
         public bool overrideSorting { get { return m_OverrideSorting; } set { m_OverrideSorting = value; } }
 
@@ -45,15 +36,6 @@ namespace UnityEngine
                 return true;
             }
         }
-
-        public static void ForceUpdateCanvases() => UI.LayoutGroup.LayoutAll();
-    }
-
-    public sealed class CanvasGroup : Behaviour
-    {
-        public float alpha = 1;
-        public bool interactable = true;
-        public bool blocksRaycasts = true;
     }
 
     public class Renderer : Component
@@ -68,7 +50,6 @@ namespace UnityEngine
     {
         public float widthMultiplier = 1;
         public float time = 1;
-        public bool emitting = true;
         public void Clear() { }
     }
 
@@ -78,10 +59,7 @@ namespace UnityEngine
 
     public class AnimationCurve
     {
-        public float Evaluate(float time) => 0;
     }
-
-    public class Gradient { }
 
     [RequireComponent(typeof(ParticleSystemRenderer))]
     public sealed class ParticleSystem : Component
@@ -137,19 +115,13 @@ namespace UnityEngine
         }
     }
 
-    public sealed class AudioListener : Behaviour { }
-
     public sealed class AudioSource : Behaviour
     {
         public AudioClip clip;
         public bool loop;
-        public bool mute;
-        public float volume = 1;
-        public bool playOnAwake;
         public bool isPlaying { get; private set; }
         public void Play() => isPlaying = clip != null;
         public void Stop() => isPlaying = false;
-        public void Pause() => isPlaying = false;
         public void PlayOneShot(AudioClip clip) { }
     }
 
@@ -165,11 +137,9 @@ namespace UnityEngine
 
     public sealed class Animator : Behaviour
     {
-        public RuntimeAnimatorController runtimeAnimatorController;
         public string defaultState = "";
         public List<AnimationEventInfo> events = new List<AnimationEventInfo>();
         public float speed = 1;
-        readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
         float stateStart;
         readonly HashSet<AnimationEventInfo> fired = new HashSet<AnimationEventInfo>();
 
@@ -199,12 +169,6 @@ namespace UnityEngine
             fired.Clear();
         }
 
-        public void SetTrigger(string name) => parameters[name] = true;
-        public void ResetTrigger(string name) => parameters.Remove(name);
-        public void SetBool(string name, bool value) => parameters[name] = value;
-        public bool GetBool(string name) => parameters.TryGetValue(name, out object v) && v is bool b && b;
-        public void SetInteger(string name, int value) => parameters[name] = value;
-        public void SetFloat(string name, float value) => parameters[name] = value;
     }
 }
 

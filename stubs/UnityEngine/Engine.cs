@@ -17,9 +17,6 @@ namespace UnityEngine
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
         public static float deltaTime => FrameTime * timeScale;
-        public static float unscaledDeltaTime => FrameTime;
-        public static float realtimeSinceStartup => unscaledTime;
-        public static float timeSinceLevelLoad => time;
         public static int frameCount { get; private set; }
 
         internal static void Advance()
@@ -35,13 +32,6 @@ namespace UnityEngine
         public static int width { get; set; } = 720;
         public static int height { get; set; } = 1280;
         public static int sleepTimeout { get; set; }
-        public static float dpi => 320;
-    }
-
-    public static class SleepTimeout
-    {
-        public const int NeverSleep = -1;
-        public const int SystemSetting = -2;
     }
 
     public enum SystemLanguage
@@ -72,7 +62,6 @@ namespace UnityEngine
         public static int targetFrameRate { get; set; }
         public static string version => Environment.GetEnvironmentVariable("UNITY_APP_VERSION") ?? "1.0.0";
         public static bool isPlaying => true;
-        public static bool isEditor => false;
         public static RuntimePlatform platform => RuntimePlatform.Android;
 
         /// <summary>The device language; the setting UNITY_SYSTEM_LANGUAGE names another.</summary>
@@ -89,11 +78,6 @@ namespace UnityEngine
         public delegate void LogCallback(string condition, string stackTrace, LogType type);
         public static event LogCallback logMessageReceived;
         internal static void Logged(string text, LogType type) => logMessageReceived?.Invoke(text, "", type);
-    }
-
-    public static class Handheld
-    {
-        public static void Vibrate() => StandIn.Host.Report("vibrate");
     }
 
     /// <summary>Saved preferences, kept as JSON in a file under Application.persistentDataPath.</summary>
@@ -124,10 +108,8 @@ namespace UnityEngine
 
         static void Set(string key, object value) { Values[key] = value; dirty = true; }
         public static void SetInt(string key, int value) => Set(key, value);
-        public static void SetFloat(string key, float value) => Set(key, value);
         public static void SetString(string key, string value) => Set(key, value ?? "");
         public static int GetInt(string key, int defaultValue = 0) => Values.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0) => Values.TryGetValue(key, out object v) ? v is float f ? f : v is int i ? i : defaultValue : defaultValue;
         public static string GetString(string key, string defaultValue = "") => Values.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
         public static bool HasKey(string key) => Values.ContainsKey(key);
         public static void DeleteKey(string key) { if (Values.Remove(key)) dirty = true; }
@@ -155,12 +137,6 @@ namespace UnityEngine
                 return Serialization.ReadValue(doc.RootElement, type, null);
         }
 
-        public static void FromJsonOverwrite(string json, object target)
-        {
-            using (JsonDocument doc = JsonDocument.Parse(json))
-                Serialization.ReadFields(target, doc.RootElement, null);
-        }
-
         public static string ToJson(object obj, bool prettyPrint = false)
         {
             if (obj == null) return "";
@@ -185,10 +161,7 @@ namespace UnityEngine
         }
 
         public static void Log(object message) => Write(LogType.Log, message);
-        public static void LogFormat(string format, params object[] args) => Write(LogType.Log, string.Format(format, args));
-        public static void LogWarning(object message) => Write(LogType.Warning, message);
         public static void LogError(object message) => Write(LogType.Error, message);
-        public static void LogErrorFormat(string format, params object[] args) => Write(LogType.Error, string.Format(format, args));
         public static void LogException(Exception e) => Write(LogType.Exception, e);
     }
 
@@ -197,11 +170,9 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
         public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
-        public int tapCount { get; set; }
     }
 
     /// <summary>A touch screen with one finger, fed by the host; the mouse mirrors the finger.</summary>
@@ -211,17 +182,8 @@ namespace UnityEngine
         internal static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
 
         public static Touch[] touches => finger.HasValue ? new[] { finger.Value } : new Touch[0];
-        public static int touchCount => finger.HasValue ? 1 : 0;
-        public static Touch GetTouch(int index) => touches[index];
-        public static bool touchSupported => true;
-        public static bool multiTouchEnabled { get; set; }
         public static Vector3 mousePosition { get; internal set; }
-        public static bool GetMouseButton(int button) => button == 0 && finger.HasValue && finger.Value.phase != TouchPhase.Ended;
-        public static bool GetMouseButtonDown(int button) => button == 0 && finger.HasValue && finger.Value.phase == TouchPhase.Began;
-        public static bool GetMouseButtonUp(int button) => button == 0 && finger.HasValue && finger.Value.phase == TouchPhase.Ended;
         public static bool GetKeyDown(KeyCode key) => keysDown.Contains(key);
-        public static bool GetKey(KeyCode key) => keysDown.Contains(key);
-        public static bool GetKeyUp(KeyCode key) => false;
     }
 
     public class YieldInstruction { }
@@ -265,6 +227,5 @@ namespace UnityEngine
         internal void Complete() => completed?.Invoke(this);
         public bool isDone => done();
         public float progress => isDone ? 1 : 0;
-        public bool allowSceneActivation { get; set; } = true;
     }
 }

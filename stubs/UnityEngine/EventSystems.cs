@@ -21,7 +21,6 @@ namespace UnityEngine.EventSystems
 
     public class BaseEventData
     {
-        public GameObject selectedObject { get; set; }
     }
 
     public struct RaycastResult
@@ -32,7 +31,6 @@ namespace UnityEngine.EventSystems
     public class PointerEventData : BaseEventData
     {
         public enum InputButton { Left, Right, Middle }
-        public int pointerId { get; set; }
         public Vector2 position { get; set; }
         public Vector2 delta { get; set; }
         public Vector2 pressPosition { get; set; }
@@ -44,7 +42,6 @@ namespace UnityEngine.EventSystems
         public RaycastResult pointerPressRaycast { get; set; }
         public bool eligibleForClick { get; set; }
         public bool dragging { get; set; }
-        public int clickCount { get; set; }
         public InputButton button { get; set; }
         public readonly List<GameObject> hovered = new List<GameObject>();
     }
@@ -111,23 +108,22 @@ namespace UnityEngine.EventSystems
             var hits = new List<(int order, int index, GameObject go)>();
             int index = 0;
             foreach (GameObject root in Runtime.Roots.ToArray())
-                Walk(root.transform, screenPoint, null, false, true, hits, ref index);
+                Walk(root.transform, screenPoint, null, false, hits, ref index);
             return hits.OrderByDescending(h => h.order).ThenByDescending(h => h.index).Select(h => h.go).ToList();
         }
 
-        static void Walk(Transform t, Vector2 point, Canvas canvas, bool clipped, bool raycastable, List<(int, int, GameObject)> hits, ref int index)
+        static void Walk(Transform t, Vector2 point, Canvas canvas, bool clipped, List<(int, int, GameObject)> hits, ref int index)
         {
             GameObject go = t.gameObject;
             if (!go.activeFlag || go.destroyed) return;
             if (go.GetComponent<Canvas>() is Canvas c && c.enabled && (canvas == null || c.overrideSorting)) canvas = c;
-            if (go.GetComponent<CanvasGroup>() is CanvasGroup g && g.enabled && !g.blocksRaycasts) raycastable = false;
             bool inside = RectTransformUtility.RectangleContainsScreenPoint((RectTransform)t, point);
-            if ((go.GetComponent<Mask>() is Mask m && m.enabled) || (go.GetComponent<RectMask2D>() is RectMask2D r && r.enabled))
+            if (go.GetComponent<RectMask2D>() is RectMask2D r && r.enabled)
                 clipped |= !inside;
             index++;
-            if (canvas != null && raycastable && !clipped && inside && go.GetComponent<Graphic>() is Graphic gr && gr.enabled && gr.raycastTarget)
+            if (canvas != null && !clipped && inside && go.GetComponent<Graphic>() is Graphic gr && gr.enabled && gr.raycastTarget)
                 hits.Add((canvas.sortingOrder, index, go));
-            foreach (Transform child in t.children.ToArray()) Walk(child, point, canvas, clipped, raycastable, hits, ref index);
+            foreach (Transform child in t.children.ToArray()) Walk(child, point, canvas, clipped, hits, ref index);
         }
 
         protected virtual void Update()

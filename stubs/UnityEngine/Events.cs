@@ -31,7 +31,6 @@ namespace UnityEngine.Events
         protected void AddDelegate(Delegate d) { if (d != null) listeners.Add(d); }
         protected void RemoveDelegate(Delegate d) { int i = listeners.LastIndexOf(d); if (i >= 0) listeners.RemoveAt(i); }
         public void RemoveAllListeners() => listeners.Clear();
-        public int GetPersistentEventCount() => m_PersistentCalls.Count;
 
         protected void InvokeAll(params object[] args)
         {

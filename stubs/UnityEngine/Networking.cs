@@ -50,8 +50,6 @@ namespace UnityEngine.Networking
         public long responseCode { get; private set; }
         public Result result { get; private set; }
         public bool isDone => task != null && task.IsCompleted;
-        public bool isNetworkError => result == Result.ConnectionError;
-        public bool isHttpError => result == Result.ProtocolError;
 
         public UnityWebRequest(string url, string method) { this.url = url; this.method = method; }
 

@@ -52,7 +52,6 @@ namespace UnityEngine
         public static Object Instantiate(Object original, Transform parent) => Runtime.Instantiate(original, parent, false);
 
         public static void Destroy(Object obj, float delay = 0) => Runtime.Destroy(obj, delay);
-        public static void DestroyImmediate(Object obj) => Runtime.DestroyNow(obj);
         public static void DontDestroyOnLoad(Object target) => Runtime.DontDestroyOnLoad(target);
 
         public static T FindObjectOfType<T>() where T : Object => Runtime.FindAll(typeof(T)).OfType<T>().FirstOrDefault();
@@ -161,8 +160,6 @@ namespace UnityEngine
         }
 
         public static GameObject Find(string name) => Runtime.Find(name);
-        public static GameObject FindWithTag(string tag) => Runtime.FindWithTag(tag);
-        public static GameObject FindGameObjectWithTag(string tag) => Runtime.FindWithTag(tag);
     }
 
     public class Component : Object
@@ -218,8 +215,7 @@ namespace UnityEngine
         public void StopCoroutine(string methodName) => Runtime.StopCoroutines(this, c => c.methodName == methodName);
         public void StopAllCoroutines() => Runtime.StopCoroutines(this, c => true);
 
-        public void Invoke(string methodName, float time) => Runtime.Invoke(this, methodName, time, -1);
-        public void InvokeRepeating(string methodName, float time, float repeatRate) => Runtime.Invoke(this, methodName, time, repeatRate);
+        public void Invoke(string methodName, float time) => Runtime.Invoke(this, methodName, time);
         public void CancelInvoke() => Runtime.CancelInvoke(this, null);
         public void CancelInvoke(string methodName) => Runtime.CancelInvoke(this, methodName);
         public bool IsInvoking(string methodName) => Runtime.IsInvoking(this, methodName);

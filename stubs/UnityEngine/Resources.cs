@@ -30,7 +30,6 @@ namespace UnityEngine
     {
         public Texture2D(int width, int height) { this.width = width; this.height = height; }
         public byte[] EncodeToPNG() => new byte[0];
-        public bool LoadImage(byte[] data) => data != null;
     }
 
     public class Sprite : Object
@@ -107,8 +106,6 @@ namespace UnityEngine
             string stem = Path.GetFileName(full);
             return Directory.GetFiles(dir, stem + ".*").FirstOrDefault(f => !f.EndsWith(".prefab"));
         }
-
-        public static void UnloadUnusedAssets() { }
 
         internal static void Forget() => loaded.Clear();
     }

@@ -25,7 +25,7 @@ namespace UnityEngine
         internal static bool creatingAssets;
         static readonly List<Component> unstarted = new List<Component>();
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
-        static readonly List<(MonoBehaviour owner, string method, float at, float repeat)> invokes = new List<(MonoBehaviour, string, float, float)>();
+        static readonly List<(MonoBehaviour owner, string method, float at)> invokes = new List<(MonoBehaviour, string, float)>();
         static readonly List<(Object obj, float at)> toDestroy = new List<(Object, float)>();
         static readonly Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
         static readonly List<Action> frameHooks = new List<Action>();
@@ -134,8 +134,6 @@ namespace UnityEngine
             return objects.FirstOrDefault(g => !g.destroyed && g.name == name && g.activeInHierarchy);
         }
 
-        internal static GameObject FindWithTag(string tag) => objects.FirstOrDefault(g => !g.destroyed && g.tag == tag && g.activeInHierarchy);
-
         internal static IEnumerable<GameObject> Roots => objects.Where(g => !g.destroyed && g.transform.parent == null);
 
         // ---- coroutines and Invoke ----
@@ -185,10 +183,8 @@ namespace UnityEngine
             switch (y)
             {
                 case WaitForSeconds w: { float until = Time.time + w.seconds; return () => Time.time >= until - 1e-4f; }
-                case WaitForSecondsRealtime w: { float until = Time.unscaledTime + w.waitTime; return () => Time.unscaledTime >= until - 1e-4f; }
                 case Coroutine c: return () => c.finished;
                 case AsyncOperation op: return () => op.isDone;
-                case CustomYieldInstruction cy: return () => !cy.keepWaiting;
                 default: { int frame = Time.frameCount; return () => Time.frameCount > frame; }
             }
         }
@@ -212,7 +208,7 @@ namespace UnityEngine
             }
         }
 
-        internal static void Invoke(MonoBehaviour owner, string method, float delay, float repeat) => invokes.Add((owner, method, Time.time + delay, repeat));
+        internal static void Invoke(MonoBehaviour owner, string method, float delay) => invokes.Add((owner, method, Time.time + delay));
         internal static void CancelInvoke(MonoBehaviour owner, string method) => invokes.RemoveAll(i => i.owner == (object)owner && (method == null || i.method == method));
         internal static bool IsInvoking(MonoBehaviour owner, string method) => invokes.Any(i => i.owner == (object)owner && i.method == method);
 
@@ -222,7 +218,6 @@ namespace UnityEngine
             {
                 invokes.Remove(inv);
                 if (inv.owner.destroyed) continue;
-                if (inv.repeat >= 0) invokes.Add((inv.owner, inv.method, inv.at + Math.Max(inv.repeat, Time.deltaTime), inv.repeat));
                 Send(inv.owner, inv.method);
             }
         }

@@ -10,7 +10,6 @@ namespace UnityEngine.SceneManagement
     {
         public string name { get; internal set; }
         public int buildIndex { get; internal set; }
-        public bool IsValid() => name != null;
     }
 
     public static class SceneManager
@@ -20,9 +19,6 @@ namespace UnityEngine.SceneManagement
 
         /// <summary>Adds a scene to the build; create makes its root objects.</summary>
         public static void AddToBuild(string name, Action create) => buildScenes.Add((name, create));
-
-        public static Scene GetActiveScene() => active;
-        public static int sceneCountInBuildSettings => buildScenes.Count;
 
         public static void LoadScene(string sceneName) => LoadSceneAsync(sceneName);
         public static void LoadScene(int buildIndex) => LoadSceneAsync(buildScenes[buildIndex].name);
