@@ -150,7 +150,6 @@ namespace UnityEngine.UI
         public bool horizontal;
         public bool vertical = true;
         public ScrollRectEvent onValueChanged = new ScrollRectEvent();
-        public Vector2 velocity { get; set; }
 
         RectTransform View => viewport != null ? viewport : (RectTransform)transform;
 
