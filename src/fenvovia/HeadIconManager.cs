@@ -122,15 +122,14 @@ namespace fenvovia
             if (string.IsNullOrEmpty(name))
             {
                 name = MonoSingleton<ServerGameData>.Instance.user.UserName;
-                // Long server names keep only their last 10 characters, and every server name gets
-                // the "linequest_" prefix, as the settings window shows it. Example: a 14-character
+                // Long server names keep only their last 10 characters. Example: a 14-character
                 // name becomes "linequest_" plus its characters 5 to 14.
                 if (name.Length > 10)
                 {
                     int index = name.Length - 10;
                     name = name.Substring(index, 10);
+                    name = "linequest_" + name;
                 }
-                name = "linequest_" + name;
             }
             return name;
         }

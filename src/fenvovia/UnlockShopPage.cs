@@ -68,7 +68,7 @@ namespace fenvovia
                 return;
             }
 
-            var config = JsonMapper.ToObject<UnlockGameInfo>(Singleton<CommonDataManager>.Instance.UnlockGameInfo) ?? new UnlockGameInfo();
+            var config = JsonMapper.ToObject<UnlockGameInfo>(Singleton<CommonDataManager>.Instance.UnlockGameInfo);
 
             string eventName = null;
             // Only RollingGame and OneLineGame set a flag. For other types the config is saved
