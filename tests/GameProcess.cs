@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -14,6 +15,15 @@ public sealed class GamePlayer : IDisposable
     public readonly string DataPath = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
     public string ServerUrl = "http://127.0.0.1:" + FreePort();
     public string Errors { get; private set; } = "";
+
+    /// <summary>From the home page into the first level of a mode's first stage: string.Format(Open, "Line").</summary>
+    public const string Open = "wait 5\nclick {0}_Button\nwait 1\nclick Content/LevelStyle_Button\nwait 1\nclick Content/LevelIndex_Button\nwait 1\n";
+    /// <summary>The tutorial from a new player's start: home, the Line mode, its first stage, its first level.</summary>
+    public const string Tutorial = "wait 3\nclick mask_Image\nwait 1\nclick mask_Image/Line_Button\nwait 1\n"
+        + "click mask_Image/LevelStyle_Button(Clone)\nwait 1\nclick mask_Image/LevelIndex_Button(Clone)\nwait 1\n";
+
+    /// <summary>The screens the commands printed, in order.</summary>
+    public static string[] Screens(string output) => output.Split("--- screen").Skip(1).ToArray();
 
     /// <summary>Saved preferences the game finds at its next start (a JSON object of key: value).</summary>
     public void SavePrefs(string json)

@@ -9,12 +9,9 @@ using Xunit;
 /// </summary>
 public class HitLineAndLineTests
 {
-    const string Open = "wait 5\nclick {0}_Button\nwait 1\nclick Content/LevelStyle_Button\nwait 1\nclick Content/LevelIndex_Button\nwait 1\n";
     /// <summary>A second start: the VIP offer comes first, then the continue window, taken.</summary>
     const string Continue = "wait 3\nclick Vip_Page/Panel/Close_Button\nwait 1\nprint LastPlay_Page\nclick LastPlay_Page/Panel/OK_Button\nwait 1\nprint HitLine_Page\n";
     const string Right = "swipe 300,640 600,640\nwait 0.5\n", Up = "swipe 360,500 360,800\nwait 0.5\n";
-
-    static string[] Screens(string output) => output.Split("--- screen").Skip(1).ToArray();
 
     static string Stroke(params int[] ids) => "press Board/" + ids[0] + "\n" + string.Join("", ids.Skip(1).Select(i => "move Board/" + i + "\n")) + "release\n";
 
@@ -33,11 +30,9 @@ public class HitLineAndLineTests
         using var game = new GamePlayer();
         // The tutorial: home, the Line mode, its first stage, its first level. Level 1 (3x3): line 1
         // joins 0 and 4, line 2 joins 2 and 8, line 3 joins 3 and 7; one stroke is undone.
-        string output = game.Play("wait 3\nclick mask_Image\nwait 1\nclick mask_Image/Line_Button\nwait 1\n"
-            + "click mask_Image/LevelStyle_Button(Clone)\nwait 1\nclick mask_Image/LevelIndex_Button(Clone)\nwait 1\n"
-            + Stroke(0, 1, 4) + Stroke(8, 5, 2) + Stroke(7, 6) + "click Restore_Button\nprint Board\n"
+        string output = game.Play(GamePlayer.Tutorial + Stroke(0, 1, 4) + Stroke(8, 5, 2) + Stroke(7, 6) + "click Restore_Button\nprint Board\n"
             + Stroke(7, 6, 3) + "wait 2\nprint PopUpRoot\n");
-        string[] screens = Screens(output);
+        string[] screens = GamePlayer.Screens(output);
 
         Assert.Equal("Point <Line_3>", Cell(screens[0], 7));
         Assert.Equal("Line <Line_2>", Cell(screens[0], 5));
@@ -54,7 +49,7 @@ public class HitLineAndLineTests
         game.SavePrefs("{\"Guidance\": 5}");
         // Line 2 tries 1 (on line 1) and 4 (an end of line 1), then goes round by 5; line 3 may
         // not step onto 4 either.
-        string screen = game.Play(string.Format(Open, "Line") + Stroke(0, 1, 4) + Stroke(2, 1, 5, 4, 8) + Stroke(3, 4) + "print Board\n");
+        string screen = game.Play(string.Format(GamePlayer.Open, "Line") + Stroke(0, 1, 4) + Stroke(2, 1, 5, 4, 8) + Stroke(3, 4) + "print Board\n");
 
         Assert.Equal("Line <Line_1>", Cell(screen, 1));
         Assert.Equal("Point <Line_1> Line <Line_1>", Cell(screen, 4));
@@ -71,9 +66,9 @@ public class HitLineAndLineTests
         game.SavePrefs("{\"Guidance\": 5}");
         // Level 1 of the first stage is one row of three cells from the left one: up meets a
         // wall, right paints the row.
-        string output = game.Play(string.Format(Open, "Rolling") + Up + "print LineRoot\n" + Right + "print LineRoot\nwait 2\nprint PopUpRoot\n");
+        string output = game.Play(string.Format(GamePlayer.Open, "Rolling") + Up + "print LineRoot\n" + Right + "print LineRoot\nwait 2\nprint PopUpRoot\n");
         string second = game.Play(Continue);
-        string[] screens = Screens(output).Concat(Screens(second)).ToArray();
+        string[] screens = GamePlayer.Screens(output).Concat(GamePlayer.Screens(second)).ToArray();
 
         Assert.DoesNotContain("Line(Clone)", screens[0]);
         Assert.Contains("Line(Clone) <Line_4>", screens[1]);
@@ -90,9 +85,9 @@ public class HitLineAndLineTests
         game.SavePrefs("{\"Guidance\": 5, \"rolling_2_save_open\": 1}");
         // The first stage has three levels; the last one's settlement has no Next button.
         string skip = "click Skip_Button\nwait 2\nprint PopUpRoot\nclick Next_Button\nwait 1\n";
-        string output = game.Play(string.Format(Open, "Rolling") + skip + skip + skip);
+        string output = game.Play(string.Format(GamePlayer.Open, "Rolling") + skip + skip + skip);
         string second = game.Play(Continue + "print LevelText\n");
-        string[] screens = Screens(output).Concat(Screens(second)).ToArray();
+        string[] screens = GamePlayer.Screens(output).Concat(GamePlayer.Screens(second)).ToArray();
 
         for (int level = 1; level <= 3; level++)
         {

@@ -8,10 +8,6 @@ using Xunit;
 /// </summary>
 public class LevelPlayTests
 {
-    const string Open = "wait 5\nclick {0}_Button\nwait 1\nclick Content/LevelStyle_Button\nwait 1\nclick Content/LevelIndex_Button\nwait 1\n";
-
-    static string[] Screens(string output) => output.Split("--- screen").Skip(1).ToArray();
-
     static string Moves(string panel, params int[] ids) => string.Join("", ids.Select(i => "move " + panel + "/" + i + "\n"));
 
     [Fact]
@@ -21,12 +17,12 @@ public class LevelPlayTests
         game.SavePrefs("{\"Guidance\": 5, \"item\": \"{\\\"item\\\":2}\"}");
         // Level 1 of the first stage: the house 0-1-2-3-4-2-0-4. Going back over 0-1 is refused;
         // the undo of 4-2 leaves point 2 marked, since 1-2 and 2-3 still reach it.
-        string output = game.Play(string.Format(Open, "OneLine")
+        string output = game.Play(string.Format(GamePlayer.Open, "OneLine")
             + "press BlockPanel/0\nmove BlockPanel/1\nmove BlockPanel/0\nprint LinePanel\n"
             + Moves("BlockPanel", 2, 3, 4, 2) + "release\nclick Restore_Button\nprint BlockPanel/2\n"
             + "press BlockPanel/4\n" + Moves("BlockPanel", 2, 0, 4) + "release\nwait 2\nprint PopUpRoot\n"
             + "click Next_Button\nwait 1\nprint Tip_Button\nclick Tip_Button\nprint OneLine_Page\n");
-        string[] screens = Screens(output);
+        string[] screens = GamePlayer.Screens(output);
 
         Assert.Single(Regex.Matches(screens[0], "Line #(?!CFCFCFFF)"));
         Assert.Matches("0:1\n *Line #(?!CFCFCFFF)", screens[0]);
@@ -48,11 +44,11 @@ public class LevelPlayTests
         game.SavePrefs("{\"Guidance\": 5}");
         // Level 1 of the first stage: a 3x3 grid from cell 0. A stroke begun off the path draws
         // nothing; going back onto the path cuts it there.
-        string output = game.Play(string.Format(Open, "Fill")
+        string output = game.Play(string.Format(GamePlayer.Open, "Fill")
             + "press Grid/4\nmove Grid/5\nrelease\nprint Grid\n"
             + "press Grid/0\n" + Moves("Grid", 1, 2, 5, 4, 1) + "print Grid\n"
             + Moves("Grid", 2, 5, 4, 3, 6, 7, 8) + "release\nwait 2\nprint PopUpRoot\nclick Next_Button\nwait 1\nprint NormalRoot\n");
-        string[] screens = Screens(output);
+        string[] screens = GamePlayer.Screens(output);
 
         Assert.DoesNotContain("Half", screens[0]);
         Assert.Contains("  0\n    Line\n      TerminalLine\n  1\n    Line\n      Half\n  2\n  3\n", screens[1]);
@@ -74,7 +70,7 @@ public class LevelPlayTests
         string output = game.Play("wait 5\nclick Vip_Page/Panel/Close_Button\nwait 1\nclick OneLine_Button\nwait 1\n"
             + "click 360,730\nwait 1\nprint UnlockStage_Page\nclick Unlock_Button\nwait 1\nprint Content\nprint CashPanel_Page\n"
             + "click 360,730\nwait 1\nclick 445,985\nwait 1\nprint NormalRoot\n");
-        string[] screens = Screens(output);
+        string[] screens = GamePlayer.Screens(output);
 
         Assert.Contains("Gold \"300\"", screens[0]);
         Assert.Matches("Style \"Stage 2\"\n *Info \"0/2\"", screens[1]);

@@ -13,7 +13,7 @@ public class RewardFlowTests
     const string Player = "\"Guidance\":5,\"settlementCount\":20";
 
     /// <summary>The screens the commands printed, in order, without their indentation.</summary>
-    static string[] Screens(string output) => Regex.Replace(output, "\n +", "\n").Split("--- screen at").Skip(1).ToArray();
+    static string[] UnindentedScreens(string output) => GamePlayer.Screens(Regex.Replace(output, "\n +", "\n"));
 
     static JsonNode OnlyUser(ServerProcess server) => JsonNode.Parse(server.Admin("/admin/state"))["Users"].AsObject().Single().Value;
 
@@ -23,7 +23,7 @@ public class RewardFlowTests
         using var server = new ServerProcess();
         using var game = new GamePlayer { ServerUrl = server.Url };
         game.SavePrefs("{" + Player + "}");
-        string[] s = Screens(game.Play(
+        string[] s = UnindentedScreens(game.Play(
             "wait 3\nprint Sign_Button\nclick Sign_Button\nwait 1\nclick Day1\nwait 0.5\nprint Reward_Page\nclick Confirm_Button\nwait 1\nprint CashPanel_Page\n" +
             "click Sign_Button\nwait 1\nclick AD_Button\nwait 0.5\nclick Confirm_Button\nwait 1\nprint CashPanel_Page\nprint Sign_Button\n" +
             "click Sign_Button\nwait 1\nclick Day1\nwait 1\nprint PopUpRoot\nprint CashPanel_Page\n"));
@@ -50,7 +50,7 @@ public class RewardFlowTests
         string id = (string)JsonNode.Parse(server.Admin("/admin/mail", "{\"title\":\"Hello\",\"content\":\"A gift\",\"coin\":100,\"tool\":2}"))["_id"];
         using var game = new GamePlayer { ServerUrl = server.Url };
         game.SavePrefs("{" + Player + "}");
-        string[] s = Screens(game.Play(
+        string[] s = UnindentedScreens(game.Play(
             "wait 3\nprint Email_Button\nclick Email_Button\nwait 0.5\nprint Email_Page\nclick ButtonGet\nwait 0.5\nprint Reward_Page\n" +
             "click Confirm_Button\nwait 0.5\nprint Reward_Page\nclick Confirm_Button\nwait 0.5\nprint Email_Button\nprint CashPanel_Page\n"));
 
@@ -74,7 +74,7 @@ public class RewardFlowTests
         using var game = new GamePlayer { ServerUrl = server.Url };
         // Twelve Fill and ten Line levels finished, nothing claimed yet.
         game.SavePrefs("{" + Player + ",\"AchieveData\":\"1:0:12:0#2:0:10:0\"}");
-        string[] s = Screens(game.Play(
+        string[] s = UnindentedScreens(game.Play(
             "wait 3\nclick Achieve_Button\nwait 0.5\nprint Achievement_Page\nclick GetButton\nwait 0.5\nprint Reward_Page\n" +
             "click AD_Button\nwait 0.5\nprint Reward_Page\nclick Confirm_Button\nwait 1\nprint Achieve_Button\n" +
             "click GetAll_Button\nwait 2.5\nprint Reward_Page\nclick Double/Confirm_Button\nwait 1\nprint Achievement_Page\nprint Achieve_Button\nprint CashPanel_Page\n"));

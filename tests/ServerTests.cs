@@ -30,7 +30,7 @@ public class ServerTests
         Assert.Equal(id, Saved(game, "CommonData_UserID"));
         JsonElement users = JsonDocument.Parse(server.Admin("/admin/state")).RootElement.GetProperty("Users");
         Assert.Single(users.EnumerateObject());
-        Assert.Equal("Alice", users.GetProperty(id).GetProperty("UserName").GetString());
+        Assert.Equal("Alice", users.GetProperty(id).GetProperty("RankName").GetString());
         Assert.Equal("3", users.GetProperty(id).GetProperty("Picture").GetString());
         Assert.DoesNotContain("[Exception]", game.Errors);
     }

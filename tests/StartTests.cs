@@ -7,12 +7,14 @@ public class StartTests
     {
         using var game = new GamePlayer();
         string first = game.Play("print\nwait 5\nprint\n");
-        string second = game.Play("wait 5\nprint\n");
+        // The second start plays the tutorial's four steps into the first Line level and goes back.
+        string[] second = GamePlayer.Screens(game.Play("wait 5\nprint\n" + GamePlayer.Tutorial + "escape\nwait 1\nescape\nwait 1\nescape\nwait 1\nprint Modes\n"));
 
         Assert.Contains("ProcessSlider", first);
-        foreach (string screen in new[] { first, second })
+        // The home page lists every mode again after the tutorial.
+        Assert.Matches("Line_Button.*\n.*\n +Fill_Button.*\n.*\n +Rolling_Button.*\n.*\n +OneLine_Button", second[1]);
+        foreach (string home in new[] { first.Substring(first.LastIndexOf("--- screen")), second[0] })
         {
-            string home = screen.Substring(screen.LastIndexOf("--- screen"));
             Assert.Contains("NormalRoot\n        Home_Page(Clone)", home);
             Assert.Contains("CashPanel_Page(Clone)", home);
             // Only the tutorial may stand over the home page.

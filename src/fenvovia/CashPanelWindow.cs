@@ -47,7 +47,7 @@ namespace fenvovia
                 return;
             }
             float value = shownGold;
-            counting = DOTween.To(() => value, x => { value = x; SetGold(Mathf.RoundToInt(x)); }, gold, COUNT_TIME);
+            counting = DOTween.To(() => value, x => { value = x; SetGold(Mathf.RoundToInt(x)); }, gold, COUNT_TIME).OnComplete(() => SetGold(gold));
         }
 
         private void SetGold(int gold)

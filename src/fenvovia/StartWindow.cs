@@ -99,7 +99,7 @@ namespace fenvovia
             {
                 return;
             }
-            MonoSingleton<UIManager>.Instance.ShowWindow<GuidanceUIPanel>(UIWindowType.Guidance_Page).ShowGuidance(2, lineButton.transform, () => OpenGame(GameType.LineGame));
+            MonoSingleton<UIManager>.Instance.ShowWindow<GuidanceUIPanel>(UIWindowType.Guidance_Page).ShowGuidance(2, lineButton.transform, () => OpenGame(GameType.LineGame), () => lineButton.gameObject.SetActive(true));
         }
 
         private void OpenGame(GameType type)

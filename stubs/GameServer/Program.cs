@@ -490,7 +490,6 @@ namespace GameServer
                     }
                     break;
                 case "newName":
-                    user.UserName = value;
                     user.RankName = value;
                     break;
                 case "newPicture":
