@@ -62,7 +62,6 @@ public static class Messenger
     public static void AddListener(string eventType, Action handler) { MessengerTable.Add(eventType, handler); }
     public static void RemoveListener(string eventType, Action handler) { MessengerTable.Remove(eventType, handler); }
     public static bool CheckListener(string eventType) { return MessengerTable.Get<Action>(eventType).Count > 0; }
-    public static void RemoveAllListener(string eventType) { MessengerTable.RemoveAll(eventType); }
 
     public static void Broadcast(string eventType)
     {
@@ -94,7 +93,6 @@ public static class Messenger<T, U>
     public static void AddListener(string eventType, Action<T, U> handler) { MessengerTable.Add(eventType, handler); }
     public static void RemoveListener(string eventType, Action<T, U> handler) { MessengerTable.Remove(eventType, handler); }
     public static bool CheckListener(string eventType) { return MessengerTable.Get<Action<T, U>>(eventType).Count > 0; }
-    public static void RemoveAllListener(string eventType) { MessengerTable.RemoveAll(eventType); }
 
     public static void Broadcast(string eventType, T arg1, U arg2)
     {

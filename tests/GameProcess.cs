@@ -94,6 +94,9 @@ public sealed class ServerProcess : IDisposable
         process = Process.Start(GamePlayer.Start("GameServer.dll", "--port " + port));
         string line;
         while ((line = process.StandardOutput.ReadLine()) != null && !line.Contains("listening")) { }
+        // The log of each request that follows is read and dropped, so that a full pipe never blocks the server.
+        process.StandardOutput.BaseStream.CopyToAsync(Stream.Null);
+        process.StandardError.BaseStream.CopyToAsync(Stream.Null);
     }
 
     /// <summary>An admin request, as the README shows them.</summary>

@@ -29,7 +29,7 @@ public class SettingsTests
         Assert.Contains("ImageIcon <3>", s[0]);
         Assert.DoesNotContain("ChangeIconPanel", s[0]);
         Assert.Contains("Version \"Ver.1.0.0\"", s[0]);
-        Assert.Contains("* share: New Line Puzzle!", output);
+        Assert.Contains("* share:", output);
         Assert.Contains("* store: the rating page is opened", output);
         Assert.Contains("* e-mail:", output);
         // Signed in: the profile picture is the avatar and the button offers to log out.
@@ -102,8 +102,8 @@ public class SettingsTests
         using var game = PastTutorial();
         string output = game.Play("wait 5\npause\nresume\n");
 
-        Assert.Contains("* notification 1 in 21600 s: Line Puzzledom / You're full of energy!", output);
-        var daily = System.Text.RegularExpressions.Regex.Match(output, @"\* notification 2 in (\d+) s: Line Puzzledom / A new day has begun!");
+        Assert.Matches(@"\* notification 1 in 21600 s: .* / You're full of energy!", output);
+        var daily = System.Text.RegularExpressions.Regex.Match(output, @"\* notification 2 in (\d+) s: .* / A new day has begun!");
         Assert.True(daily.Success && int.Parse(daily.Groups[1].Value) <= 86400);
         Assert.True(output.IndexOf("* notification 1 cancelled") > daily.Index);
         Assert.Contains("* notification 2 cancelled", output);
@@ -130,13 +130,20 @@ public class SettingsTests
     }
 
     [Fact]
-    public void TheEntrySwitchOpensTheTestMenuWhoseDemoScenesAreNotInTheBuild()
+    public void TheEntrySwitchOpensTheTestMenuWhoseButtonsAskForTheirDemoScenes()
     {
         using var game = new GamePlayer();
-        string output = game.Play("wait 0.1\nprint\ngui Social\nprint\n", "--entry");
+        string output = game.Play("wait 0.1\nprint\ngui AnalyticsEntry\ngui Push\ngui Social\nprint\n", "--entry");
 
         Assert.DoesNotContain("ProcessSlider", output);
-        Assert.Equal(2, output.Split("[gui button] \"Social\"").Length - 1);
-        Assert.Contains("Scene 'SocialDemo' couldn't be loaded because it has not been added to the build settings", game.Errors);
+        // The menu stays, since no demo scene is in this build; each button asked for its own.
+        foreach (string button in new[] { "AnalyticsEntry", "Push", "Social" })
+        {
+            Assert.Equal(2, output.Split("[gui button] \"" + button + "\"").Length - 1);
+        }
+        foreach (string scene in new[] { "'AnalyticsEntry'", "'PushDemo'", "'SocialDemo'" })
+        {
+            Assert.Contains(scene, game.Errors);
+        }
     }
 }

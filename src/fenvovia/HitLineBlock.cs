@@ -87,12 +87,7 @@ namespace fenvovia
         private List<BorderCornerStatus> cornerList = new List<BorderCornerStatus>();
 
         //初始化
-        public void Init(int index)
-        {
-            Init(index, true);
-        }
-
-        public void Init(int index, bool canPaint)
+        public void Init(int index, bool canPaint = true)
         {
             cornerList.Clear();
             id = index;

@@ -63,11 +63,11 @@ namespace fenvovia
                 {
                     data = JsonMapper.ToObject(output.output);
                 }
-                catch (JsonException e)
+                catch (JsonException)
                 {
                     if (fail != null)
                     {
-                        fail(new NetworkError { errorState = ErrorState.Error, message = e.Message });
+                        fail(new NetworkError());
                     }
                     return;
                 }

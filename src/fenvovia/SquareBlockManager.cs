@@ -123,7 +123,10 @@ namespace fenvovia
         public void OnPostSquareInput(InputState input, int blockID)
         {
             // Nothing responds after the win, including the 0.9 s before the settlement page.
-            if (isFinished) { return; }
+            if (isFinished)
+            {
+                return;
+            }
             switch (input)
             {
                 case InputState.OnBlockButtonDown:
@@ -144,7 +147,10 @@ namespace fenvovia
         private void OnBlockButtonDown(int blockID)
         {
             drawingLine = GetEndLine(blockID);
-            if (drawingLine < 0) { return; }
+            if (drawingLine < 0)
+            {
+                return;
+            }
             if (needNewbieTip)
             {
                 needNewbieTip = false;
@@ -164,7 +170,10 @@ namespace fenvovia
         /// </summary>
         private void OnBlockButtonEnter(int blockID)
         {
-            if (drawingLine < 0) { return; }
+            if (drawingLine < 0)
+            {
+                return;
+            }
             List<int> path = paths[drawingLine];
             int index = path.IndexOf(blockID);
             if (index >= 0)
@@ -188,7 +197,10 @@ namespace fenvovia
         /// </summary>
         private void OnInputUP()
         {
-            if (drawingLine < 0) { return; }
+            if (drawingLine < 0)
+            {
+                return;
+            }
             drawingLine = -1;
             if (SameLines(history[history.Count - 1], paths))
             {
@@ -206,7 +218,10 @@ namespace fenvovia
         /// </summary>
         private void GiveTip()
         {
-            if (isFinished) { return; }
+            if (isFinished)
+            {
+                return;
+            }
             int tipLine = -1;
             for (int i = 0; i < paths.Count && tipLine < 0; i++)
             {
@@ -215,7 +230,10 @@ namespace fenvovia
                     tipLine = i;
                 }
             }
-            if (tipLine < 0) { return; }
+            if (tipLine < 0)
+            {
+                return;
+            }
             MonoSingleton<AudioManager>.Instance.Play(AudioType.LineTip);
             history.Add(ClonePaths());
             drawingLine = -1;
@@ -236,7 +254,10 @@ namespace fenvovia
 
         private void RestoreBlocks()
         {
-            if (isFinished || history.Count == 0) { return; }
+            if (isFinished || history.Count == 0)
+            {
+                return;
+            }
             paths = history[history.Count - 1];
             history.RemoveAt(history.Count - 1);
             drawingLine = -1;
@@ -246,7 +267,10 @@ namespace fenvovia
 
         private void ResetBlocks()
         {
-            if (isFinished) { return; }
+            if (isFinished)
+            {
+                return;
+            }
             foreach (var path in paths)
             {
                 path.Clear();
@@ -262,7 +286,10 @@ namespace fenvovia
         {
             for (int i = 0; i < paths.Count; i++)
             {
-                if (!IsJoined(i)) { return; }
+                if (!IsJoined(i))
+                {
+                    return;
+                }
             }
             isFinished = true;
             Messenger.Broadcast(MessageDefines.PlayLihua);
@@ -317,7 +344,10 @@ namespace fenvovia
         {
             List<int> path = paths[line];
             List<int> ends = model.data[line];
-            if (path.Count < 2) { return false; }
+            if (path.Count < 2)
+            {
+                return false;
+            }
             int otherEnd = path[0] == ends[0] ? ends[ends.Count - 1] : ends[0];
             return path[path.Count - 1] == otherEnd;
         }
@@ -328,10 +358,16 @@ namespace fenvovia
         private bool IsFree(int blockID, int line)
         {
             int endLine = GetEndLine(blockID);
-            if (endLine >= 0 && endLine != line) { return false; }
+            if (endLine >= 0 && endLine != line)
+            {
+                return false;
+            }
             for (int i = 0; i < paths.Count; i++)
             {
-                if (i != line && paths[i].Contains(blockID)) { return false; }
+                if (i != line && paths[i].Contains(blockID))
+                {
+                    return false;
+                }
             }
             return true;
         }
@@ -341,8 +377,14 @@ namespace fenvovia
         /// </summary>
         private bool IsNeighbour(int a, int b)
         {
-            if (b < 0 || b >= side * side) { return false; }
-            if (Mathf.Abs(a - b) == side) { return true; }
+            if (b < 0 || b >= side * side)
+            {
+                return false;
+            }
+            if (Mathf.Abs(a - b) == side)
+            {
+                return true;
+            }
             return Mathf.Abs(a - b) == 1 && a / side == b / side;
         }
 
@@ -361,7 +403,10 @@ namespace fenvovia
         /// </summary>
         private bool SamePath(List<int> a, List<int> b)
         {
-            if (a.Count != b.Count) { return false; }
+            if (a.Count != b.Count)
+            {
+                return false;
+            }
             bool forward = true;
             bool backward = true;
             for (int i = 0; i < a.Count; i++)
@@ -376,7 +421,10 @@ namespace fenvovia
         {
             for (int i = 0; i < a.Count; i++)
             {
-                if (!SamePath(a[i], b[i])) { return false; }
+                if (!SamePath(a[i], b[i]))
+                {
+                    return false;
+                }
             }
             return true;
         }

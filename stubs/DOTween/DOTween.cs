@@ -14,13 +14,13 @@ namespace DG.Tweening
         public delegate void DOSetter<in T>(T pNewValue);
     }
 
-    public enum Ease { Unset, Linear, InSine, OutSine, InOutSine, InQuad, OutQuad, InOutQuad }
+    public enum Ease { Linear, InSine }
 
     public abstract class Tween
     {
         public TweenCallback onUpdate;
         public TweenCallback onComplete;
-        internal Ease ease = Ease.OutQuad;
+        internal Ease ease;
         internal float duration, elapsed;
         internal bool killed;
         internal abstract void Apply(float t);
@@ -56,19 +56,7 @@ namespace DG.Tweening
             return Start(duration, t => setter(start + (endValue - start) * t));
         }
 
-        static float Eased(Ease ease, float t)
-        {
-            switch (ease)
-            {
-                case Ease.Linear: return t;
-                case Ease.InSine: return 1 - (float)Math.Cos(t * Math.PI / 2);
-                case Ease.OutSine: return (float)Math.Sin(t * Math.PI / 2);
-                case Ease.InOutSine: return -((float)Math.Cos(Math.PI * t) - 1) / 2;
-                case Ease.InQuad: return t * t;
-                case Ease.InOutQuad: return t < 0.5f ? 2 * t * t : 1 - (float)Math.Pow(-2 * t + 2, 2) / 2;
-                default: return 1 - (1 - t) * (1 - t);
-            }
-        }
+        static float Eased(Ease ease, float t) => ease == Ease.InSine ? 1 - (float)Math.Cos(t * Math.PI / 2) : t;
 
         static void Tick()
         {
@@ -90,7 +78,6 @@ namespace DG.Tweening
     {
         public static T SetEase<T>(this T t, Ease ease) where T : Tween { t.ease = ease; return t; }
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { t.onComplete = action; return t; }
-        public static T OnUpdate<T>(this T t, TweenCallback action) where T : Tween { t.onUpdate = action; return t; }
     }
 
     public static class ShortcutExtensions

@@ -1,20 +1,13 @@
 // Stand-in for the game's analytics and attribution wrappers (the event logger, AppsFlyer). Events
-// are recorded in a list and written to the log; the plug-in reports an organic install to the game,
+// are written to the log; the plug-in reports an organic install to the game,
 // while the manager's media source stays unset, as before any attribution reaches it.
-using System.Collections.Generic;
 using UnityEngine;
 
 public class EventLogger : fenvovia.Singleton<EventLogger>
 {
-    public readonly List<string> events = new List<string>();
-
     public void Init(string group) => Debug.Log("analytics: group " + group);
 
-    public void LogEventTotal(string eventName, string key, string value, bool flag = false)
-    {
-        events.Add(eventName + " " + key + "=" + value);
-        Debug.Log("analytics: " + eventName + " " + key + "=" + value);
-    }
+    public void LogEventTotal(string eventName, string key, string value, bool flag = false) => Debug.Log("analytics: " + eventName + " " + key + "=" + value);
 
     public static string GetNetworkstates() => "wifi";
 }

@@ -22,7 +22,7 @@ public static class MyFaceBookManager
     {
         PlayerPrefs.SetInt(LoginKey, 1);
         StandIn.Host.Report("facebook: logged in as " + Environment.UserName);
-        success?.Invoke(new AccessToken { UserId = "local-" + Environment.UserName, TokenString = "local-token" });
+        success?.Invoke(new AccessToken());
     }
 
     public static void Logout()

@@ -240,7 +240,6 @@ namespace StandIn
                 if (image.color != Color.white) sb.Append(" #").Append(Hex(image.color));
                 Vector2 size = ((RectTransform)t).sizeDelta;
                 if (size != t.initialSize) sb.Append(string.Format(CultureInfo.InvariantCulture, " size {0:F0}x{1:F0}", size.x, size.y));
-                if (image.type == Image.Type.Filled) sb.Append(string.Format(CultureInfo.InvariantCulture, " fill {0:F2}", image.fillAmount));
             }
             sb.AppendLine();
             foreach (Transform child in t.children.ToArray()) Print(child, depth + 1, sb);

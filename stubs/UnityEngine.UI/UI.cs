@@ -16,12 +16,10 @@ namespace UnityEngine.UI
         [SerializeField] bool m_RaycastTarget = true;
         public virtual Color color { get { return m_Color; } set { m_Color = value; } }
         public bool raycastTarget { get { return m_RaycastTarget; } set { m_RaycastTarget = value; } }
-        public Material material { get; set; }
         public RectTransform rectTransform => (RectTransform)transform;
         public Canvas canvas => GetComponentInParent<Canvas>();
-        /// <summary>The alpha the renderer fades to; the colour itself is left as it is, as in Unity.</summary>
-        public float fadedAlpha { get; private set; } = 1;
-        public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) => fadedAlpha = alpha;
+        /// <summary>A fade of what is drawn; the colour itself is left as it is, and nothing is drawn here.</summary>
+        public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { }
         public virtual void SetNativeSize() { }
     }
 
@@ -31,25 +29,15 @@ namespace UnityEngine.UI
 
     public class Image : MaskableGraphic
     {
-        public enum Type { Simple, Sliced, Tiled, Filled }
         [SerializeField] Sprite m_Sprite;
-        [SerializeField] Type m_Type;
-        [SerializeField] float m_FillAmount = 1;
         public Sprite sprite { get { return m_Sprite; } set { m_Sprite = value; } }
-        public Type type { get { return m_Type; } set { m_Type = value; } }
-        public float fillAmount { get { return m_FillAmount; } set { m_FillAmount = Mathf.Clamp01(value); } }
     }
-
-    public enum HorizontalWrapMode { Wrap, Overflow }
 
     public class Text : MaskableGraphic
     {
         [SerializeField] string m_Text = "";
         [SerializeField] int m_FontSize = 14;
         [SerializeField] TextAnchor m_Alignment = TextAnchor.UpperLeft;
-        public Font font;
-        public float lineSpacing = 1;
-        public HorizontalWrapMode horizontalOverflow;
 
         public virtual string text { get { return m_Text; } set { m_Text = value ?? ""; } }
         public int fontSize { get { return m_FontSize; } set { m_FontSize = value; } }
@@ -70,9 +58,9 @@ namespace UnityEngine.UI
                 foreach (string line in m_Text.Split('\n'))
                 {
                     float w = line.Sum(c => CharWidth(c, m_FontSize));
-                    lines += horizontalOverflow == HorizontalWrapMode.Overflow || width <= 0 ? 1 : Math.Max(1, (int)Math.Ceiling(w / width));
+                    lines += width <= 0 ? 1 : Math.Max(1, (int)Math.Ceiling(w / width));
                 }
-                return lines * m_FontSize * 1.2f * lineSpacing;
+                return lines * m_FontSize * 1.2f;
             }
         }
     }
@@ -80,8 +68,6 @@ namespace UnityEngine.UI
     public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler
     {
         [SerializeField] bool m_Interactable = true;
-        public Graphic targetGraphic;
-        public Image image => targetGraphic as Image;
         public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
 
         public virtual bool IsInteractable()
@@ -93,7 +79,6 @@ namespace UnityEngine.UI
         public virtual void OnPointerUp(PointerEventData eventData) { }
         public virtual void OnPointerEnter(PointerEventData eventData) { }
         public virtual void OnPointerExit(PointerEventData eventData) { }
-        public virtual void Select() { }
     }
 
     public class Button : Selectable, IPointerClickHandler
@@ -175,7 +160,6 @@ namespace UnityEngine.UI
         }
 
         public float verticalNormalizedPosition { get { return Normalized(1); } set { SetNormalized(1, Mathf.Clamp01(value)); } }
-        public float horizontalNormalizedPosition { get { return Normalized(0); } set { SetNormalized(0, Mathf.Clamp01(value)); } }
         public Vector2 normalizedPosition
         {
             get { return new Vector2(Normalized(0), Normalized(1)); }
@@ -198,7 +182,7 @@ namespace UnityEngine.UI
             if (horizontal && c.width > view.width)
             {
                 float hidden = c.width - view.width;
-                horizontalNormalizedPosition = Normalized(0) - eventData.delta.x / hidden;
+                SetNormalized(0, Mathf.Clamp01(Normalized(0) - eventData.delta.x / hidden));
             }
         }
     }
@@ -216,16 +200,13 @@ namespace UnityEngine.UI
     public class RectOffset
     {
         public int left, right, top, bottom;
-        public RectOffset() { }
-        public RectOffset(int left, int right, int top, int bottom) { this.left = left; this.right = right; this.top = top; this.bottom = bottom; }
         public int horizontal => left + right;
         public int vertical => top + bottom;
     }
 
     public class ContentSizeFitter : UIBehaviour
     {
-        public enum FitMode { Unconstrained, MinSize, PreferredSize }
-        public FitMode horizontalFit;
+        public enum FitMode { Unconstrained, PreferredSize }
         public FitMode verticalFit;
     }
 
@@ -261,7 +242,6 @@ namespace UnityEngine.UI
             if (!(GetComponent<ContentSizeFitter>() is ContentSizeFitter f) || !f.enabled) return;
             var rt = (RectTransform)transform;
             Vector2 size = rt.sizeDelta;
-            if (f.horizontalFit == ContentSizeFitter.FitMode.PreferredSize) size.x = width;
             if (f.verticalFit == ContentSizeFitter.FitMode.PreferredSize) size.y = height;
             rt.sizeDelta = size;
         }
@@ -278,8 +258,6 @@ namespace UnityEngine.UI
     public class VerticalLayoutGroup : LayoutGroup
     {
         public float spacing;
-        public bool childForceExpandWidth;
-        public bool childControlWidth;
 
         internal override void Layout()
         {
@@ -289,7 +267,6 @@ namespace UnityEngine.UI
             foreach (RectTransform child in children)
             {
                 Vector2 size = child.sizeDelta;
-                if (childControlWidth && childForceExpandWidth) size.x = area.width - padding.horizontal;
                 Place(child, padding.left + AlignOffset(area.width - padding.horizontal - size.x), top, size);
                 top += size.y + spacing;
             }
@@ -299,18 +276,14 @@ namespace UnityEngine.UI
 
     public class GridLayoutGroup : LayoutGroup
     {
-        public enum Constraint { Flexible, FixedColumnCount, FixedRowCount }
         public Vector2 cellSize = new Vector2(100, 100);
         public Vector2 spacing;
-        public Constraint constraint;
-        public int constraintCount = 2;
 
         internal override void Layout()
         {
             Rect area = ((RectTransform)transform).rect;
             List<RectTransform> children = Children;
-            int columns = constraint == Constraint.FixedColumnCount ? constraintCount
-                : Math.Max(1, (int)((area.width - padding.horizontal + spacing.x) / (cellSize.x + spacing.x)));
+            int columns = Math.Max(1, (int)((area.width - padding.horizontal + spacing.x) / (cellSize.x + spacing.x)));
             float rowWidth = Math.Min(columns, children.Count) * (cellSize.x + spacing.x) - spacing.x;
             float left = padding.left + AlignOffset(area.width - padding.horizontal - rowWidth);
             for (int i = 0; i < children.Count; i++)

@@ -43,7 +43,6 @@ namespace UnityEngine
         [SerializeField] int m_SortingOrder;
         public int sortingOrder { get { return m_SortingOrder; } set { m_SortingOrder = value; } }
         public bool enabled { get; set; } = true;
-        public Material material { get; set; }
     }
 
     public sealed class TrailRenderer : Renderer
@@ -118,7 +117,6 @@ namespace UnityEngine
     public sealed class AudioSource : Behaviour
     {
         public AudioClip clip;
-        public bool loop;
         public bool isPlaying { get; private set; }
         public void Play() => isPlaying = clip != null;
         public void Stop() => isPlaying = false;
@@ -139,7 +137,6 @@ namespace UnityEngine
     {
         public string defaultState = "";
         public List<AnimationEventInfo> events = new List<AnimationEventInfo>();
-        public float speed = 1;
         float stateStart;
         readonly HashSet<AnimationEventInfo> fired = new HashSet<AnimationEventInfo>();
 

@@ -43,8 +43,6 @@ namespace UnityEngine
         ChineseTraditional, Unknown
     }
 
-    public enum RuntimePlatform { WindowsPlayer = 2, Android = 11, IPhonePlayer = 8, LinuxPlayer = 13 }
-
     public static class Application
     {
         /// <summary>The saved-data folder; the setting UNITY_PERSISTENT_DATA_PATH points it elsewhere.</summary>
@@ -60,9 +58,8 @@ namespace UnityEngine
         }
 
         public static int targetFrameRate { get; set; }
-        public static string version => Environment.GetEnvironmentVariable("UNITY_APP_VERSION") ?? "1.0.0";
+        public static string version => "1.0.0";
         public static bool isPlaying => true;
-        public static RuntimePlatform platform => RuntimePlatform.Android;
 
         /// <summary>The device language; the setting UNITY_SYSTEM_LANGUAGE names another.</summary>
         public static SystemLanguage systemLanguage =>
@@ -165,7 +162,7 @@ namespace UnityEngine
         public static void LogException(Exception e) => Write(LogType.Exception, e);
     }
 
-    public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32, Mouse0 = 323 }
+    public enum KeyCode { Escape }
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 
     public struct Touch
@@ -195,7 +192,6 @@ namespace UnityEngine
     }
 
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
 
     public abstract class CustomYieldInstruction : System.Collections.IEnumerator
     {
@@ -207,17 +203,9 @@ namespace UnityEngine
 
     public class WaitForSecondsRealtime : CustomYieldInstruction
     {
-        public float waitTime { get; set; }
         readonly float until;
-        public WaitForSecondsRealtime(float time) { waitTime = time; until = Time.unscaledTime + time; }
+        public WaitForSecondsRealtime(float time) { until = Time.unscaledTime + time; }
         public override bool keepWaiting => Time.unscaledTime < until - 1e-4f;
-    }
-
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting => !predicate();
     }
 
     public class AsyncOperation : YieldInstruction
@@ -226,6 +214,5 @@ namespace UnityEngine
         public event Action<AsyncOperation> completed;
         internal void Complete() => completed?.Invoke(this);
         public bool isDone => done();
-        public float progress => isDone ? 1 : 0;
     }
 }

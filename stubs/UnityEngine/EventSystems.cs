@@ -19,30 +19,16 @@ namespace UnityEngine.EventSystems
     public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
     public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
 
-    public class BaseEventData
+    public class PointerEventData
     {
-    }
-
-    public struct RaycastResult
-    {
-        public GameObject gameObject { get; set; }
-    }
-
-    public class PointerEventData : BaseEventData
-    {
-        public enum InputButton { Left, Right, Middle }
         public Vector2 position { get; set; }
         public Vector2 delta { get; set; }
         public Vector2 pressPosition { get; set; }
         public GameObject pointerEnter { get; set; }
         public GameObject pointerPress { get; set; }
-        public GameObject rawPointerPress { get; set; }
         public GameObject pointerDrag { get; set; }
-        public RaycastResult pointerCurrentRaycast { get; set; }
-        public RaycastResult pointerPressRaycast { get; set; }
         public bool eligibleForClick { get; set; }
         public bool dragging { get; set; }
-        public InputButton button { get; set; }
         public readonly List<GameObject> hovered = new List<GameObject>();
     }
 
@@ -138,7 +124,6 @@ namespace UnityEngine.EventSystems
             pointer.position = touch.position;
             if (touch.phase == TouchPhase.Stationary) return;
             GameObject hit = RaycastAll(touch.position).FirstOrDefault();
-            pointer.pointerCurrentRaycast = new RaycastResult { gameObject = hit };
             if (touch.phase == TouchPhase.Began) Press(hit);
             else if (touch.phase == TouchPhase.Moved) Move(hit);
             else Release(hit);
@@ -148,10 +133,8 @@ namespace UnityEngine.EventSystems
         {
             PointerEventData p = pointer;
             HandleEnterExit(p, hit);
-            p.pointerPressRaycast = p.pointerCurrentRaycast;
             GameObject press = ExecuteEvents.ExecuteHierarchy<IPointerDownHandler>(hit, h => h.OnPointerDown(p));
             p.pointerPress = press ?? ExecuteEvents.GetEventHandler<IPointerClickHandler>(hit);
-            p.rawPointerPress = hit;
             p.pointerDrag = ExecuteEvents.GetEventHandler<IDragHandler>(hit);
         }
 

@@ -27,13 +27,10 @@ namespace UnityEngine
             clicked = null;
             return true;
         }
-
-        public static void Label(Rect position, string text) => drawn.Add("[gui label] \"" + text + "\"");
     }
 
     public static class GUILayout
     {
         public static void Label(string text, GUIStyle style) => GUI.drawn.Add("[gui label] \"" + text + "\"");
-        public static void Label(string text) => GUI.drawn.Add("[gui label] \"" + text + "\"");
     }
 }

@@ -21,7 +21,6 @@ namespace UnityEngine.Networking
     public class UploadHandler
     {
         internal byte[] payload;
-        public string contentType { get; set; }
     }
 
     public class UploadHandlerRaw : UploadHandler
@@ -29,14 +28,11 @@ namespace UnityEngine.Networking
         public UploadHandlerRaw(byte[] data) { payload = data; }
     }
 
-    public class UnityWebRequestAsyncOperation : AsyncOperation
-    {
-        public UnityWebRequest webRequest { get; internal set; }
-    }
+    public class UnityWebRequestAsyncOperation : AsyncOperation { }
 
     public class UnityWebRequest : IDisposable
     {
-        public enum Result { InProgress, Success, ConnectionError, ProtocolError, DataProcessingError }
+        public enum Result { Success, ConnectionError, ProtocolError }
         static readonly HttpClient client = new HttpClient();
         readonly Dictionary<string, string> headers = new Dictionary<string, string>();
         Task task;
@@ -55,19 +51,12 @@ namespace UnityEngine.Networking
 
         public static UnityWebRequest Get(string url) => new UnityWebRequest(url, "GET");
 
-        public static UnityWebRequest Post(string url, string postData)
-        {
-            var r = new UnityWebRequest(url, "POST");
-            r.uploadHandler = new UploadHandlerRaw(Encoding.UTF8.GetBytes(postData ?? "")) { contentType = "application/x-www-form-urlencoded" };
-            return r;
-        }
-
         public void SetRequestHeader(string name, string value) => headers[name] = value;
 
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
             task = Run();
-            var op = new UnityWebRequestAsyncOperation { webRequest = this, done = () => isDone };
+            var op = new UnityWebRequestAsyncOperation { done = () => isDone };
             Runtime.WaitForRequest(task, timeout > 0 ? timeout : 30, op);
             return op;
         }
@@ -78,10 +67,7 @@ namespace UnityEngine.Networking
             {
                 var message = new HttpRequestMessage(new HttpMethod(method), url);
                 if (uploadHandler != null)
-                {
                     message.Content = new ByteArrayContent(uploadHandler.payload);
-                    if (uploadHandler.contentType != null) message.Content.Headers.TryAddWithoutValidation("Content-Type", uploadHandler.contentType);
-                }
                 foreach (var h in headers)
                     if (!message.Headers.TryAddWithoutValidation(h.Key, h.Value)) message.Content?.Headers.TryAddWithoutValidation(h.Key, h.Value);
                 using var cts = new System.Threading.CancellationTokenSource(TimeSpan.FromSeconds(timeout > 0 ? timeout : 30));
@@ -104,14 +90,6 @@ namespace UnityEngine.Networking
 
 namespace UnityEngine
 {
-    public class WWWForm
-    {
-        readonly List<string> fields = new List<string>();
-        public void AddField(string name, string value) => fields.Add(Uri.EscapeDataString(name) + "=" + Uri.EscapeDataString(value ?? ""));
-        public void AddField(string name, int value) => AddField(name, value.ToString());
-        internal string Encoded => string.Join("&", fields);
-    }
-
     /// <summary>The old web request: http(s) over UnityWebRequest, file:// read from disk.</summary>
     public class WWW : CustomYieldInstruction, IDisposable
     {
@@ -133,13 +111,6 @@ namespace UnityEngine
                 request = Networking.UnityWebRequest.Get(url);
                 request.SendWebRequest();
             }
-        }
-
-        public WWW(string url, WWWForm form)
-        {
-            this.url = url;
-            request = Networking.UnityWebRequest.Post(url, form.Encoded);
-            request.SendWebRequest();
         }
 
         public string url { get; }

@@ -16,7 +16,6 @@ namespace UnityEngine
         public TextAsset() { }
         public TextAsset(string text) { this.text = text; }
         public string text { get; internal set; }
-        public byte[] bytes => Encoding.UTF8.GetBytes(text);
         public override string ToString() => text;
     }
 
@@ -46,8 +45,6 @@ namespace UnityEngine
     }
 
     public class RuntimeAnimatorController : Object { }
-    public class Material : Object { }
-    public class Font : Object { }
 
     public static class Resources
     {

@@ -143,7 +143,7 @@ namespace UnityEngine
             if (routine == null) return null;
             if (!owner.gameObject.activeInHierarchy)
             {
-                Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
+                Debug.LogError("'" + owner.name + "' is inactive: its coroutine does not start.");
                 return null;
             }
             var co = new Coroutine { owner = owner, root = routine, methodName = methodName };
@@ -210,7 +210,6 @@ namespace UnityEngine
 
         internal static void Invoke(MonoBehaviour owner, string method, float delay) => invokes.Add((owner, method, Time.time + delay));
         internal static void CancelInvoke(MonoBehaviour owner, string method) => invokes.RemoveAll(i => i.owner == (object)owner && (method == null || i.method == method));
-        internal static bool IsInvoking(MonoBehaviour owner, string method) => invokes.Any(i => i.owner == (object)owner && i.method == method);
 
         static void RunInvokes()
         {
@@ -294,9 +293,6 @@ namespace UnityEngine
                     if (c is Behaviour b && c.started && b.isActiveAndEnabled && !c.destroyed) Send(c, "Update");
             RunInvokes();
             RunCoroutines(false);
-            foreach (GameObject go in objects.ToArray())
-                foreach (Component c in go.components.ToArray())
-                    if (c is Behaviour b && c.started && b.isActiveAndEnabled && !c.destroyed) Send(c, "LateUpdate");
             foreach (Action hook in frameHooks.ToArray()) hook();
             RunCoroutines(true);
             foreach (var d in toDestroy.Where(d => Time.time >= d.at - 1e-4f).ToArray())
@@ -326,7 +322,7 @@ namespace UnityEngine
 
         internal static Object Instantiate(Object original, Transform parent, bool worldPositionStays)
         {
-            if (Object.IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
+            if (Object.IsNull(original)) throw new ArgumentException("Instantiate was given no object.");
             if (original is GameObject go) return Clone(go, parent, worldPositionStays);
             if (original is Component c)
             {
@@ -363,7 +359,7 @@ namespace UnityEngine
 
         static GameObject CopyTree(GameObject src, Dictionary<Object, Object> map)
         {
-            var go = new GameObject(src.name) { tag = src.tag, layer = src.layer };
+            var go = new GameObject(src.name) { tag = src.tag };
             go.activeFlag = src.activeFlag;
             map[src] = go;
             Transform st = src.transform, t = go.transform;

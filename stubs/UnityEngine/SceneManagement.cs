@@ -6,30 +6,21 @@ using System.Collections.Generic;
 
 namespace UnityEngine.SceneManagement
 {
-    public struct Scene
-    {
-        public string name { get; internal set; }
-        public int buildIndex { get; internal set; }
-    }
-
     public static class SceneManager
     {
         static readonly List<(string name, Action create)> buildScenes = new List<(string, Action)>();
-        static Scene active;
 
         /// <summary>Adds a scene to the build; create makes its root objects.</summary>
         public static void AddToBuild(string name, Action create) => buildScenes.Add((name, create));
 
         public static void LoadScene(string sceneName) => LoadSceneAsync(sceneName);
-        public static void LoadScene(int buildIndex) => LoadSceneAsync(buildScenes[buildIndex].name);
 
         public static AsyncOperation LoadSceneAsync(string sceneName)
         {
             int index = buildScenes.FindIndex(s => s.name == sceneName);
             if (index < 0)
             {
-                Debug.LogError("Scene '" + sceneName + "' couldn't be loaded because it has not been added to the build settings or the AssetBundle has not been loaded.\n"
-                    + "To add a scene to the build settings use the menu File->Build Settings...");
+                Debug.LogError("No scene named '" + sceneName + "' is in this build.");
                 return null;
             }
             bool loaded = false;
@@ -38,7 +29,6 @@ namespace UnityEngine.SceneManagement
             load = () =>
             {
                 Runtime.UnloadScene();
-                active = new Scene { name = sceneName, buildIndex = index };
                 buildScenes[index].create();
                 loaded = true;
             };

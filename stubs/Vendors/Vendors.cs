@@ -6,11 +6,7 @@ using UnityEngine;
 
 namespace Facebook.Unity
 {
-    public class AccessToken
-    {
-        public string UserId { get; set; }
-        public string TokenString { get; set; }
-    }
+    public class AccessToken { }
 }
 
 public static class BuglyAgent
@@ -25,9 +21,8 @@ public class LocalNotification
     /// <summary>The notifications scheduled and not cancelled, by id.</summary>
     public static readonly Dictionary<int, string> scheduled = new Dictionary<int, string>();
 
-    public static int SendNotification(int id, long delayMs, string title, string message, Color32 bgColor, bool sound = true,
-        bool vibrate = true, bool lights = true, string bigIcon = "", string soundName = null, string channel = "default",
-        params Action[] actions)
+    public static int SendNotification(int id, long delayMs, string title, string message, Color32 bgColor, bool sound,
+        bool vibrate, bool lights, string bigIcon, string soundName, string channel, params Action[] actions)
     {
         scheduled[id] = message;
         StandIn.Host.Report($"notification {id} in {delayMs / 1000} s: {title} / {message}");
@@ -44,7 +39,7 @@ public class LocalNotification
 
 namespace GoogleMobileAds.Api
 {
-    public enum AdapterState { NotReady = 0, Ready = 1 }
+    public enum AdapterState { NotReady, Ready }
 }
 
 namespace PlatformSupport.Collections.Specialized

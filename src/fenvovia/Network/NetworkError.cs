@@ -5,7 +5,5 @@ namespace fenvovia.Network
     /// </summary>
     public class NetworkError
     {
-        public ErrorState errorState;
-        public string message;
     }
 }
