@@ -75,12 +75,12 @@ namespace UnityEngine.Networking
                 responseCode = (long)response.StatusCode;
                 downloadHandler.data = await response.Content.ReadAsByteArrayAsync();
                 result = response.IsSuccessStatusCode ? Result.Success : Result.ProtocolError;
-                if (!response.IsSuccessStatusCode) error = "HTTP/1.1 " + responseCode + " " + response.ReasonPhrase;
+                if (!response.IsSuccessStatusCode) error = "the server answered " + responseCode;
             }
             catch (Exception e)
             {
                 result = Result.ConnectionError;
-                error = e is TaskCanceledException ? "Request timeout" : "Cannot connect to destination host";
+                error = e is TaskCanceledException ? "no answer in time" : "no server reached";
             }
         }
 
@@ -104,7 +104,7 @@ namespace UnityEngine
             {
                 string path = url.Substring("file://".Length);
                 if (File.Exists(path)) fileBytes = File.ReadAllBytes(path);
-                else fileError = "Couldn't open file " + path;
+                else fileError = "no file at " + path;
             }
             else
             {
