@@ -4,7 +4,6 @@
 using System;
 using fenvovia;
 using fenvovia.Network;
-using UnityEngine;
 
 public static class GiftDeviceCommonInfoFetcher
 {
