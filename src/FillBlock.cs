@@ -96,7 +96,8 @@ public class FillBlock : BaseBlock
     public override void ClearBlock()
     {
              
-        // Hides images only; isSetted and the current_ fields are left as they were.
+        // Hides the images; the next SetBlock draws again even when it repeats the last segment.
+        isSetted = false;
         HideImage(halfLines);
         HideImage(straightLines_right);
         HideImage(straightLines_left);
@@ -134,7 +135,7 @@ public class FillBlock : BaseBlock
             return;
         }
         //如果已经设置过了那么不再设置
-        if(isSetted && inLine != current_inLine && outLine != current_outLine && needmask != current_needmask && needTipLight != current_needTipLight)
+        if(isSetted && inLine == current_inLine && outLine == current_outLine && needmask == current_needmask && needTipLight == current_needTipLight)
         {
             return;
         }

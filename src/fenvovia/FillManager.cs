@@ -368,14 +368,14 @@ namespace fenvovia
         //根据输入方向获取辅助方块ID
         public int GetVaildCornerID(int blockID, LineDirection dir)
         {
-            int cornerID = GetCornerID(blockID, dir);
+            int cornerID = GetCornerID2(blockID, dir);
 
+            // The second candidate is taken when it is a free cell; otherwise the first is tried.
+            if (cornerID < 0 || paths.Contains(cornerID)) cornerID = GetCornerID(blockID, dir);
             if (paths.Contains(cornerID)) return -1;
-            cornerID = GetCornerID2(blockID, dir);
-            if (paths.Contains(cornerID)) return -1;
 
 
-            // -1 also arrives here from GetCornerID2 when the cell is missing or blank.
+            // -1 also arrives here when neither cell is on the board (missing or blank).
             if (cornerID < 0 || cornerID > width * height - 1) return -1;
             return cornerID;
         }

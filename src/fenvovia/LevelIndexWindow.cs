@@ -160,7 +160,7 @@ namespace fenvovia
             // gives 4 per row.
             int rowNum = (int)(scroll.content.rect.width / btnRect.rect.width);
             int cloNum = (int)(scroll.viewport.rect.height / btnRect.rect.height);
-            if (rowNum <= 0 || rowNum <= 0)
+            if (rowNum <= 0 || cloNum <= 0)
             {
                 yield break;
             }

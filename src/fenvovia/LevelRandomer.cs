@@ -29,7 +29,7 @@ namespace fenvovia
         /// </summary>
         public static List<RandomLevelModel> GetRandomLevels(int seed)
         {
-            var oldSeed=Random.seed;
+            var oldState=Random.state;
             Random.InitState(seed);
             // Five tiers are built, each mixing the four styles of that tier, and each tier is
             // shuffled on its own so tier order stays 1 to 5.
@@ -64,8 +64,8 @@ namespace fenvovia
             temp.AddRange(RandomList(fill_3));
             temp.AddRange(RandomList(fill_4));
             temp.AddRange(RandomList(fill_5));
-            // Restores the earlier seed so other random callers are not tied to this seed.
-            Random.InitState(oldSeed);
+            // Puts back the earlier state, so other random callers go on where they were.
+            Random.state = oldState;
             return temp;
         } 
 

@@ -112,7 +112,7 @@ namespace fenvovia
 
             if (!levelFinishedModel.finishedDict.ContainsKey(finishLevel))
             {
-                levelFinishedModel.finishedDict.Add(currentLevel, 0);
+                levelFinishedModel.finishedDict.Add(finishLevel, 0);
             }
 
             string data = levelFinishedModel.ToJson();

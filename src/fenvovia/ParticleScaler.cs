@@ -45,6 +45,7 @@ namespace fenvovia
 						startSpeed = new ParticleSystem.MinMaxCurve(main.startSpeed.curveMultiplier, main.startSpeed.curveMin, main.startSpeed.curveMax);
 						break;
 				}
+				main.startSpeed = startSpeed;
 			}
 		}
 	}

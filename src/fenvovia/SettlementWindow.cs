@@ -295,6 +295,7 @@ namespace fenvovia
             }
             else
             {
+                m_ShareTipImage.gameObject.SetActive(true);
                 // The language enum value picks a localized tip sprite; types 1 and 2 share one
                 // sprite, and any other value leaves the current sprite unchanged.
                 var value = (int)MonoSingleton<LanguagesController>.Instance.type;

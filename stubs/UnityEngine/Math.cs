@@ -165,25 +165,37 @@ namespace UnityEngine
 
     public static class Random
     {
-        static System.Random rng = new System.Random(0);
-        static int currentSeed;
+        /// <summary>
+        /// Where the generator stands: its seed and the draws made since, a value that can be kept
+        /// and put back (each draw below takes one step of the seeded System.Random).
+        /// </summary>
+        public struct State { internal int seed; internal long draws; }
 
-        [Obsolete("Use Random.InitState")]
-        public static int seed
+        static System.Random rng = new System.Random(0);
+        static State current;
+
+        public static State state
         {
-            get { return currentSeed; }
-            set { InitState(value); }
+            get { return current; }
+            set
+            {
+                current = value;
+                rng = new System.Random(value.seed);
+                for (long i = 0; i < value.draws; i++) rng.Next();
+            }
         }
 
-        public static void InitState(int seed)
+        public static void InitState(int seed) => state = new State { seed = seed };
+
+        static System.Random Draw()
         {
-            currentSeed = seed;
-            rng = new System.Random(seed);
+            current.draws++;
+            return rng;
         }
 
         /// <summary>An int in [min, max); min when max is not above it.</summary>
-        public static int Range(int min, int max) => max <= min ? min : rng.Next(min, max);
+        public static int Range(int min, int max) => max <= min ? min : Draw().Next(min, max);
 
-        public static float Range(float min, float max) => min + (float)rng.NextDouble() * (max - min);
+        public static float Range(float min, float max) => min + (float)Draw().NextDouble() * (max - min);
     }
 }
