@@ -25,10 +25,11 @@ public class SceneAutoChange : MonoBehaviour
         if (canvas != null)
         {
             //根据当前分辨率与设定分辨率的比值确定当前显示模式应该是哪种模式
-            float screenRatio = width / heigth;
+            float screenRatio = (float)width / heigth;
             float targetRatio = canvas.referenceResolution.x / canvas.referenceResolution.y;
 
-            if (targetRatio / screenRatio == 0)
+            // A screen wider than the reference matches its height, a narrower or equal one its width.
+            if (targetRatio / screenRatio < 1)
             {
                 canvas.matchWidthOrHeight = 1;
             }

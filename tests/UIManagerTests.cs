@@ -4,6 +4,7 @@ using System.IO;
 using fenvovia;
 using StandIn;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 /// <summary>A window that records what the window manager does to it.</summary>
@@ -60,6 +61,36 @@ public class UIManagerTests : IDisposable
         }, RecordingWindow.log);
         Assert.False(ui.GetWindowIsOpen(UIWindowType.Home_Page));
         Assert.True(ui.GetWindowIsOpen(UIWindowType.LevelStyle_Page));
+    }
+
+    [Fact]
+    public void RaisingANormalWindowLeavesNoTraceAmongThePopUpsOnceItCloses()
+    {
+        ui.ShowWindow(UIWindowType.Home_Page);
+        ui.TopWindow(UIWindowType.Home_Page);
+        ui.CloseWindow(UIWindowType.Home_Page);
+        ui.ShowWindow(UIWindowType.Vip_Page);
+        RecordingWindow.log.Clear();
+        ui.CloseWindow(UIWindowType.Vip_Page);
+
+        Assert.Equal(new[] { "Vip_Page close", "Vip_Page cover" }, RecordingWindow.log);
+    }
+
+    [Fact]
+    public void OnAScreenWiderThanTheReferenceTheCanvasMatchesItsHeight()
+    {
+        Screen.width = 1536;
+        Screen.height = 2048;
+        try
+        {
+            Host.Step();
+            Assert.Equal(1, UnityEngine.Object.FindObjectOfType<CanvasScaler>().matchWidthOrHeight);
+        }
+        finally
+        {
+            Screen.width = 720;
+            Screen.height = 1280;
+        }
     }
 
     [Fact]

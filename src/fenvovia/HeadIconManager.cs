@@ -49,10 +49,13 @@ namespace fenvovia
                 // If this read fails, selfIcon stays the default.
                 if (www.isDone && www.error == null)
                 {
-                    var sprite = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0.5f, 0.5f));
+                    // Each read of www.texture makes a new texture, so it is read once.
+                    var texture = www.texture;
+                    var sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
                     headIconDicts.Add(iconStr, sprite);
                     selfIcon = sprite;
                 }
+                www.Dispose();
             }
             else if (presetIcons.Contains(iconStr))
             {
@@ -158,10 +161,12 @@ namespace fenvovia
             {
                 WWW www = new WWW(url);
                 yield return www;
-                if (www.isDone && www.error == null && www.texture != null)
+                // Each read of www.texture makes a new texture, so it is read once.
+                Texture2D texture = www.isDone && www.error == null ? www.texture : null;
+                if (texture != null)
                 {
-                    Sprite sprite = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0.5f, 0.5f));
-                    Debug.Log(www.texture.width + "   " + www.texture.height);
+                    Sprite sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
+                    Debug.Log(texture.width + "   " + texture.height);
                     if (!headIconDicts.ContainsKey(url))
                     {
                         headIconDicts.Add(url, sprite);
@@ -172,6 +177,7 @@ namespace fenvovia
                 {
                     loadedFunc.Invoke(GetDefaultHeadIcon());
                 }
+                www.Dispose();
             }
             else
             {

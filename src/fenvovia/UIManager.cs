@@ -621,9 +621,9 @@ namespace fenvovia
         //提升弹窗级别
         public void TopWindow(UIWindowType uwt)
         {
-            // Does nothing for a window that was never loaded; otherwise the window is moved to
-            // the top of the pop-up stack even if it isn't a pop-up style.
-            if(!windowDict.ContainsKey(uwt)) { return; }
+            // Does nothing for a window that was never loaded or isn't a pop-up; otherwise the
+            // window is moved to the top of the pop-up stack.
+            if(!windowDict.ContainsKey(uwt) || windowDict[uwt].windowStyle != UIWindowStyle.PopUpWindow) { return; }
             ShowPopUpWindow(windowDict[uwt]);
         }
     }
