@@ -90,6 +90,16 @@ public class StoreRankTests
         Assert.DoesNotContain("SelfRank", screen);
         Assert.DoesNotContain("[Exception]", locked.Errors + game.Errors);
     }
+
+    [Fact]
+    public void EntriesOnTheSameLevelAndDateAreTiedInTheBoardsOrder()
+    {
+        var entry = new RankModel { level = 30, activeDate = "2026-12-01 10:00:00" };
+        var other = new RankModel { level = 30, activeDate = "2026-12-01 10:00:00" };
+
+        Assert.Equal(0, entry.CompareTo(other));
+        Assert.Equal(0, entry.CompareTo(entry));
+    }
 }
 
 /// <summary>

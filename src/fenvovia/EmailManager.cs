@@ -106,6 +106,8 @@ namespace fenvovia
                 if (emailJsonData == null) {
                     return;
                 }
+                // The server lists every unread mail, so the list is built again from it.
+                m_listEmailData.Clear ();
                 for (int i = 0; i < emailJsonData.Count; i ++) {
                     EmailData ed = new EmailData ();
                     ed = LitJson.JsonMapper.ToObject<EmailData> (emailJsonData[i].ToJson());

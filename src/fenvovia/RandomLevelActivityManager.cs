@@ -224,8 +224,10 @@ namespace fenvovia
             var oldVersion = GetActivityVersion();
 
             // If the server sends the same version again, the stored score and level data stay as
-            // they are; only the config is replaced and saved.
-            _configModel = JsonMapper.ToObject<RandomLevelConfigModel>(json);
+            // they are; only the config is replaced and saved. An empty reply keeps the config held.
+            var configModel = JsonMapper.ToObject<RandomLevelConfigModel>(json);
+            if (configModel == null) return;
+            _configModel = configModel;
             PlayerPrefs.SetString(ACTIVITY_CONFIG, JsonMapper.ToJson(_configModel));
             PlayerPrefs.Save();
 
@@ -266,8 +268,13 @@ namespace fenvovia
             // before the list is ordered.
             _rank = JsonMapper.ToObject<Rank>(json["ActivityRank"].ToJson());
 
-            _rank.userRank.level = GetActivityScore();
-            _rank.RankOrder();
+            // Without the player's own entry the rank is not ordered; ShowRankWindow then gives the
+            // network tip.
+            if (_rank.userRank != null)
+            {
+                _rank.userRank.level = GetActivityScore();
+                _rank.RankOrder();
+            }
 
             if (Messenger.CheckListener(MessageDefines.OnActiveityRankChange))
             {

@@ -22,6 +22,9 @@ namespace fenvovia
 
         public void SetItemInfo(string userName, int rank, int level, Sprite headIcon = null, bool isVip = false, bool isSelf = false)
         {
+            // Stops an icon load still waiting or downloading, so a reused row shows only its
+            // newest icon.
+            StopAllCoroutines();
             // Ranks 1–3 show a medal sprite. Higher ranks show the number, and 0 or below shows
             // "--".
             if (rank <= 3 && rank > 0)
@@ -88,9 +91,6 @@ namespace fenvovia
                 }
                 else
                 {
-                    // Stops an icon load still waiting for end of frame, so a reused row requests
-                    // only its newest logo.
-                    StopAllCoroutines();
                     StartCoroutine(LoadHeadIcon(model.userLogo));
                 }
             }

@@ -27,8 +27,9 @@ namespace fenvovia
                 DateTime t2 = Convert.ToDateTime(otherModel.activeDate);
                 if (t1 < t2)//ActiveDate 日期在前的靠前
                     return 1;
-                else//ActiveDate 日期在后的靠后
+                else if (t1 > t2)//ActiveDate 日期在后的靠后
                     return -1;
+                return 0;
             }
             return level - ((RankModel)obj).level;
         }

@@ -142,7 +142,7 @@ namespace fenvovia
 
         public void Save()
         {
-            Singleton<CommonDataManager>.Instance.UserData = LitJson.JsonMapper.ToJson(this);
+            Singleton<CommonDataManager>.Instance.UserData = LitJson.JsonMapper.ToJson(user);
         }
     }
 }

@@ -75,7 +75,10 @@ namespace fenvovia
                 // Only the Button component is disabled, so the tile still shows but ignores taps.
                 btn.enabled = false;
                 // Past tiles keep a faint light at about 40/255 alpha.
-                bgLight.color=new Color(1 , 1 , 1 , 0.15686275f);
+                if (bgLight != null)
+                {
+                    bgLight.color=new Color(1 , 1 , 1 , 0.15686275f);
+                }
                 select.SetActive(true);
             }
             else
@@ -119,8 +122,11 @@ namespace fenvovia
         {
             btn.enabled = false;
             bg.sprite = sprite;
-            bgLight.gameObject.SetActive(false);
-            bgLight.color = new Color(1 , 1 , 1 , 0 );
+            if (bgLight != null)
+            {
+                bgLight.gameObject.SetActive(false);
+                bgLight.color = new Color(1 , 1 , 1 , 0 );
+            }
             for (int i = 0; i < itemLights.Count; i++)
             {
                 itemLights[i].gameObject.SetActive(false);

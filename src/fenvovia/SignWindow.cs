@@ -366,6 +366,8 @@ namespace fenvovia
             {
                 isAD = 1; //不可签到播放广告领取奖励
             }
+            // The reply is shown for what is sent: an ad bonus already used makes this a free claim.
+            this.isAD = isAD != 0;
 
             // Nothing is sent when today is claimed and the ad bonus is used; no wait page is
             // shown then.
