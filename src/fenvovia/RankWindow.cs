@@ -89,8 +89,8 @@ namespace fenvovia
 		private void RefreshPage()
 		{
 			// The scroll never shows more than 100 rows, even when the manager holds more ranks.
-			int a = Mathf.Min(MonoSingleton<RankManager>.Instance.GetRankNum(), 100);
-			_dynamicScroll.Init(a, OnScrollMove);
+			int rowCount = Mathf.Min(MonoSingleton<RankManager>.Instance.GetRankNum(), 100);
+			_dynamicScroll.Init(rowCount, OnScrollMove);
 			userRank = MonoSingleton<RankManager>.Instance.GetUserRankInfo();
 			if (userRank == null)
 			{
@@ -108,37 +108,37 @@ namespace fenvovia
 		/// </summary>
 		void OnScrollMove(int startIndex, GameObject[] contents)
 		{
-			int num = 1;
+			int position = 1;
 			_selfRank.gameObject.SetActive(true);
 			foreach (GameObject content in contents)
 			{
-				RankItem component = content.GetComponent<RankItem>();
-				if (component == null)
+				RankItem item = content.GetComponent<RankItem>();
+				if (item == null)
 				{
 					// A row without RankItem still takes up a rank slot, so the counter moves on
 					// to keep later rows in step.
-					num++;
+					position++;
 				}
 				else
 				{
-					int num2 = startIndex + num;
-					RankModel rankInfo = MonoSingleton<RankManager>.Instance.GetRankInfo(num2);
+					int rank = startIndex + position;
+					RankModel rankInfo = MonoSingleton<RankManager>.Instance.GetRankInfo(rank);
 					if (rankInfo == null)
 					{
-						component.SetItemInfo("--", 0, 0);
+						item.SetItemInfo("--", 0, 0);
 					}
-					else if (num2 == MonoSingleton<RankManager>.Instance.GetSelfRank())
+					else if (rank == MonoSingleton<RankManager>.Instance.GetSelfRank())
 					{
-						component.SetItemInfo(rankInfo, num2, true);
+						item.SetItemInfo(rankInfo, rank, true);
 						// The scroll reports when the player's own row goes on or off screen, so
 						// the pinned self row can hide while the real one is visible.
 						_dynamicScroll.SetListenObj(content, OnSelfRankVisable);
 					}
 					else
 					{
-						component.SetItemInfo(rankInfo, num2);
+						item.SetItemInfo(rankInfo, rank);
 					}
-					num++;
+					position++;
 				}
 			}
 		}
@@ -194,10 +194,10 @@ namespace fenvovia
 			MonoSingleton<RankManager>.Instance.NetToAskForFriendRank(NetFromAskForFriendRankSuccess, NetFromAskForFriendRankFail);
 			JsonData jsonData = JsonMapper.ToObject(rawResult);
 			// An id that is present but not a JSON string would throw on this cast.
-			string text = (jsonData["id"] == null) ? string.Empty : ((string)jsonData["id"]);
-			if (text != string.Empty)
+			string facebookId = (jsonData["id"] == null) ? string.Empty : ((string)jsonData["id"]);
+			if (facebookId != string.Empty)
 			{
-				string url = string.Format("https://graph.facebook.com/{0}/picture?type=large", text);
+				string url = string.Format("https://graph.facebook.com/{0}/picture?type=large", facebookId);
 				StartCoroutine(MyFaceBookManager.UploadWebImage(url, SuccessGetFBImage));
 				Singleton<EventLogger>.Instance.LogEventTotal("FacebookLogin", "action", "show");
 			}
@@ -274,20 +274,20 @@ namespace fenvovia
 					_selfRank.gameObject.SetActive(false);
 					m_FacebookUnLoginArea.gameObject.SetActive(true);
 					userRank = MonoSingleton<RankManager>.Instance.GetUserRankInfo();
-					RankItem component = m_FacebookUnLoginArea.Find("Rank_selfFriends").GetComponent<RankItem>();
+					RankItem selfItem = m_FacebookUnLoginArea.Find("Rank_selfFriends").GetComponent<RankItem>();
 					if (userRank == null)
 					{
 						RankModel rankModel = new RankModel();
-						string @string = PlayerPrefs.GetString("SettingUserName", string.Empty);
+						string savedName = PlayerPrefs.GetString("SettingUserName", string.Empty);
 						// With no saved name, a name is built from the last 10 characters of the
 						// server user name.
-						rankModel.userName = ((@string == string.Empty) ? ("linequest_" + getNameString()) : @string);
+						rankModel.userName = ((savedName == string.Empty) ? ("linequest_" + getNameString()) : savedName);
 						// A player with no rank entry is shown as rank 1 in the login prompt.
-						component.SetItemInfo(rankModel, 1, true);
+						selfItem.SetItemInfo(rankModel, 1, true);
 					}
 					else
 					{
-						component.SetItemInfo(userRank, MonoSingleton<RankManager>.Instance.GetSelfRank(), true);
+						selfItem.SetItemInfo(userRank, MonoSingleton<RankManager>.Instance.GetSelfRank(), true);
 					}
 				}
 				else
@@ -313,13 +313,13 @@ namespace fenvovia
 		/// </summary>
 		string getNameString()
 		{
-			string text = MonoSingleton<ServerGameData>.Instance.user.UserName;
-			if (text.Length > 10)
+			string name = MonoSingleton<ServerGameData>.Instance.user.UserName;
+			if (name.Length > 10)
 			{
-				int startIndex = text.Length - 10;
-				text = text.Substring(startIndex, 10);
+				int startIndex = name.Length - 10;
+				name = name.Substring(startIndex, 10);
 			}
-			return text;
+			return name;
 		}
 	}
 }
