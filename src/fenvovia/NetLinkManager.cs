@@ -113,8 +113,7 @@ namespace fenvovia
                                }
                                Messenger.Broadcast(MessageDefines.OnGetUserId);
 
-                               int notifyTime = MonoSingleton<ServerGameData>.Instance.data.pushOpenScreenLockLevel;
-                               Debug.Log(notifyTime);
+                               Debug.Log(MonoSingleton<ServerGameData>.Instance.data.pushOpenScreenLockLevel);
                            }
                        }
                        catch (Exception e)
@@ -225,8 +224,6 @@ namespace fenvovia
 
         public void NetToSignQuest()
         {
-            int currSign = MonoSingleton<SignManager>.Instance.currCanSign;
-            string userId = MonoSingleton<ServerGameData>.Instance.user.UserID;
             // The request is sent only while receiveNetInfo is -1. A good reply sets it to 1, so
             // later calls send nothing until sign state is loaded again.
             if (MonoSingleton<SignManager>.Instance.receiveNetInfo == -1 &&

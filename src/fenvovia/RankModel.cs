@@ -31,7 +31,7 @@ namespace fenvovia
                     return -1;
                 return 0;
             }
-            return level - ((RankModel)obj).level;
+            return level - otherModel.level;
         }
     }
 
