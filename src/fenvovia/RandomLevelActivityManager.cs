@@ -742,7 +742,7 @@ namespace fenvovia
         }
 
         /// <summary>
-        /// Schedules local notifications for the activity start, end
+        /// Starts the timers that broadcast the activity start, end
         /// and reward end.
         /// </summary>
         void ActivityTimeCaller()
