@@ -1,7 +1,5 @@
-// Token: 0x020004D2 RID: 1234
 public class BasePurchaseItem
 {
-    // Token: 0x0400166A RID: 5738
     public string price;
 
     /// <summary>
@@ -13,6 +11,5 @@ public class BasePurchaseItem
 
     public int reward_diamonds;
 
-    // Token: 0x0400166F RID: 5743
     public string title;
 }
