@@ -191,8 +191,8 @@ namespace fenvovia
                     case 7:
                         // Type 7 gets a random game type from 1 to 4; the upper bound of the int
                         // Range is exclusive.
-                        int index = UnityEngine.Random.Range(1, 5);
-                        m_mapAchievementDict.Add(7, new AchieveData(7, index, 0, 0));
+                        int gameType = UnityEngine.Random.Range(1, 5);
+                        m_mapAchievementDict.Add(7, new AchieveData(7, gameType, 0, 0));
                         bNeedSaveData = true;
                         break;
                     default:

@@ -174,17 +174,17 @@ namespace fenvovia
             int id = this.ChooseHitItemID();
             itemid = this.id2name[id];
 
-            float stoppingTime = AudioManager.Instance.GetAudioClip(AudioType.DiscspinningStopping).length;
+            float stoppingClipLength = AudioManager.Instance.GetAudioClip(AudioType.DiscspinningStopping).length;
             // Slot angle plus whole turns covered in half the stop clip: 6 slots, id 2, 2 s clip
             // gives 120 + 720 = 840 degrees.
-            stoppingAngle = id * 360 / this.id2name.Count + (int)(speed * stoppingTime / 2.0f / 360f) * 360;   //计算命中角度
+            stoppingAngle = id * 360 / this.id2name.Count + (int)(speed * stoppingClipLength / 2.0f / 360f) * 360;   //计算命中角度
 
             // With linear deceleration from speed to 0 the average speed is speed/2, so the time
             // is twice angle over speed.
             stoppingTotalTime = stoppingAngle / speed * 2;
             // Delays the stopping sound so it ends as the wheel stops; zero when the wheel stops
             // sooner than the clip.
-            audioOffsetTime = Mathf.Max(stoppingTotalTime - stoppingTime, 0);
+            audioOffsetTime = Mathf.Max(stoppingTotalTime - stoppingClipLength, 0);
         }
 
         private void Update()

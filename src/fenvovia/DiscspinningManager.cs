@@ -40,12 +40,12 @@ namespace fenvovia
 
         public bool CheckCanGetDiscspinning()
         {
-            int todaySeconds = TimeHelper.GetDays();
+            int today = TimeHelper.GetDays();
             // Once the stored day is reached, the next reset moves to tomorrow and the count goes
             // to zero.
-            if (discspinningModel.day <= todaySeconds)
+            if (discspinningModel.day <= today)
             {
-                discspinningModel.day = todaySeconds + 1;
+                discspinningModel.day = today + 1;
                 discspinningModel.count = 0;
                 this.Save();
             }

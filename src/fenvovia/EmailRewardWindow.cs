@@ -142,9 +142,9 @@ namespace fenvovia
                 m_RewardTrans.gameObject.SetActive(true);
                 if (ed.coin != string.Empty) {
                     m_GoldRewardTrans.gameObject.SetActive(true);
-                    Transform giftTrans = m_GoldRewardTrans.Find("Text");
-                    giftTrans.gameObject.SetActive(true);
-                    giftTrans.GetComponent<Text>().text = "x" + ed.coin;
+                    Transform goldTextTrans = m_GoldRewardTrans.Find("Text");
+                    goldTextTrans.gameObject.SetActive(true);
+                    goldTextTrans.GetComponent<Text>().text = "x" + ed.coin;
                 }
                 else {
                     m_GoldRewardTrans.gameObject.SetActive(false);
@@ -152,9 +152,9 @@ namespace fenvovia
 
                 if (ed.tool != string.Empty) {
                     m_ItemRewardTrans.gameObject.SetActive(true);
-                    Transform goldTrans = m_ItemRewardTrans.Find("Text");
-                    goldTrans.gameObject.SetActive(true);
-                    goldTrans.GetComponent<Text>().text = "x" + ed.tool;
+                    Transform itemTextTrans = m_ItemRewardTrans.Find("Text");
+                    itemTextTrans.gameObject.SetActive(true);
+                    itemTextTrans.GetComponent<Text>().text = "x" + ed.tool;
                 }
                 else {
                     m_ItemRewardTrans.gameObject.SetActive(false);
