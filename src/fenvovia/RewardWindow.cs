@@ -162,8 +162,8 @@ namespace fenvovia
 
 		private void SetDoubleReward()
 		{
-			RewardNoAnimation(this.rewardType, this.num);
-			SetItemShow(GetDoubleRewadString(this.rewardType, this.num));
+			RewardNoAnimation(this.rewardType, this.rewardNum);
+			SetItemShow(GetDoubleRewadString(this.rewardType, this.rewardNum));
 		}
 
 		private void ClickConfirmButton()
@@ -221,20 +221,20 @@ namespace fenvovia
 
 		private void SetItemShow(string reward)
 		{
-			GetRewardInfo(reward, out rewardType, out num);
+			GetRewardInfo(reward, out rewardType, out rewardNum);
 			switch (rewardType)
 			{
 				case RewardItemType.gold:
 					{
 						item.SetActive(false);
 						gold.SetActive(true);
-						goldText.text = "x" + num.ToString();
+						goldText.text = "x" + rewardNum.ToString();
 						break;
 					}
 				case RewardItemType.tipItem:
 					{
 						item.SetActive(true);
-						itemText.text = "x" + num.ToString();
+						itemText.text = "x" + rewardNum.ToString();
 						gold.SetActive(false);
 						break;
 					}
@@ -285,7 +285,7 @@ namespace fenvovia
 		public void OnSettlement()
 		{
 			SetItemShow(ChooseReward());
-			RewardNoAnimation(this.rewardType, this.num);
+			RewardNoAnimation(this.rewardType, this.rewardNum);
 			// Settlement opens the double button under the "double_reward" log label.
 			SwitchADDoubleButton("double_reward");
 		}
@@ -334,7 +334,7 @@ namespace fenvovia
 				default:
 					{
 						SetItemShow(handler);
-						RewardNoAnimation(this.rewardType, this.num);
+						RewardNoAnimation(this.rewardType, this.rewardNum);
 						break;
 					}
 			}
@@ -345,7 +345,7 @@ namespace fenvovia
 			MonoSingleton<VipController>.Instance.DisableDailyReward();
 			titleText.text = MonoSingleton<LanguagesController>.Instance.GetTermTranslation("VIP");
 			SetItemShow("gold_300");
-			RewardNoAnimation(this.rewardType, this.num);
+			RewardNoAnimation(this.rewardType, this.rewardNum);
 			OnRewardClose = CloseVIPWindow;
 			Singleton<EventLogger>.Instance.LogEventTotal("vip_daily_reward", "action", "show");
 		}
@@ -545,11 +545,11 @@ namespace fenvovia
 				vipEffect.SetActive(false);
 			}			
 			this.rewardType = RewardItemType.gold;
-			this.num = number;
+			this.rewardNum = number;
 			item.SetActive(false);
 			gold.SetActive(true);
-			goldText.text = "x" + num.ToString();
-			RewardNoAnimation(this.rewardType, this.num);
+			goldText.text = "x" + rewardNum.ToString();
+			RewardNoAnimation(this.rewardType, this.rewardNum);
 		}
 
 		public void GiveHit(int number, bool vipPower = false)
@@ -564,15 +564,15 @@ namespace fenvovia
 				vipEffect.SetActive(false);
 			}			
 			this.rewardType = RewardItemType.tipItem;
-			this.num = number;
+			this.rewardNum = number;
 			item.SetActive(true);
 			gold.SetActive(false);
-			itemText.text = "x" + num.ToString();
-			RewardNoAnimation(this.rewardType, this.num);
+			itemText.text = "x" + rewardNum.ToString();
+			RewardNoAnimation(this.rewardType, this.rewardNum);
 		}
 
 		private RewardItemType rewardType;
-		private int num;
+		private int rewardNum;
 		private UnityEngine.Events.UnityAction OnRewardClose = null;
 		private bool isLevelBox = false;
 	}

@@ -18,7 +18,7 @@ namespace fenvovia
         [SerializeField]
         private GameObject disableState;
 
-        private Graphic[] list;
+        private Graphic[] fadeGraphics;
         /// <summary>
         /// This is a single follow-up action run after the popup closes. Whichever setter is called
         /// last wins, and the action is cleared after it runs.
@@ -67,12 +67,12 @@ namespace fenvovia
                 disableState.SetActive(false);
                 // The graphics are collected once, from the first activation. Children added to
                 // enableState later are not faded.
-                if (list == null)
+                if (fadeGraphics == null)
                 {
-                    list = enableState.GetComponentsInChildren<Graphic>();
+                    fadeGraphics = enableState.GetComponentsInChildren<Graphic>();
                 }
 
-                foreach (var graphic in list)
+                foreach (var graphic in fadeGraphics)
                 {
                     // Alpha is restored instantly, because the previous fade-out left these
                     // graphics at 0.
@@ -98,7 +98,7 @@ namespace fenvovia
         IEnumerator CrossCloseWin()
         {
             yield return new WaitForSeconds(1f);
-            foreach (var graphic in list)
+            foreach (var graphic in fadeGraphics)
             {
                 graphic.CrossFadeAlpha(0f, 0.2f, true);
             }
