@@ -27,7 +27,7 @@ namespace fenvovia
             this.isShowGift = false;
             // With no saved data, the empty string makes LitJson return null, and a fresh model is
             // created instead.
-            this.giftModel = JsonMapper.ToObject<GiftModel>(PlayerPrefs.GetString("gift", string.Empty));
+            this.giftModel = JsonMapper.ToObject<GiftModel>(PlayerPrefs.GetString(GIFT_MODEL, string.Empty));
             if (this.giftModel == null)
             {
                 this.giftModel = new GiftModel();
@@ -74,7 +74,7 @@ namespace fenvovia
                 Messenger<bool>.Broadcast(MessageDefines.ShowGiftButton, true);
             }
             // When the display time runs out, the button hides and a new random wait begins.
-            this.StartTimer(MonoSingleton<ServerGameData>.Instance.data.gift_Show_Time, new UnityAction(this.StartGetGift));
+            this.StartTimer(MonoSingleton<ServerGameData>.Instance.data.gift_Show_Time, this.StartGetGift);
         }
 
         private void Start()
@@ -91,7 +91,7 @@ namespace fenvovia
                 // Range with int arguments leaves out the upper bound, so the wait is
                 // Gift_Rate_Down to Gift_Rate_Up - 1 seconds.
                 int seconds = UnityEngine.Random.Range(MonoSingleton<ServerGameData>.Instance.data.Gift_Rate_Down, MonoSingleton<ServerGameData>.Instance.data.Gift_Rate_Up);
-                this.StartTimer(seconds, new UnityAction(this.ShowGiftButton));
+                this.StartTimer(seconds, this.ShowGiftButton);
             }
         }
 
@@ -115,7 +115,7 @@ namespace fenvovia
 
         private void Save()
         {
-            PlayerPrefs.SetString("gift", JsonMapper.ToJson(this.giftModel));
+            PlayerPrefs.SetString(GIFT_MODEL, JsonMapper.ToJson(this.giftModel));
         }
     }
 }

@@ -42,7 +42,7 @@ namespace fenvovia
 
         private void Awake()
         {
-            string json = PlayerPrefs.GetString("item", string.Empty);
+            string json = PlayerPrefs.GetString(ITEM_MODEL, string.Empty);
             this.itemModel = JsonMapper.ToObject<ItemModel>(json);
             if (this.itemModel == null)
             {
@@ -95,8 +95,7 @@ namespace fenvovia
 
         private void Save()
         {
-            string str = JsonMapper.ToJson(this.itemModel);
-            PlayerPrefs.SetString("item", str);
+            PlayerPrefs.SetString(ITEM_MODEL, JsonMapper.ToJson(this.itemModel));
             PlayerPrefs.Save();
         }
 

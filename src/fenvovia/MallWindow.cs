@@ -35,8 +35,6 @@ namespace fenvovia
                     );
             }
 
-            List<UnityEngine.Events.UnityAction> list = new List<UnityEngine.Events.UnityAction>();
-
 
             Messenger.AddListener(MessageDefines.OnPurchaseRemoveAD, OnPurchaseRemoveAD);
             // When the day changes the shop is shown again, which runs OnShow and refreshes the

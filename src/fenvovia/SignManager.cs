@@ -67,7 +67,7 @@ namespace fenvovia
             if (MonoSingleton<UIManager>.Instance.GetWindowIsOpen(UIWindowType.Home_Page) &&
                !MonoSingleton<UIManager>.Instance.GetWindowIsCovered(UIWindowType.Home_Page))
             {
-                BaseUIWindow bwd = MonoSingleton<UIManager>.Instance.ShowWindow(UIWindowType.Sign_Page);
+                MonoSingleton<UIManager>.Instance.ShowWindow(UIWindowType.Sign_Page);
             }
         }
 
