@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Events;
 
 namespace fenvovia
 {
@@ -87,18 +86,18 @@ namespace fenvovia
                 if (m_EmailData.tool != string.Empty) {
                     // When a mail has both rewards, the hint page opens only after the coin page
                     // is confirmed, so the two reward pages appear one after the other.
-                    rewardPage.HandleShow("SetActionOnConfirm", (UnityAction)(() =>
+                    rewardPage.HandleShow("SetActionOnConfirm", () =>
                         {
                             int iToolNum = int.Parse(m_EmailData.tool);
-                            BaseUIWindow rewardPage1 = MonoSingleton<UIManager>.Instance.ShowWindow(UIWindowType.Reward_Page);
-                            rewardPage1.HandleShow("hit_" + iToolNum);
-                        })); 
+                            BaseUIWindow hintPage = MonoSingleton<UIManager>.Instance.ShowWindow(UIWindowType.Reward_Page);
+                            hintPage.HandleShow("hit_" + iToolNum);
+                        });
                 }
             }
             else if (m_EmailData.tool != string.Empty) {
-                BaseUIWindow rewardPage2 = MonoSingleton<UIManager>.Instance.ShowWindow(UIWindowType.Reward_Page);
+                BaseUIWindow rewardPage = MonoSingleton<UIManager>.Instance.ShowWindow(UIWindowType.Reward_Page);
                 int iToolNum = int.Parse(m_EmailData.tool);
-                rewardPage2.HandleShow("hit_" + iToolNum);
+                rewardPage.HandleShow("hit_" + iToolNum);
             }
 
             // Runs for mails with no reward too, so plain messages are also recorded as read.
