@@ -28,8 +28,8 @@ namespace fenvovia
         /// </summary>
         public void AfterOneStepGuidance()
         {
-            int num = PlayerPrefs.GetInt("Guidance", 1);
-            PlayerPrefs.SetInt("Guidance", num + 1);
+            int step = PlayerPrefs.GetInt("Guidance", 1);
+            PlayerPrefs.SetInt("Guidance", step + 1);
             this.bIsBlockingUIClickEventWhileGuidance(false);
         }
 
@@ -76,36 +76,36 @@ namespace fenvovia
         {
             int count = MonoSingleton<SettlementController>.Instance.GetCount();
             // An unlisted feature keeps -1, so it always counts as open.
-            int num5 = -1;
+            int unlockCount = -1;
             switch (emType)
             {
                 case ENUM_FUNCTION_UNLOCK.EM_SIGN:
-                    num5 = MonoSingleton<ServerGameData>.Instance.data.m_nUnlockSign;
+                    unlockCount = MonoSingleton<ServerGameData>.Instance.data.m_nUnlockSign;
                     break;
 
                 case ENUM_FUNCTION_UNLOCK.EM_ACHIEVEMENT:
-                    num5 = MonoSingleton<ServerGameData>.Instance.data.m_nUnlockAchievement;
+                    unlockCount = MonoSingleton<ServerGameData>.Instance.data.m_nUnlockAchievement;
                     break;
 
                 case ENUM_FUNCTION_UNLOCK.EM_RANK:
-                    num5 = MonoSingleton<ServerGameData>.Instance.data.m_nUnlockGlobalAndFriandRank;
+                    unlockCount = MonoSingleton<ServerGameData>.Instance.data.m_nUnlockGlobalAndFriandRank;
                     break;
 
                 case ENUM_FUNCTION_UNLOCK.EM_RANDOM_ACTIVITY:
-                    num5 = MonoSingleton<ServerGameData>.Instance.data.m_nUnlcokActivity;
+                    unlockCount = MonoSingleton<ServerGameData>.Instance.data.m_nUnlcokActivity;
                     break;
             }
-            bool flag = count >= num5;
-            if (!flag && bShowTip)
+            bool isOpen = count >= unlockCount;
+            if (!isOpen && bShowTip)
             {
                 LockPageWindow window = MonoSingleton<UIManager>.Instance.ShowWindow<LockPageWindow>(UIWindowType.Lock_Page);
                 string translation = MonoSingleton<LanguagesController>.Instance.GetTermTranslation("PassCondition");
                 // The localized "PassCondition" text must contain a {0} placeholder, which
                 // receives the threshold.
-                translation = string.Format(translation, num5);
+                translation = string.Format(translation, unlockCount);
                 window.UpdateWindow(translation);
             }
-            return flag;
+            return isOpen;
         }
 
         private bool bIsFuncUnClicked(ENUM_FUNCTION_UNLOCK enumType)
@@ -117,8 +117,8 @@ namespace fenvovia
 
         public bool bShowGuidance()
         {
-            int num = PlayerPrefs.GetInt("Guidance", 1);
-            return (num < 5);
+            int step = PlayerPrefs.GetInt("Guidance", 1);
+            return (step < 5);
         }
 
         /// <summary>
@@ -131,14 +131,14 @@ namespace fenvovia
             {
                 return false;
             }
-            int num = PlayerPrefs.GetInt("Guidance", 1);
+            int step = PlayerPrefs.GetInt("Guidance", 1);
             // If the tutorial was left unfinished, the first check starts it again from step 1.
-            if (bFirst && (num < 5))
+            if (bFirst && (step < 5))
             {
-                num = 1;
+                step = 1;
                 PlayerPrefs.SetInt("Guidance", 1);
             }
-            if (nStep != num)
+            if (nStep != step)
             {
                 this.bIsBlockingUIClickEventWhileGuidance(false);
                 return false;
@@ -165,16 +165,16 @@ namespace fenvovia
         {
             if (trans != null)
             {
-                bool flag = this.bIsFunctionOpen(enumType, false);
-                Transform transform = trans.Find("Panel/LockImage");
-                if (transform != null)
+                bool isOpen = this.bIsFunctionOpen(enumType, false);
+                Transform lockImage = trans.Find("Panel/LockImage");
+                if (lockImage != null)
                 {
-                    transform.gameObject.SetActive(!flag);
+                    lockImage.gameObject.SetActive(!isOpen);
                 }
-                Transform transform2 = trans.Find("Panel/light");
-                if (transform2 != null)
+                Transform highlight = trans.Find("Panel/light");
+                if (highlight != null)
                 {
-                    transform2.gameObject.SetActive(flag && this.bIsFuncUnClicked(enumType));
+                    highlight.gameObject.SetActive(isOpen && this.bIsFuncUnClicked(enumType));
                 }
             }
         }
@@ -291,17 +291,16 @@ namespace fenvovia
             else
             {
                 Color32 background = new Color32(0xff, 0x44, 0x44, 0xff);
-                int num = 6;
                 // Delay in milliseconds: 6 h × 3600 s × 1000 = 21,600,000 ms.
-                long notifyTime = (num * 3600) * 0x3e8;
+                long notifyTime = (6 * 3600) * 1000;
                 string termTranslation = MonoSingleton<LanguagesController>.Instance.GetTermTranslation("Notification_Energy");
                 LocalNotification.SendNotification(1, notifyTime, "Line Puzzledom", termTranslation, background, true, true, true, string.Empty, null, "default", new LocalNotification.Action[0]);
                 TimeSpan todayLeftTime = TimeHelper.GetTodayLeftTime();
                 // The daily reminder fires at the end of the current day, as given by TimeHelper.
                 // For example, 2.5 h left gives 9,000,000 ms.
-                long num3 = (long) (todayLeftTime.TotalSeconds * 1000.0);
-                string str2 = MonoSingleton<LanguagesController>.Instance.GetTermTranslation("Notification_Daily");
-                LocalNotification.SendNotification(2, num3, "Line Puzzledom", str2, background, true, true, true, string.Empty, null, "default", new LocalNotification.Action[0]);
+                long dailyNotifyTime = (long) (todayLeftTime.TotalSeconds * 1000.0);
+                string dailyTranslation = MonoSingleton<LanguagesController>.Instance.GetTermTranslation("Notification_Daily");
+                LocalNotification.SendNotification(2, dailyNotifyTime, "Line Puzzledom", dailyTranslation, background, true, true, true, string.Empty, null, "default", new LocalNotification.Action[0]);
             }
         }
 
@@ -312,10 +311,10 @@ namespace fenvovia
                 if (PlayerPrefs.GetString("FuncUnlock" + enumType, string.Empty) == string.Empty)
                 {
                     PlayerPrefs.SetString("FuncUnlock" + enumType, "Clicked");
-                    Transform transform = trans.Find("Panel/light");
-                    if (transform != null)
+                    Transform highlight = trans.Find("Panel/light");
+                    if (highlight != null)
                     {
-                        transform.gameObject.SetActive(false);
+                        highlight.gameObject.SetActive(false);
                     }
                 }
             }
