@@ -203,8 +203,8 @@ namespace fenvovia
                 yield break;
             }
             mInit = true;
-            // -1 is SleepTimeout.NeverSleep, so the screen stays on while the game runs.
-            Screen.sleepTimeout = -1;
+            // The screen stays on while the game runs.
+            Screen.sleepTimeout = SleepTimeout.NeverSleep;
             try
             {
                 Singleton<EventLogger>.Instance.Init("group_0");

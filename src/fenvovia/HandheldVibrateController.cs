@@ -13,7 +13,7 @@ namespace fenvovia
         private void Awake()
         {
             // A missing key reads as 0, so vibration is on by default.
-            this.isVibrateOpen = PlayerPrefs.GetInt("value") == 0;
+            this.isVibrateOpen = PlayerPrefs.GetInt(ISVIBRATEOPEN) == 0;
         }
 
         public bool GetVibrateIsOpen()
@@ -26,11 +26,11 @@ namespace fenvovia
             this.isVibrateOpen = !this.isVibrateOpen;
             if (this.isVibrateOpen)
             {
-                PlayerPrefs.SetInt("value", 0);
+                PlayerPrefs.SetInt(ISVIBRATEOPEN, 0);
             }
             else
             {
-                PlayerPrefs.SetInt("value", 1);
+                PlayerPrefs.SetInt(ISVIBRATEOPEN, 1);
             }
             PlayerPrefs.Save();
         }
