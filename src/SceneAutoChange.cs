@@ -12,7 +12,7 @@ public class SceneAutoChange : MonoBehaviour
     [SerializeField]
     RectTransform[] rootPanels;
 
-    float canvasScaler = 1f;
+    float changeScale = 1f;
 
     // Use this for initialization
     void Start()
@@ -40,7 +40,7 @@ public class SceneAutoChange : MonoBehaviour
 
             // Screen aspect divided by reference aspect. For example, 1080x2160 (0.5) against
             // 1080x1920 (0.5625) gives about 0.889.
-            canvasScaler = (float)width / (float)heigth / targetRatio;
+            changeScale = (float)width / heigth / targetRatio;
         }
 
         AdaptScreen();
@@ -52,6 +52,6 @@ public class SceneAutoChange : MonoBehaviour
 
     public float GetChangeScale()
     {
-        return canvasScaler;
+        return changeScale;
     }
 }
