@@ -13,7 +13,6 @@ namespace fenvovia
         private string default_language = "en";
         [SerializeField]
         private LanguageSource languageSource;
-        private static Dictionary<string, int> mi;
 
         public void ChangeLanguage(string language)
         {
