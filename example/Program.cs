@@ -32,7 +32,7 @@ static class Program
 
     static void CreateLoadingScene()
     {
-        var camera = new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" };
+        new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" };
         GameObject canvas = Host.Create("Loading Canvas", null, 0, 0, 720, 1280, typeof(Canvas), typeof(CanvasScaler));
         canvas.SetActive(false);
         Host.Create("Background", canvas.transform, 0, 0, 720, 1280, typeof(Image));

@@ -165,11 +165,7 @@ namespace UnityEngine
             stateStart = Time.time;
             fired.Clear();
         }
-
     }
-}
 
-namespace UnityEngine
-{
     public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
 }

@@ -25,14 +25,12 @@ namespace UnityEngine.SceneManagement
             }
             bool loaded = false;
             var op = new AsyncOperation { done = () => loaded };
-            Action load = null;
-            load = () =>
+            Runtime.AtEndOfFrame(() =>
             {
                 Runtime.UnloadScene();
                 buildScenes[index].create();
                 loaded = true;
-            };
-            Runtime.AtEndOfFrame(load);
+            });
             return op;
         }
     }
