@@ -7,11 +7,11 @@ public class logdata
     /// Entry drawn with a 30-point font in the given color. Show uses GUILayout, so it must be
     /// called from OnGUI.
     /// </summary>
-    public static logdata Init(string o, string s, Color color)
+    public static logdata Init(string output, string stack, Color color)
     {
         logdata log = new logdata();
-        log.output = o;
-        log.stack = s;
+        log.output = output;
+        log.stack = stack;
 
         log.guiStyle = new GUIStyle();
         log.guiStyle.fontSize = 30;

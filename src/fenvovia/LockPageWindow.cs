@@ -11,13 +11,13 @@ namespace fenvovia
     {
         [SerializeField] private Image _image;
         [SerializeField] private Text tipText;
-        Graphic[] list;
+        Graphic[] graphics;
         public override void OnShow()
         {
             base.OnShow();
-            if (list == null)
+            if (graphics == null)
             {
-                list = GetComponentsInChildren<Graphic>();
+                graphics = GetComponentsInChildren<Graphic>();
             }
         }
 
@@ -28,11 +28,11 @@ namespace fenvovia
             // fit.
             _image.rectTransform.sizeDelta = new Vector2(_image.rectTransform.sizeDelta.x, tipText.preferredHeight + 80);
 
-            if (list == null)
+            if (graphics == null)
             {
-                list = GetComponentsInChildren<Graphic>();
+                graphics = GetComponentsInChildren<Graphic>();
             }
-            foreach (Graphic g in list)
+            foreach (Graphic g in graphics)
             {
                 // The alpha is reset to full at once first, so a repeat call during a fade starts
                 // visible again.
@@ -42,7 +42,7 @@ namespace fenvovia
             // second close timer on each call.
             StopCoroutine("closeWin");
             StartCoroutine("closeWin");
-            foreach (Graphic g in list)
+            foreach (Graphic g in graphics)
             {
                 g.CrossFadeAlpha(0, 2f, true);
             }
