@@ -1,7 +1,6 @@
 namespace fenvovia
 {
     using I2.Loc;
-    using System.Collections.Generic;
     using UnityEngine;
 
     /// <summary>
