@@ -100,8 +100,8 @@ namespace fenvovia
             {
                 for (int i = 0; i < model.LineCount - childCount_line; i++)
                 {
-                    GameObject obj = Instantiate(line.gameObject, linePanel.transform) as GameObject;
-                    linePool.Add(obj);
+                    GameObject lineCopy = Instantiate(line.gameObject, linePanel.transform);
+                    linePool.Add(lineCopy);
                 }
                 childCount_line = linePool.Count;
             }
@@ -114,8 +114,8 @@ namespace fenvovia
             {
                 for (int j = 0; j < model.PointCount - childCount_point; j++)
                 {
-                    GameObject obj = GameObject.Instantiate(block.gameObject, blockPanel.transform) as GameObject;
-                    blockPool.Add(obj);
+                    GameObject blockCopy = GameObject.Instantiate(block.gameObject, blockPanel.transform);
+                    blockPool.Add(blockCopy);
                 }
                 childCount_point = blockPool.Count;
             }
@@ -130,11 +130,11 @@ namespace fenvovia
             {
                 GameObject block = blockPool[i];
                 block.name = i.ToString();
-                OneLineBlock p = block.GetComponent<OneLineBlock>();
-                p.ClearBlock();
-                p.Init(colors[colorIndex], i, model.position[i], Vector3.one);
+                OneLineBlock pointBlock = block.GetComponent<OneLineBlock>();
+                pointBlock.ClearBlock();
+                pointBlock.Init(colors[colorIndex], i, model.position[i], Vector3.one);
                 block.SetActive(true);
-                block_list.Add(p);
+                block_list.Add(pointBlock);
             }
             /************************************从箭头池中取出箭头依据关卡的信息填充**********************************/
             int arrow_count = 0;
@@ -151,8 +151,8 @@ namespace fenvovia
             {
                 for (int start = arrowPool.Count, i = 0; i < arrow_count - start; i++)
                 {
-                    GameObject obj = Instantiate(arrow.gameObject, arrowPanel.transform) as GameObject;
-                    arrowPool.Add(obj);
+                    GameObject arrowCopy = Instantiate(arrow.gameObject, arrowPanel.transform);
+                    arrowPool.Add(arrowCopy);
                 }
             }
             foreach (var item in arrowPool)
@@ -188,24 +188,24 @@ namespace fenvovia
                     index2 = (int)item.y;
                     line.name = index1 + ":" + index2;
                 }
-                OneLine_line r = line.GetComponent<OneLine_line>();
+                OneLine_line segment = line.GetComponent<OneLine_line>();
                 // index1 and index2 stay -1 only when an existing line was reused, so that line
                 // keeps its first InitLine and is not reinitialised.
                 if (index1 != -1 && index2 != -1)
                 {
-                    r.InitLine(colors[colors.Count - 1], index, model.lineType[index], model.position[index1], model.position[index2]);
+                    segment.InitLine(colors[colors.Count - 1], index, model.lineType[index], model.position[index1], model.position[index2]);
                 }
-                r.gameObject.SetActive(true);
+                segment.gameObject.SetActive(true);
 
-                if (r.type == 2)
+                if (segment.type == 2)
                 {
-                    arrowPool[arrow_index].transform.localPosition = arrowPanel.transform.InverseTransformPoint(r.line.transform.TransformPoint(r.arrows.transform.localPosition));
-                    arrowPool[arrow_index].transform.localRotation = r.line.transform.localRotation;
+                    arrowPool[arrow_index].transform.localPosition = arrowPanel.transform.InverseTransformPoint(segment.line.transform.TransformPoint(segment.arrows.transform.localPosition));
+                    arrowPool[arrow_index].transform.localRotation = segment.line.transform.localRotation;
                     arrowPool[arrow_index].SetActive(true);
                     arrow_index++;
                 }
                 lineInfo_list.Add(item);
-                line_list.Add(r);
+                line_list.Add(segment);
                 index++;
             }
             // Moving one-way lines to the end of the sibling list draws them above plain lines.
@@ -464,7 +464,7 @@ namespace fenvovia
             // first touch into it.
             if (RectTransformUtility.ScreenPointToLocalPointInRectangle(GetComponent<RectTransform>(), Input.mousePosition, Camera.main, out localPoint))
             {
-                int i = -1;
+                int reachedPoint = -1;
                 int index_tmp = currClickPoint;
                 // One drag frame can take several lines in a row, because index_tmp moves forward
                 // as each line is taken.
@@ -472,44 +472,44 @@ namespace fenvovia
                 {
                     if (path_point.Contains(item))
                     {
-                        int index = -1;
+                        int otherEnd = -1;
                         int line_id = lineInfo_list.IndexOf(item);
                         if (line_list[line_id].type == 0 || line_list[line_id].type == 1)
                         {
                             if (item.x == index_tmp)
                             {
-                                index = (int)item.y;
+                                otherEnd = (int)item.y;
                             }
                             else if (item.y == index_tmp)
                             {
-                                index = (int)item.x;
+                                otherEnd = (int)item.x;
                             }
                         }
                         else if (line_list[line_id].type == 2)
                         {
                             if (item.x == index_tmp)
                             {
-                                index = (int)item.y;
+                                otherEnd = (int)item.y;
                             }
                         }
-                        if (index != -1 && IsCanClickPoint(index))
+                        if (otherEnd != -1 && IsCanClickPoint(otherEnd))
                         {
                             Vector3 direction = new Vector3(localPoint.x, localPoint.y, 0) - block_list[index_tmp].transform.localPosition;
-                            float dis = direction.magnitude;
-                            Vector3 dp1 = block_list[index].transform.localPosition - block_list[index_tmp].transform.localPosition;
-                            float dac = Vector3.Angle(dp1, direction);
-                            float l = dp1.magnitude;
+                            float fingerDistance = direction.magnitude;
+                            Vector3 lineVector = block_list[otherEnd].transform.localPosition - block_list[index_tmp].transform.localPosition;
+                            float angle = Vector3.Angle(lineVector, direction);
+                            float lineLength = lineVector.magnitude;
                             // A line is taken when the finger is within 10 degrees of the line's
                             // direction and at least as far from the current point as the line is
                             // long. Example: for a line 100 units long, a finger 100 or more units
                             // out along it takes the line.
-                            if (dac < 10f && dis >= l)
+                            if (angle < 10f && fingerDistance >= lineLength)
                             {
-                                i = index;
+                                reachedPoint = otherEnd;
                                 block_list[index_tmp].Set();
 								block_list [index_tmp].StopEff1 ();
-                                block_list[index].Set();
-								block_list [index].PlayEff1 ();
+                                block_list[otherEnd].Set();
+								block_list [otherEnd].PlayEff1 ();
                                 int lineindex = lineInfo_list.IndexOf(item);
                                 path_line.Add(lineindex);
                                 if (path_point.Contains(item))
@@ -518,20 +518,20 @@ namespace fenvovia
                                 }
                                 line_list[lineindex].SetLine(colors[colorIndex]);
                                 line_list[lineindex].transform.SetAsLastSibling();
-                                index_tmp = index;
+                                index_tmp = otherEnd;
                                 Messenger<bool>.Broadcast(MessageDefines.SwitchRestoreSquareBlocksButton, true);
                             }
                         }
                     }
                 }
-                if (i != -1)
+                if (reachedPoint != -1)
                 {
                     clickLine.ClickUp();
                     // The rubber-band line is restarted only when the new point still has a usable
                     // line, so it stops at a dead end.
-                    if (IsCanClickPoint(i))
-                        clickLine.ClickDown(block_list[i].transform.localPosition);
-                    currClickPoint = i;
+                    if (IsCanClickPoint(reachedPoint))
+                        clickLine.ClickDown(block_list[reachedPoint].transform.localPosition);
+                    currClickPoint = reachedPoint;
                     if (bIsPathOk())
                         PlayAudio();
 
@@ -563,19 +563,19 @@ namespace fenvovia
         /// </summary>
         private bool IsCanClickPoint(int blockID)
         {
-            foreach (Vector2 item1 in path_point)
+            foreach (Vector2 item in path_point)
             {
-                int index = lineInfo_list.IndexOf(item1);
+                int index = lineInfo_list.IndexOf(item);
                 if (line_list[index].type == 0 || line_list[index].type == 1)
                 {
-                    if (item1.x == blockID || item1.y == blockID)
+                    if (item.x == blockID || item.y == blockID)
                     {
                         return true;
                     }
                 }
                 else if (line_list[index].type == 2)
                 {
-                    if (item1.y == blockID)
+                    if (item.y == blockID)
                     {
                         return true;
                     }
@@ -590,19 +590,19 @@ namespace fenvovia
         /// </summary>
         private bool CheckPointToLine(int index1, int index2)
         {
-            foreach (var item2 in path_point)
+            foreach (var item in path_point)
             {
-                int index = lineInfo_list.IndexOf(item2);
+                int index = lineInfo_list.IndexOf(item);
                 if (line_list[index].type == 0 || line_list[index].type == 1)
                 {
-                    if (item2.x == index1 && item2.y == index2 || item2.y == index1 && item2.x == index2)
+                    if (item.x == index1 && item.y == index2 || item.y == index1 && item.x == index2)
                     {
                         return true;
                     }
                 }
                 else if (line_list[index].type == 2)
                 {
-                    if (item2.y == index1 && item2.x == index2)
+                    if (item.y == index1 && item.x == index2)
                     {
                         return true;
                     }
