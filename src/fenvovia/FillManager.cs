@@ -98,10 +98,10 @@ namespace fenvovia
             }
 
             //强行
-            bool temp = is_Start;
+            bool wasStarted = is_Start;
             is_Start = true;
             UpdateAllBlock();
-            is_Start = temp;
+            is_Start = wasStarted;
             // The item is taken only after the tip has been drawn. The early return above skips
             // this when no cells remain.
             MonoSingleton<ItemManager>.Instance.TakeOffItem(1);
@@ -238,8 +238,7 @@ namespace fenvovia
                     break;
                 case InputState.OnBlockButtonEnter:
                     //有路线添加或认为则需要更新
-                    bool flag = OnBlockButtonEnter(blockID);
-                    if (flag)
+                    if (OnBlockButtonEnter(blockID))
                     {
                         UpdateAllBlock();
                         //条件应该减去空白点误差
@@ -448,9 +447,7 @@ namespace fenvovia
                     else
                     {
                         LineDirection currentDir = GetDirection(previous, paths[i]);
-                        BaseBlock previousBlock = null;
-
-                        previousBlock = GetBlock(previous);
+                        BaseBlock previousBlock = GetBlock(previous);
                         previousBlock.SetBlock(previousDir, ReverseDirection(currentDir), targetImage[StartPoint], false, false);
                         // The start marker is hidden once the line leaves the start cell.
                         if (paths[0] == previous && paths.Count >= 2)
@@ -482,8 +479,7 @@ namespace fenvovia
                     else
                     {
                         LineDirection currentDir = GetDirection(previous, tipedPath[i]);
-                        BaseBlock previousBlock = null;
-                        previousBlock = GetBlock(previous);
+                        BaseBlock previousBlock = GetBlock(previous);
                         // The final true argument draws these segments in the tip style over the
                         // player's line.
                         previousBlock.SetBlock(previousDir, ReverseDirection(currentDir), targetImage[StartPoint], false, true);
@@ -576,7 +572,7 @@ namespace fenvovia
         //获取4方向cell
         public Dictionary<LineDirection, int> GetAroundBlock(int blockID)
         {
-            int allNum = width * height;
+            int cellCount = width * height;
             //上下左右
             Dictionary<LineDirection, int> aroundBlock = new Dictionary<LineDirection, int>();
 
@@ -588,7 +584,7 @@ namespace fenvovia
             }
 
             int down = blockID + width;
-            if (down < allNum)
+            if (down < cellCount)
             {
                 aroundBlock.Add(LineDirection.Down, down);
             }
@@ -600,7 +596,7 @@ namespace fenvovia
             }
 
             int right = blockID + 1;
-            if (right < allNum && right % width != 0)
+            if (right < cellCount && right % width != 0)
             {
                 aroundBlock.Add(LineDirection.Right, right);
             }
