@@ -41,17 +41,17 @@ namespace fenvovia
 					continue;
 				}
 				string[] strs = str.Split(";".ToCharArray());
-				string[] jsq = strs[0].Split(",".ToCharArray());
+				string[] header = strs[0].Split(",".ToCharArray());
 				totalLevel++;
 				FillLevelModel levelModel = new FillLevelModel();
 				levelModel.level = totalLevel;
-				levelModel.width = int.Parse(jsq[0]);
-				levelModel.height  = int.Parse(jsq[1]);
-				int num = int.Parse(jsq[2]);
-				if (num > 0)
+				levelModel.width = int.Parse(header[0]);
+				levelModel.height  = int.Parse(header[1]);
+				int blankCount = int.Parse(header[2]);
+				if (blankCount > 0)
 				{
 					levelModel.blank = new List<int>();
-					for (int i = 0; i < num; i++)
+					for (int i = 0; i < blankCount; i++)
 					{
 						// A line with fewer blank entries than its count logs an error and keeps
 						// the blanks it has, so the level still loads.
@@ -68,14 +68,13 @@ namespace fenvovia
 				levelModel.point  = int.Parse(strs[1]);
 				// The answer is read only when a field follows the declared blanks. For example,
 				// with blankCount 2 the answer is field 4 and needs at least 5 fields.
-				if (strs.Length > 2 + num)
+				if (strs.Length > 2 + blankCount)
 				{
 					levelModel.answer = new List<int>();
-					string s = strs[2 + num];
-					string[] an = s.Split(",".ToCharArray());
-					foreach(string i in an)
+					string[] answerCells = strs[2 + blankCount].Split(",".ToCharArray());
+					foreach(string cell in answerCells)
 					{
-						levelModel.answer.Add(int.Parse(i));
+						levelModel.answer.Add(int.Parse(cell));
 					}
 				}
 				gameInfo.Add(levelModel);

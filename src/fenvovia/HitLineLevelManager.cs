@@ -68,7 +68,7 @@ namespace fenvovia
 		}
 		
 		/// <summary>
-		/// A header "width,height,start" sets curRow to height. Each of the next height non-empty
+		/// A header "width,height,start" sets rowsLeft to height. Each of the next height non-empty
 		/// lines then adds up to width values, and extra values are ignored. The level is stored
 		/// only after its last row.
 		/// </summary>
@@ -77,7 +77,7 @@ namespace fenvovia
 			TextAsset p = Resources.Load<TextAsset>("LevelData/HitLine/" + file);
 			string[] Linestr = p.text.Split( Environment.NewLine.ToCharArray());
 			
-			int curRow = 0;
+			int rowsLeft = 0;
 			// This local hides the inherited currentLevel and only counts levels inside this
 			// method.
 			int currentLevel = 0;
@@ -88,7 +88,7 @@ namespace fenvovia
 				{
 					continue;
 				}
-				if(curRow == 0)
+				if(rowsLeft == 0)
 				{
 					currentLevel ++;
 					string[] strs = str.Split(",".ToCharArray());
@@ -98,7 +98,7 @@ namespace fenvovia
 					hitLineLevelModel.height = int.Parse(strs[1]);
 					hitLineLevelModel.start = int.Parse(strs[2]);
 					
-					curRow = hitLineLevelModel.height;
+					rowsLeft = hitLineLevelModel.height;
 				}
 				else
 				{
@@ -114,8 +114,8 @@ namespace fenvovia
 							break;
 						}
 					}
-					curRow --;
-					if(curRow == 0)
+					rowsLeft --;
+					if(rowsLeft == 0)
 					{
 						levelModels.Add(hitLineLevelModel.level, hitLineLevelModel);
 					}

@@ -22,11 +22,10 @@ namespace fenvovia
         public void LoadText(string fileName)
         {
             totalLevel = 0;
-            string[] readlines;
             TextAsset contentText = Resources.Load<TextAsset>("LevelData/OneLine/" + fileName);
             // Splitting on each newline character leaves empty entries between "\r\n" pairs, and
             // the check below skips them.
-            readlines = contentText.text.Split(System.Environment.NewLine.ToCharArray());
+            string[] readlines = contentText.text.Split(System.Environment.NewLine.ToCharArray());
             foreach (string readline in readlines)
             {
                 if (string.IsNullOrEmpty(readline))
@@ -63,8 +62,7 @@ namespace fenvovia
                 // path 0,1,2,0 gives (0,1),(1,2),(2,0).
                 for (int i = 0; i < data.bestPath.Count - 1; i++)
                 {
-                    Vector2 temp = new Vector2(data.bestPath[i], data.bestPath[i + 1]);
-                    data.DrawLine.Add(temp);
+                    data.DrawLine.Add(new Vector2(data.bestPath[i], data.bestPath[i + 1]));
                 }
                 data.PointCount = data.position.Count;
                 data.LineCount = data.DrawLine.Count;

@@ -46,11 +46,11 @@ namespace fenvovia
             }
             else
             {
-                var lastBestIndex = levelFinishedModel.finishedDict[finishedLevel];
-                if (lastBestIndex > 0)
+                var storedBest = levelFinishedModel.finishedDict[finishedLevel];
+                if (storedBest > 0)
                 {
                     // Keeps the smaller result: stored 5 with new 3 gives 3, while new 7 keeps 5.
-                    levelFinishedModel.finishedDict[finishedLevel] = Mathf.Min(best, lastBestIndex);
+                    levelFinishedModel.finishedDict[finishedLevel] = Mathf.Min(best, storedBest);
                 }
                 else
                 {
@@ -80,25 +80,25 @@ namespace fenvovia
                 string[] line = readline.Split(';');
                 // In the header, field 0 is the grid side and field 3 the line count; the next
                 // that many ';' parts each hold one line's integers.
-                string[] info = line[0].Split(',');
-                int pair = int.Parse(info[3]);
+                string[] header = line[0].Split(',');
+                int lineCount = int.Parse(header[3]);
                 List<List<int>> posData = new List<List<int>>();
-                for (int i = 1; i <= pair; i++)
+                for (int i = 1; i <= lineCount; i++)
                 {
-                    string[] temp = line[i].Split(',');
-                    List<int> tempList = new List<int>();
-                    for (int index = 0; index < temp.Length; index++)
+                    string[] cells = line[i].Split(',');
+                    List<int> cellList = new List<int>();
+                    for (int index = 0; index < cells.Length; index++)
                     {
-                        tempList.Add(int.Parse(temp[index]));
+                        cellList.Add(int.Parse(cells[index]));
                     }
 
-                    posData.Add(tempList);
+                    posData.Add(cellList);
                 }
 
                 SquareLevelModel level = new SquareLevelModel
                 {
-                    side = int.Parse(info[0]),
-                    linePair = pair,
+                    side = int.Parse(header[0]),
+                    linePair = lineCount,
                     data = posData
 
                 };
