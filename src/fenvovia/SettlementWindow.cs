@@ -296,39 +296,33 @@ namespace fenvovia
             else
             {
                 m_ShareTipImage.gameObject.SetActive(true);
-                // The language enum value picks a localized tip sprite; types 1 and 2 share one
+                // The language picks a localized tip sprite; both Chinese languages share one
                 // sprite, and any other value leaves the current sprite unchanged.
-                var value = (int)MonoSingleton<LanguagesController>.Instance.type;
-                switch (value)
+                switch (MonoSingleton<LanguagesController>.Instance.type)
                 {
-                    case 0:
-                        var sprite_0 = Resources.Load<Sprite>("Sprites/Settlement/1E");
-                        m_ShareTipImage.sprite = sprite_0;
+                    case LanguageType.English:
+                        m_ShareTipImage.sprite = Resources.Load<Sprite>("Sprites/Settlement/1E");
                         m_ShareTipImage.SetNativeSize();
                         m_ShareTipImage.GetComponent<RectTransform>().anchoredPosition = new Vector3(0, -55);
                         break;
-                    case 1:
-                    case 2:
-                        var sprite_2 = Resources.Load<Sprite>("Sprites/Settlement/2C");
-                        m_ShareTipImage.sprite = sprite_2;
+                    case LanguageType.ChineseSimplified:
+                    case LanguageType.ChineseTraditional:
+                        m_ShareTipImage.sprite = Resources.Load<Sprite>("Sprites/Settlement/2C");
                         m_ShareTipImage.SetNativeSize();
                         m_ShareTipImage.GetComponent<RectTransform>().anchoredPosition = new Vector3(0, -55);
                         break;
-                    case 3:
-                        var sprite_3 = Resources.Load<Sprite>("Sprites/Settlement/3J");
-                        m_ShareTipImage.sprite = sprite_3;
+                    case LanguageType.Japanese:
+                        m_ShareTipImage.sprite = Resources.Load<Sprite>("Sprites/Settlement/3J");
                         m_ShareTipImage.SetNativeSize();
                         m_ShareTipImage.GetComponent<RectTransform>().anchoredPosition = new Vector3(0, -55);
                         break;
-                    case 4:
-                        var sprite_4 = Resources.Load<Sprite>("Sprites/Settlement/4R");
-                        m_ShareTipImage.sprite = sprite_4;
+                    case LanguageType.Russian:
+                        m_ShareTipImage.sprite = Resources.Load<Sprite>("Sprites/Settlement/4R");
                         m_ShareTipImage.SetNativeSize();
                         m_ShareTipImage.GetComponent<RectTransform>().anchoredPosition = new Vector3(0, -75);
                         break;
-                    case 5:
-                        var sprite_5 = Resources.Load<Sprite>("Sprites/Settlement/5K");
-                        m_ShareTipImage.sprite = sprite_5;
+                    case LanguageType.Korean:
+                        m_ShareTipImage.sprite = Resources.Load<Sprite>("Sprites/Settlement/5K");
                         m_ShareTipImage.SetNativeSize();
                         m_ShareTipImage.GetComponent<RectTransform>().anchoredPosition = new Vector3(0, -75);
                         break;
