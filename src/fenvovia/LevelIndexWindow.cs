@@ -155,30 +155,30 @@ namespace fenvovia
             {
                 yield break;
             }
-            // The name rowNum holds the number of buttons per row, and cloNum holds the number of
+            // perRow holds the number of buttons per row, and visibleRows holds the number of
             // rows visible in the viewport. For example, a 600-wide content with 150-wide buttons
             // gives 4 per row.
-            int rowNum = (int)(scroll.content.rect.width / btnRect.rect.width);
-            int cloNum = (int)(scroll.viewport.rect.height / btnRect.rect.height);
-            if (rowNum <= 0 || cloNum <= 0)
+            int perRow = (int)(scroll.content.rect.width / btnRect.rect.width);
+            int visibleRows = (int)(scroll.viewport.rect.height / btnRect.rect.height);
+            if (perRow <= 0 || visibleRows <= 0)
             {
                 yield break;
             }
             Dictionary<int, int> dict = manager.GetFinishedDict();
             // Gives the row holding the next level to play. With 4 per row and 9 finished, it is
-            // (9+1)/4 = 2, and cloCount is the total number of rows.
-            int rowCount = ((dict.Count + 1) / rowNum);
-            int cloCount = manager.totalLevel / rowNum;
+            // (9+1)/4 = 2, and totalRows is the total number of rows.
+            int currentRow = ((dict.Count + 1) / perRow);
+            int totalRows = manager.totalLevel / perRow;
             // While the current row is within the top half of the viewport the list stays at the
             // top. Otherwise the position is the row's share of all rows, clamped to 0..1, with 1
             // meaning the top.
-            if (rowCount < (cloNum / 2))
+            if (currentRow < (visibleRows / 2))
             {
                 scroll.verticalNormalizedPosition = 1;
             }
             else
             {
-                float process = (float)rowCount / (float)cloCount;
+                float process = (float)currentRow / (float)totalRows;
                 process = Mathf.Min(1, process);
                 process = Mathf.Max(0, process);
                 scroll.verticalNormalizedPosition = 1 - (process);
@@ -200,7 +200,7 @@ namespace fenvovia
         IEnumerator YieldShowGuidance(float fYield)
         {
             yield return new WaitForSeconds(fYield);
-            BaseUIWindow buw = MonoSingleton<UIManager>.Instance.ShowWindow(UIWindowType.Guidance_Page);
+            BaseUIWindow window = MonoSingleton<UIManager>.Instance.ShowWindow(UIWindowType.Guidance_Page);
             if (m_ConetneTrans == null)
             {
                 m_ConetneTrans = transform.Find("Scroll View/Viewport/Content");
@@ -210,8 +210,7 @@ namespace fenvovia
             m_ConetneTrans.GetComponent<GridLayoutGroup>().enabled = false;
 
             Transform childTrans = m_ConetneTrans.GetChild(0);
-            LevelStyleButton lsb = childTrans.GetComponent<LevelStyleButton>();
-            ((GuidanceUIPanel)buw).ShowGuidance(4, childTrans, null, onSuccessGuidance);
+            ((GuidanceUIPanel)window).ShowGuidance(4, childTrans, null, onSuccessGuidance);
         }
 
         private void onSuccessGuidance()

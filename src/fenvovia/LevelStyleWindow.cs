@@ -150,7 +150,7 @@ namespace fenvovia
         {
             yield return new WaitForSeconds(fYield);
 
-            BaseUIWindow buw = MonoSingleton<UIManager>.Instance.ShowWindow(UIWindowType.Guidance_Page);
+            BaseUIWindow window = MonoSingleton<UIManager>.Instance.ShowWindow(UIWindowType.Guidance_Page);
             if (m_ConetneTrans == null)
             {
                 m_ConetneTrans = transform.Find("Scroll View/Viewport/Content");
@@ -160,8 +160,7 @@ namespace fenvovia
             m_ConetneTrans.GetComponent<VerticalLayoutGroup>().enabled = false;
 
             Transform childTrans = m_ConetneTrans.GetChild(0);
-            LevelStyleButton lsb = childTrans.GetComponent<LevelStyleButton>();
-            ((GuidanceUIPanel)buw).ShowGuidance(3, childTrans, null, onSuccessGuidance);
+            ((GuidanceUIPanel)window).ShowGuidance(3, childTrans, null, onSuccessGuidance);
         }
 
         private void onSuccessGuidance()
