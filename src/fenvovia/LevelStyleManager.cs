@@ -60,47 +60,47 @@ namespace fenvovia
             // The game types load one at a time, waiting a frame between each, to spread the
             // loading work across frames.
             var lineLevelStyle = LoadLevelStyleJson(LINE_GAME_LEVEL, GameType.LineGame);
-            var lineGameBaseLevelIndexManagers = new List<BaseLevelIndexManager>();
+            var styleManagers = new List<BaseLevelIndexManager>();
             foreach (var lineManager in lineLevelStyle)
             {
                 levelIndexManagerDict.Add(lineManager.style, lineManager);
-                lineGameBaseLevelIndexManagers.Add(lineManager);
+                styleManagers.Add(lineManager);
                 levelStyleGameType.Add(lineManager.style, GameType.LineGame);
             }
-            gameTypeLevelStyleDict.Add(GameType.LineGame, lineGameBaseLevelIndexManagers);
+            gameTypeLevelStyleDict.Add(GameType.LineGame, styleManagers);
             yield return new WaitForEndOfFrame();
     
-            lineGameBaseLevelIndexManagers = new List<BaseLevelIndexManager>();
+            styleManagers = new List<BaseLevelIndexManager>();
             var FillLevelStyle = LoadLevelStyleJson(FILL_GAME_LEVEL, GameType.FillGame);
             foreach (var fillManager in FillLevelStyle)
             {
                 levelIndexManagerDict.Add(fillManager.style, fillManager);
-                lineGameBaseLevelIndexManagers.Add(fillManager);
+                styleManagers.Add(fillManager);
                 levelStyleGameType.Add(fillManager.style, GameType.FillGame);
             }
-            gameTypeLevelStyleDict.Add(GameType.FillGame, lineGameBaseLevelIndexManagers);
+            gameTypeLevelStyleDict.Add(GameType.FillGame, styleManagers);
             yield return new WaitForEndOfFrame();
 
-            lineGameBaseLevelIndexManagers = new List<BaseLevelIndexManager>();
+            styleManagers = new List<BaseLevelIndexManager>();
             var rollLevelStyle = LoadLevelStyleJson(ROLLING_GAME_LEVEL, GameType.RollingGame);
             foreach (var rollManager in rollLevelStyle)
             {
                 levelIndexManagerDict.Add(rollManager.style, rollManager);
-                lineGameBaseLevelIndexManagers.Add(rollManager);
+                styleManagers.Add(rollManager);
                 levelStyleGameType.Add(rollManager.style, GameType.RollingGame);
             }
-            gameTypeLevelStyleDict.Add(GameType.RollingGame, lineGameBaseLevelIndexManagers);
+            gameTypeLevelStyleDict.Add(GameType.RollingGame, styleManagers);
             yield return new WaitForEndOfFrame();
 
-			lineGameBaseLevelIndexManagers = new List<BaseLevelIndexManager> ();
+			styleManagers = new List<BaseLevelIndexManager> ();
 			var onelineLevelStyle = LoadLevelStyleJson(ONELINE_GAME_LEVEL,GameType.OneLineGame);
 			foreach(var onelineManager in onelineLevelStyle)
 				{
 				levelIndexManagerDict.Add(onelineManager.style, onelineManager);
-					lineGameBaseLevelIndexManagers.Add(onelineManager);
+					styleManagers.Add(onelineManager);
 					levelStyleGameType.Add(onelineManager.style,GameType.OneLineGame);
 				}
-            gameTypeLevelStyleDict.Add(GameType.OneLineGame,lineGameBaseLevelIndexManagers);
+            gameTypeLevelStyleDict.Add(GameType.OneLineGame,styleManagers);
 			yield return new WaitForEndOfFrame();
 			
 			// The first style of every loaded game type is opened. This throws if a type's config
@@ -159,9 +159,8 @@ namespace fenvovia
             //初始化节点
             for (int i = 0; i < loadingList.LoadingText_List.Count; i++)
             {
-                LodingTextInfo info = null;
+                LodingTextInfo info = loadingList.LoadingText_List[i];
                 BaseLevelIndexManager manager = null;
-                info = loadingList.LoadingText_List[i];
 
                 switch (gameType)
                 {
@@ -333,27 +332,27 @@ namespace fenvovia
         public bool bGiveGuidanceTool(int level)
         {
             FirstEnterSpecificLevelGiveTool = string.Empty;
-            bool ret = false;
+            bool isFirstStyle = false;
             string LevelStr = string.Empty;
             switch (gameType)
             {
                 case GameType.FillGame:
-                    ret = (currentLevelStyle == LevelStyle.Fill_Level_1);
+                    isFirstStyle = (currentLevelStyle == LevelStyle.Fill_Level_1);
                     LevelStr = MonoSingleton<ServerGameData>.Instance.data.FillGame;
         	        break;
                 case GameType.LineGame:
-                    ret = (currentLevelStyle == LevelStyle.Line_Style_1);
+                    isFirstStyle = (currentLevelStyle == LevelStyle.Line_Style_1);
                     LevelStr = MonoSingleton<ServerGameData>.Instance.data.LineGame;
                     break;
                 case GameType.OneLineGame:
-                    ret = (currentLevelStyle == LevelStyle.Oneline_Level_1);
+                    isFirstStyle = (currentLevelStyle == LevelStyle.Oneline_Level_1);
                     LevelStr = MonoSingleton<ServerGameData>.Instance.data.OneLineGame;
                     break;
                 default:
                     break;
             }
             
-            if(!ret)
+            if(!isFirstStyle)
             {
                 return false;
             }
@@ -361,8 +360,8 @@ namespace fenvovia
             string[] lv = LevelStr.Split("#".ToCharArray());
             for(int i=0;i<lv.Length;i++)
             {
-                int tmp = int.Parse(lv[i]);
-                if(tmp != level)
+                int listedLevel = int.Parse(lv[i]);
+                if(listedLevel != level)
                 {
                     continue;
                 }
@@ -388,27 +387,27 @@ namespace fenvovia
         private void CheckFirstStartGameSendTool(int level)
         {
             FirstEnterSpecificLevelGiveTool = string.Empty;
-            bool ret = false;
+            bool isFirstStyle = false;
             string LevelStr = string.Empty;
             switch (gameType)
             {
                 case GameType.FillGame:
-                    ret = (currentLevelStyle == LevelStyle.Fill_Level_1);
+                    isFirstStyle = (currentLevelStyle == LevelStyle.Fill_Level_1);
                     LevelStr = MonoSingleton<ServerGameData>.Instance.data.FillGame;
                     break;
                 case GameType.LineGame:
-                    ret = (currentLevelStyle == LevelStyle.Line_Style_1);
+                    isFirstStyle = (currentLevelStyle == LevelStyle.Line_Style_1);
                     LevelStr = MonoSingleton<ServerGameData>.Instance.data.LineGame;
                     break;
                 case GameType.OneLineGame:
-                    ret = (currentLevelStyle == LevelStyle.Oneline_Level_1);
+                    isFirstStyle = (currentLevelStyle == LevelStyle.Oneline_Level_1);
                     LevelStr = MonoSingleton<ServerGameData>.Instance.data.OneLineGame;
                     break;
                 default:
                     break;
             }
 
-            if (!ret)
+            if (!isFirstStyle)
             {
                 return;
             }
@@ -416,8 +415,8 @@ namespace fenvovia
             string[] lv = LevelStr.Split("#".ToCharArray());
             for (int i = 0; i < lv.Length; i++)
             {
-                int tmp = int.Parse(lv[i]);
-                if (tmp != level)
+                int listedLevel = int.Parse(lv[i]);
+                if (listedLevel != level)
                 {
                     continue;
                 }
