@@ -33,40 +33,40 @@ namespace fenvovia
             Random.InitState(seed);
             // Five tiers are built, each mixing the four styles of that tier, and each tier is
             // shuffled on its own so tier order stays 1 to 5.
-            List<RandomLevelModel> fill_1 = new List<RandomLevelModel>();
-            fill_1.AddRange(RandomLevel(LevelStyle.Fill_Level_1));
-            fill_1.AddRange(RandomLevel(LevelStyle.Line_Style_1));
-            fill_1.AddRange(RandomLevel(LevelStyle.Rolling_Level_1));
-            fill_1.AddRange(RandomLevel(LevelStyle.Oneline_Level_1));
-            List<RandomLevelModel> fill_2 = new List<RandomLevelModel>();
-            fill_2.AddRange(RandomLevel(LevelStyle.Fill_Level_2));
-            fill_2.AddRange(RandomLevel(LevelStyle.Line_Style_2));
-            fill_2.AddRange(RandomLevel(LevelStyle.Rolling_Level_2));
-            fill_2.AddRange(RandomLevel(LevelStyle.Oneline_Level_2));
-            List<RandomLevelModel> fill_3 = new List<RandomLevelModel>();
-            fill_3.AddRange(RandomLevel(LevelStyle.Fill_Level_3));
-            fill_3.AddRange(RandomLevel(LevelStyle.Line_Style_3));
-            fill_3.AddRange(RandomLevel(LevelStyle.Rolling_Level_3));
-            fill_3.AddRange(RandomLevel(LevelStyle.Oneline_Level_3));
-            List<RandomLevelModel> fill_4 = new List<RandomLevelModel>();
-            fill_4.AddRange(RandomLevel(LevelStyle.Fill_Level_4));
-            fill_4.AddRange(RandomLevel(LevelStyle.Line_Style_4));
-            fill_4.AddRange(RandomLevel(LevelStyle.Rolling_Level_4));
-            fill_4.AddRange(RandomLevel(LevelStyle.Oneline_Level_4));
-            List<RandomLevelModel> fill_5 = new List<RandomLevelModel>();
-            fill_5.AddRange(RandomLevel(LevelStyle.Fill_Level_5));
-            fill_5.AddRange(RandomLevel(LevelStyle.Line_Style_5));
-            fill_5.AddRange(RandomLevel(LevelStyle.Rolling_Level_5));
-            fill_5.AddRange(RandomLevel(LevelStyle.Oneline_Level_5));
-            List<RandomLevelModel> temp = new List<RandomLevelModel>();
-            temp.AddRange(RandomList(fill_1));
-            temp.AddRange(RandomList(fill_2));
-            temp.AddRange(RandomList(fill_3));
-            temp.AddRange(RandomList(fill_4));
-            temp.AddRange(RandomList(fill_5));
+            List<RandomLevelModel> tier1 = new List<RandomLevelModel>();
+            tier1.AddRange(RandomLevel(LevelStyle.Fill_Level_1));
+            tier1.AddRange(RandomLevel(LevelStyle.Line_Style_1));
+            tier1.AddRange(RandomLevel(LevelStyle.Rolling_Level_1));
+            tier1.AddRange(RandomLevel(LevelStyle.Oneline_Level_1));
+            List<RandomLevelModel> tier2 = new List<RandomLevelModel>();
+            tier2.AddRange(RandomLevel(LevelStyle.Fill_Level_2));
+            tier2.AddRange(RandomLevel(LevelStyle.Line_Style_2));
+            tier2.AddRange(RandomLevel(LevelStyle.Rolling_Level_2));
+            tier2.AddRange(RandomLevel(LevelStyle.Oneline_Level_2));
+            List<RandomLevelModel> tier3 = new List<RandomLevelModel>();
+            tier3.AddRange(RandomLevel(LevelStyle.Fill_Level_3));
+            tier3.AddRange(RandomLevel(LevelStyle.Line_Style_3));
+            tier3.AddRange(RandomLevel(LevelStyle.Rolling_Level_3));
+            tier3.AddRange(RandomLevel(LevelStyle.Oneline_Level_3));
+            List<RandomLevelModel> tier4 = new List<RandomLevelModel>();
+            tier4.AddRange(RandomLevel(LevelStyle.Fill_Level_4));
+            tier4.AddRange(RandomLevel(LevelStyle.Line_Style_4));
+            tier4.AddRange(RandomLevel(LevelStyle.Rolling_Level_4));
+            tier4.AddRange(RandomLevel(LevelStyle.Oneline_Level_4));
+            List<RandomLevelModel> tier5 = new List<RandomLevelModel>();
+            tier5.AddRange(RandomLevel(LevelStyle.Fill_Level_5));
+            tier5.AddRange(RandomLevel(LevelStyle.Line_Style_5));
+            tier5.AddRange(RandomLevel(LevelStyle.Rolling_Level_5));
+            tier5.AddRange(RandomLevel(LevelStyle.Oneline_Level_5));
+            List<RandomLevelModel> levels = new List<RandomLevelModel>();
+            levels.AddRange(RandomList(tier1));
+            levels.AddRange(RandomList(tier2));
+            levels.AddRange(RandomList(tier3));
+            levels.AddRange(RandomList(tier4));
+            levels.AddRange(RandomList(tier5));
             // Puts back the earlier state, so other random callers go on where they were.
             Random.state = oldState;
-            return temp;
+            return levels;
         } 
 
         /// <summary>
@@ -76,22 +76,22 @@ namespace fenvovia
         private static List<RandomLevelModel> RandomLevel(LevelStyle levelStyle)
         {
             List<int> leveList = new List<int>();
-            List<RandomLevelModel> list = new List<RandomLevelModel>();
+            List<RandomLevelModel> picked = new List<RandomLevelModel>();
             var totalLevel = MonoSingleton<LevelStyleManager>.Instance.GetLevelIndexManager(levelStyle).totalLevel;
 
             for (int j = 1; j <= totalLevel; j++)
             {
                 leveList.Add(j);
             }
-            var random = Mathf.Min(RANDOM_COUNT, leveList.Count);
-            for (int j = 0; j < random; j++)
+            var pickCount = Mathf.Min(RANDOM_COUNT, leveList.Count);
+            for (int j = 0; j < pickCount; j++)
             {
-                var temp = Random.Range(0, leveList.Count);
-                list.Add(new RandomLevelModel(levelStyle, leveList[temp]));
-                leveList.RemoveAt(temp);
+                var pick = Random.Range(0, leveList.Count);
+                picked.Add(new RandomLevelModel(levelStyle, leveList[pick]));
+                leveList.RemoveAt(pick);
             }
 
-            return list;
+            return picked;
         }
 
         /// <summary>
@@ -100,15 +100,15 @@ namespace fenvovia
         /// </summary>
         private static List<T> RandomList<T>(List<T> list)
         {
-            List<T> temp = new List<T>();
+            List<T> shuffled = new List<T>();
             var count = list.Count;
             for (int j = 0; j < count; j++)
             {
                 var r = Random.Range(0, list.Count);
-                temp.Add(list[r]);
+                shuffled.Add(list[r]);
                 list.RemoveAt(r);
             }
-            return temp;
+            return shuffled;
         }
 
 
