@@ -34,7 +34,7 @@ namespace fenvovia
         private bool needUpdateLine;
         private bool canInput = false;
         private bool isInited = false;
-        private int desition;
+        private int destination;
         private int lineIndex;
         private bool needNewbieTip;
         private List<int> paintedblocks = new List<int>();
@@ -308,19 +308,19 @@ namespace fenvovia
                     HitLine(-model.width, Quaternion.identity);
                     break;
                 case HitLineInputStatus.DOWN:
-                    Quaternion rotation0 = Quaternion.Euler(0, 0, 180);
-                    linePaint.SetBrushRotation(rotation0);
-                    HitLine(model.width, rotation0);
+                    Quaternion downRotation = Quaternion.Euler(0, 0, 180);
+                    linePaint.SetBrushRotation(downRotation);
+                    HitLine(model.width, downRotation);
                     break;
                 case HitLineInputStatus.LEFT:
-                    Quaternion rotation1 = Quaternion.Euler(0, 0, 90);
-                    linePaint.SetBrushRotation(rotation1);
-                    HitLine(-1, rotation1);
+                    Quaternion leftRotation = Quaternion.Euler(0, 0, 90);
+                    linePaint.SetBrushRotation(leftRotation);
+                    HitLine(-1, leftRotation);
                     break;
                 case HitLineInputStatus.RIGHT:
-                    Quaternion rotation2 = Quaternion.Euler(0, 0, 270);
-                    linePaint.SetBrushRotation(rotation2);
-                    HitLine(1, rotation2);
+                    Quaternion rightRotation = Quaternion.Euler(0, 0, 270);
+                    linePaint.SetBrushRotation(rightRotation);
+                    HitLine(1, rightRotation);
                     // The first-level hint is closed only by a right swipe, which is the move it
                     // asks for.
                     if (needNewbieTip) {
@@ -340,23 +340,23 @@ namespace fenvovia
         }
 
         //添加已经压平过的线
-        private void BackedPaintedLine(int blockid, int desitionid) {
+        private void BackedPaintedLine(int blockid, int destinationId) {
             if (paintedLineDict.ContainsKey(blockid)) {
-                if (!paintedLineDict[blockid].Contains(desitionid)) {
-                    paintedLineDict[blockid].Add(desitionid);
+                if (!paintedLineDict[blockid].Contains(destinationId)) {
+                    paintedLineDict[blockid].Add(destinationId);
                 }
                 return;
             }
 
-            paintedLineDict[blockid] = new List<int> { desitionid };
+            paintedLineDict[blockid] = new List<int> { destinationId };
         }
 
         //是否经过过
-        private bool IsPaintedLine(int brush, int desitionid) {
+        private bool IsPaintedLine(int brush, int destinationId) {
             if (!paintedLineDict.ContainsKey(brush)) {
                 return false;
             }
-            return paintedLineDict[brush].Contains(desitionid);
+            return paintedLineDict[brush].Contains(destinationId);
         }
 
         private bool IsBox(int id) {
@@ -403,8 +403,8 @@ namespace fenvovia
 
         private void OnBrushEnd() {
             // The run is recorded before brushLocal moves, keyed by the cell it started from.
-            BackedPaintedLine(brushLocal, desition);
-            brushLocal = desition;
+            BackedPaintedLine(brushLocal, destination);
+            brushLocal = destination;
             canInput = true;
             needUpdateLine = false;
             MonoSingleton<HandheldVibrateController>.Instance.Vibrate();
@@ -481,16 +481,16 @@ namespace fenvovia
         /// </summary>
         private void HitLine(int offset, Quaternion lineRotation) {
             
-            desition = brushLocal;
+            destination = brushLocal;
             int searchCount = 0;
-            while (CanPaint(desition + offset)) {
-                desition += offset;
+            while (CanPaint(destination + offset)) {
+                destination += offset;
                 searchCount++;
 
-                AddPaintedBlock(desition);
+                AddPaintedBlock(destination);
             }
 
-            if (desition == brushLocal) {
+            if (destination == brushLocal) {
                 return;
             }
 
@@ -508,7 +508,7 @@ namespace fenvovia
             // The start cell is marked too, which covers the very first move away from
             // model.start.
             AddPaintedBlock(brushLocal);
-            Vector3 targetPositon = GetBlock(desition).transform.localPosition;
+            Vector3 targetPositon = GetBlock(destination).transform.localPosition;
             linePaint.DoMoveBrush(targetPositon, GetMoveTime(searchCount), OnBrushMoveing, OnBrushEnd);
         }
 
@@ -596,7 +596,7 @@ namespace fenvovia
         }
 
         private bool GetNeedUpdateLine() {
-            return !IsPaintedLine(brushLocal, desition);
+            return !IsPaintedLine(brushLocal, destination);
         }
 
         private float GetMoveTime(int count) {

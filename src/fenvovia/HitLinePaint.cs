@@ -174,11 +174,11 @@ namespace fenvovia
         /// <summary>
         /// 移动刷子
         /// </summary>
-        /// <param name="desitionPos"></param>
+        /// <param name="destination"></param>
         /// <param name="time"></param>
         /// <param name="update"></param>
         /// <param name="onEnd"></param>
-        public void DoMoveBrush(Vector3 desitionPos, float time, UnityAction<Vector3> update, UnityAction onEnd)
+        public void DoMoveBrush(Vector3 destination, float time, UnityAction<Vector3> update, UnityAction onEnd)
         {
 
             // Only one pair of callbacks is kept; starting a new move replaces the callbacks of
@@ -186,7 +186,7 @@ namespace fenvovia
             updateFunc = update;
             onEndFunc = onEnd;
             StartMoveingLizi();
-            var tweener = brush.DOLocalMove(desitionPos, time).SetEase(Ease.InSine);
+            var tweener = brush.DOLocalMove(destination, time).SetEase(Ease.InSine);
             tweener.onUpdate = OnBrushUpdate;
             tweener.onComplete = OnBrushEnd;
         }
