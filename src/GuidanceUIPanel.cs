@@ -80,10 +80,10 @@ public class GuidanceUIPanel : fenvovia.BaseUIWindow
     }
 
     /// <summary>
-    /// Hides the real button until the copy is clicked. orligalEvent is added as a listener on the
+    /// Hides the real button until the copy is clicked. originalEvent is added as a listener on the
     /// copy, so the click still does what the real button would.
     /// </summary>
-    public void ShowGuidance(int nStep, Transform childTrans, UnityEngine.Events.UnityAction orligalEvent, successDelegate successReturn = null)
+    public void ShowGuidance(int nStep, Transform childTrans, UnityEngine.Events.UnityAction originalEvent, successDelegate successReturn = null)
     {
 		m_nStep = nStep;
 
@@ -140,8 +140,8 @@ public class GuidanceUIPanel : fenvovia.BaseUIWindow
         m_GirlAnimator.gameObject.SetActive(false);
         Button borrowBtn = m_BorrowTrans.GetComponent<Button>();
         borrowBtn.onClick.AddListener(onClickTarget);
-        if (orligalEvent != null) {
-            borrowBtn.onClick.AddListener(orligalEvent);
+        if (originalEvent != null) {
+            borrowBtn.onClick.AddListener(originalEvent);
         }
        
         fenvovia.MonoSingleton<fenvovia.GameController>.Instance.bIsBlockingUIClickEventWhileGuidance(false);

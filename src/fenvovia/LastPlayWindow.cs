@@ -97,26 +97,26 @@ namespace fenvovia
                 // The sprites are ordered by game type starting from 1: value 1 uses Sprite[0]. A
                 // value of 0 or a missing sprite throws.
                 gameSprite.sprite = Sprite[(int)info.type - 1];
-                string str = String.Empty;
+                string gameName = String.Empty;
                 // Unknown types leave the title empty.
                 switch (info.type)
                 {
                     case GameType.FillGame:
-                        str = MonoSingleton<LanguagesController>.Instance.GetTermTranslation("Fill_Play");
+                        gameName = MonoSingleton<LanguagesController>.Instance.GetTermTranslation("Fill_Play");
                         break;
                     case GameType.LineGame:
-                        str = MonoSingleton<LanguagesController>.Instance.GetTermTranslation("Draw_Line");
+                        gameName = MonoSingleton<LanguagesController>.Instance.GetTermTranslation("Draw_Line");
                         break;
                     case GameType.OneLineGame:
-                        str = MonoSingleton<LanguagesController>.Instance.GetTermTranslation("OneLine");
+                        gameName = MonoSingleton<LanguagesController>.Instance.GetTermTranslation("OneLine");
                         break;
                     case GameType.RollingGame:
-                        str = MonoSingleton<LanguagesController>.Instance.GetTermTranslation("Rolling_Paint");
+                        gameName = MonoSingleton<LanguagesController>.Instance.GetTermTranslation("Rolling_Paint");
                         break;
                     default:
                         break;
                 }
-                tittle.text = str;
+                tittle.text = gameName;
             }
         }
     }

@@ -35,7 +35,7 @@ namespace fenvovia
         {
             MonoSingleton<AudioManager>.Instance.Play(AudioType.ClikcButton);
             Messenger<LevelStyle>.Broadcast(MessageDefines.On_SelectLevelStyle, levelStyle);
-            var window=MonoSingleton<UIManager>.Instance.ShowWindow(UIWindowType.LevelIndex_Page);
+            MonoSingleton<UIManager>.Instance.ShowWindow(UIWindowType.LevelIndex_Page);
 
         }
 
@@ -54,11 +54,11 @@ namespace fenvovia
                 buttonImage.sprite = sprites[index%sprites.Length];
             }
 
-            int num = MonoSingleton<LevelStyleManager>.Instance.GetIndex(MonoSingleton<LevelStyleManager>.Instance.gameType, manager );
+            int stageNumber = MonoSingleton<LevelStyleManager>.Instance.GetIndex(MonoSingleton<LevelStyleManager>.Instance.gameType, manager );
             // A zero index leaves the stage title as set in the prefab.
-            if (num != 0)
+            if (stageNumber != 0)
             {
-                styleText.text = MonoSingleton<LanguagesController>.Instance.GetTermTranslation("Stage") + " " + num;
+                styleText.text = MonoSingleton<LanguagesController>.Instance.GetTermTranslation("Stage") + " " + stageNumber;
             }
 
 

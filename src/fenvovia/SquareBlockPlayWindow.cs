@@ -416,7 +416,7 @@ namespace fenvovia
             {
                 case PlayType.Normal:
                     MonoSingleton<AudioManager>.Instance.Play(AudioType.ClikcButton);
-                    var window = UIManager.Instance.ShowWindow(UIWindowType.LevelIndex_Page);
+                    UIManager.Instance.ShowWindow(UIWindowType.LevelIndex_Page);
                     break;
                 case PlayType.Activity:
                     MonoSingleton<AudioManager>.Instance.Play(AudioType.ClikcButton);
