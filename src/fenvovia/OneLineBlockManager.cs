@@ -268,8 +268,8 @@ namespace fenvovia
 
         private bool bIsPathOk()
         {
-            var guiaIndex = CheckOneLineDrawGuidanceIndex();
-            if (guiaIndex != -1)
+            var guidanceIndex = CheckOneLineDrawGuidanceIndex();
+            if (guidanceIndex != -1)
             {
                 // During the guided level each drawn line must be the line whose id equals its
                 // step. Example: the third line drawn must have id 2.
@@ -284,8 +284,8 @@ namespace fenvovia
 
         private void CheckFinished()
         {
-            var guiaIndex = CheckOneLineDrawGuidanceIndex();
-            if (guiaIndex != -1)
+            var guidanceIndex = CheckOneLineDrawGuidanceIndex();
+            if (guidanceIndex != -1)
             {
                 // A wrong step in the guided level undoes the whole path and ends the current
                 // press, rather than just refusing the move.
@@ -332,13 +332,13 @@ namespace fenvovia
                     // check.
                     if (CheckPointToLine(blockID, currClickPoint) || blockID == currClickPoint)
                     {
-                        int curTmpPoint = currClickPoint;
+                        int pointBefore = currClickPoint;
 
                         if (OnBlockButtonEnter(blockID))
                         {
                             // Sound and vibration are skipped when the pressed point is the
                             // current one or when the guided-level order is broken.
-                            if (blockID != curTmpPoint && bIsPathOk())
+                            if (blockID != pointBefore && bIsPathOk())
                                 PlayAudio();
 
                             return true;
@@ -465,8 +465,8 @@ namespace fenvovia
             if (RectTransformUtility.ScreenPointToLocalPointInRectangle(GetComponent<RectTransform>(), Input.mousePosition, Camera.main, out localPoint))
             {
                 int reachedPoint = -1;
-                int index_tmp = currClickPoint;
-                // One drag frame can take several lines in a row, because index_tmp moves forward
+                int fromPoint = currClickPoint;
+                // One drag frame can take several lines in a row, because fromPoint moves forward
                 // as each line is taken.
                 foreach (Vector2 item in lineInfo_list)
                 {
@@ -476,27 +476,27 @@ namespace fenvovia
                         int line_id = lineInfo_list.IndexOf(item);
                         if (line_list[line_id].type == 0 || line_list[line_id].type == 1)
                         {
-                            if (item.x == index_tmp)
+                            if (item.x == fromPoint)
                             {
                                 otherEnd = (int)item.y;
                             }
-                            else if (item.y == index_tmp)
+                            else if (item.y == fromPoint)
                             {
                                 otherEnd = (int)item.x;
                             }
                         }
                         else if (line_list[line_id].type == 2)
                         {
-                            if (item.x == index_tmp)
+                            if (item.x == fromPoint)
                             {
                                 otherEnd = (int)item.y;
                             }
                         }
                         if (otherEnd != -1 && IsCanClickPoint(otherEnd))
                         {
-                            Vector3 direction = new Vector3(localPoint.x, localPoint.y, 0) - block_list[index_tmp].transform.localPosition;
+                            Vector3 direction = new Vector3(localPoint.x, localPoint.y, 0) - block_list[fromPoint].transform.localPosition;
                             float fingerDistance = direction.magnitude;
-                            Vector3 lineVector = block_list[otherEnd].transform.localPosition - block_list[index_tmp].transform.localPosition;
+                            Vector3 lineVector = block_list[otherEnd].transform.localPosition - block_list[fromPoint].transform.localPosition;
                             float angle = Vector3.Angle(lineVector, direction);
                             float lineLength = lineVector.magnitude;
                             // A line is taken when the finger is within 10 degrees of the line's
@@ -506,8 +506,8 @@ namespace fenvovia
                             if (angle < 10f && fingerDistance >= lineLength)
                             {
                                 reachedPoint = otherEnd;
-                                block_list[index_tmp].Set();
-								block_list [index_tmp].StopEff1 ();
+                                block_list[fromPoint].Set();
+								block_list [fromPoint].StopEff1 ();
                                 block_list[otherEnd].Set();
 								block_list [otherEnd].PlayEff1 ();
                                 int lineindex = lineInfo_list.IndexOf(item);
@@ -518,7 +518,7 @@ namespace fenvovia
                                 }
                                 line_list[lineindex].SetLine(colors[colorIndex]);
                                 line_list[lineindex].transform.SetAsLastSibling();
-                                index_tmp = otherEnd;
+                                fromPoint = otherEnd;
                                 Messenger<bool>.Broadcast(MessageDefines.SwitchRestoreSquareBlocksButton, true);
                             }
                         }
@@ -783,8 +783,8 @@ namespace fenvovia
 
         private bool CheckGuidanceFirstPointClick(int nPointIndex)
         {
-            var guiaIndex = CheckOneLineDrawGuidanceIndex();
-            if (guiaIndex == 0)
+            var guidanceIndex = CheckOneLineDrawGuidanceIndex();
+            if (guidanceIndex == 0)
             {
                 // At guidance step 0 the first press must be on point 0. Other points are ignored
                 // until a start point exists.
