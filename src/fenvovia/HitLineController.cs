@@ -379,24 +379,24 @@ namespace fenvovia
             HitLineBlock block = GetBlock(brushLocal);
             switch (currentInputStatus) {
                 case HitLineInputStatus.UP:
-                    Vector3 midPoint = Vector3.Lerp(block.GetDownPointPosition(), linePaint.GetBrushHeadPosition(), 0.5f);
-                    float height = (block.GetDownPointPosition() - linePaint.GetBrushHeadPosition()).magnitude;
-                    linePaint.UpdateLine(lineIndex, midPoint, new Vector2(block.GetSideLength(), height));
+                    Vector3 upMidPoint = Vector3.Lerp(block.GetDownPointPosition(), linePaint.GetBrushHeadPosition(), 0.5f);
+                    float upHeight = (block.GetDownPointPosition() - linePaint.GetBrushHeadPosition()).magnitude;
+                    linePaint.UpdateLine(lineIndex, upMidPoint, new Vector2(block.GetSideLength(), upHeight));
                     break;
                 case HitLineInputStatus.DOWN:
-                    Vector3 midPoint1 = Vector3.Lerp(block.GetUpPointPosition(), linePaint.GetBrushHeadPosition(), 0.5f);
-                    float height1 = (block.GetUpPointPosition() - linePaint.GetBrushHeadPosition()).magnitude;
-                    linePaint.UpdateLine(lineIndex,  midPoint1, new Vector2(block.GetSideLength(), height1));
+                    Vector3 downMidPoint = Vector3.Lerp(block.GetUpPointPosition(), linePaint.GetBrushHeadPosition(), 0.5f);
+                    float downHeight = (block.GetUpPointPosition() - linePaint.GetBrushHeadPosition()).magnitude;
+                    linePaint.UpdateLine(lineIndex,  downMidPoint, new Vector2(block.GetSideLength(), downHeight));
                     break;
                 case HitLineInputStatus.RIGHT:
-                    Vector3 midPoint2 = Vector3.Lerp(block.GetLeftPointPosition(), linePaint.GetBrushHeadPosition(), 0.5f);
-                    float height2 = (block.GetLeftPointPosition() - linePaint.GetBrushHeadPosition()).magnitude;
-                    linePaint.UpdateLine(lineIndex, midPoint2, new Vector2(block.GetSideLength(), height2));
+                    Vector3 rightMidPoint = Vector3.Lerp(block.GetLeftPointPosition(), linePaint.GetBrushHeadPosition(), 0.5f);
+                    float rightHeight = (block.GetLeftPointPosition() - linePaint.GetBrushHeadPosition()).magnitude;
+                    linePaint.UpdateLine(lineIndex, rightMidPoint, new Vector2(block.GetSideLength(), rightHeight));
                     break;
                 case HitLineInputStatus.LEFT:
-                    Vector3 midPoint3 = Vector3.Lerp(block.GetRightPointPosition(), linePaint.GetBrushHeadPosition(), 0.5f);
-                    float height3 = (block.GetRightPointPosition() - linePaint.GetBrushHeadPosition()).magnitude;
-                    linePaint.UpdateLine(lineIndex, midPoint3, new Vector2(block.GetSideLength(), height3));
+                    Vector3 leftMidPoint = Vector3.Lerp(block.GetRightPointPosition(), linePaint.GetBrushHeadPosition(), 0.5f);
+                    float leftHeight = (block.GetRightPointPosition() - linePaint.GetBrushHeadPosition()).magnitude;
+                    linePaint.UpdateLine(lineIndex, leftMidPoint, new Vector2(block.GetSideLength(), leftHeight));
                     break;
             }
         }
