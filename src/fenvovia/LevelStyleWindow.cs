@@ -121,16 +121,16 @@ namespace fenvovia
             switch (type)
             {
                 case fenvovia.GameType.FillGame:
-                    title_text.text = MonoSingleton<LanguagesController>.Instance.GetTermTranslation("Fill_Play"); ;
+                    title_text.text = MonoSingleton<LanguagesController>.Instance.GetTermTranslation("Fill_Play");
                     break;
                 case fenvovia.GameType.LineGame:
-                    title_text.text = MonoSingleton<LanguagesController>.Instance.GetTermTranslation("Draw_Line"); ;
+                    title_text.text = MonoSingleton<LanguagesController>.Instance.GetTermTranslation("Draw_Line");
                     break;
                 case fenvovia.GameType.RollingGame:
-                    title_text.text = MonoSingleton<LanguagesController>.Instance.GetTermTranslation("Rolling_Paint"); ;
+                    title_text.text = MonoSingleton<LanguagesController>.Instance.GetTermTranslation("Rolling_Paint");
                     break;
                 case fenvovia.GameType.OneLineGame:
-                    title_text.text = MonoSingleton<LanguagesController>.Instance.GetTermTranslation("OneLine"); ;
+                    title_text.text = MonoSingleton<LanguagesController>.Instance.GetTermTranslation("OneLine");
                     break;
             }
         }
