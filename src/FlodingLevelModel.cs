@@ -34,14 +34,14 @@ public class FlodingLevelModel
 
 		if(strs.Length >= 3 )
 		{
-			string str = strs [2];
+			string cells = strs [2];
 			// An empty third field leaves the whole map at 0.
-			if(str != string.Empty)
+			if(cells != string.Empty)
 			{
-				string[] elements = str.Split("|".ToCharArray());
-				foreach(string ele in elements)
+				string[] elements = cells.Split("|".ToCharArray());
+				foreach(string entry in elements)
 				{
-					string[] idAndNum = ele.Split("#".ToCharArray ());
+					string[] idAndNum = entry.Split("#".ToCharArray ());
 					int id = int.Parse(idAndNum[0]);
 					int nNum = int.Parse(idAndNum[1]);
 					int nRow = id / m_nColumn;

@@ -30,17 +30,17 @@ namespace fenvovia
 		public void LoadText(string fileName)
 		{
 			totalLevel = 0;
-			TextAsset p = Resources.Load<TextAsset>("LevelData/Fill/" + fileName);
+			TextAsset levelText = Resources.Load<TextAsset>("LevelData/Fill/" + fileName);
 			// Splitting on each newline character leaves empty entries between "\r" and "\n", so
 			// the empty-line skip below is what keeps CRLF files from producing extra levels.
-			string[] Linestr = p.text.Split (Environment.NewLine.ToCharArray());
-			foreach (string str in Linestr)
+			string[] lines = levelText.text.Split (Environment.NewLine.ToCharArray());
+			foreach (string line in lines)
 			{
-				if (string.IsNullOrEmpty(str))
+				if (string.IsNullOrEmpty(line))
 				{
 					continue;
 				}
-				string[] strs = str.Split(";".ToCharArray());
+				string[] strs = line.Split(";".ToCharArray());
 				string[] header = strs[0].Split(",".ToCharArray());
 				totalLevel++;
 				FillLevelModel levelModel = new FillLevelModel();

@@ -74,24 +74,24 @@ namespace fenvovia
 		/// </summary>
 		private void LoadLevelData(string file)
 		{
-			TextAsset p = Resources.Load<TextAsset>("LevelData/HitLine/" + file);
-			string[] Linestr = p.text.Split( Environment.NewLine.ToCharArray());
+			TextAsset levelText = Resources.Load<TextAsset>("LevelData/HitLine/" + file);
+			string[] lines = levelText.text.Split( Environment.NewLine.ToCharArray());
 			
 			int rowsLeft = 0;
 			// This local hides the inherited currentLevel and only counts levels inside this
 			// method.
 			int currentLevel = 0;
 			HitLineLevelModel hitLineLevelModel = new HitLineLevelModel ();
-			foreach(string str in Linestr)
+			foreach(string line in lines)
 			{
-				if(string.IsNullOrEmpty(str))
+				if(string.IsNullOrEmpty(line))
 				{
 					continue;
 				}
 				if(rowsLeft == 0)
 				{
 					currentLevel ++;
-					string[] strs = str.Split(",".ToCharArray());
+					string[] strs = line.Split(",".ToCharArray());
 					hitLineLevelModel = new HitLineLevelModel();
 					hitLineLevelModel.level = currentLevel;
 					hitLineLevelModel.width = int.Parse(strs[0]);
@@ -102,7 +102,7 @@ namespace fenvovia
 				}
 				else
 				{
-					string[] strs = str.Split(",".ToCharArray());
+					string[] strs = line.Split(",".ToCharArray());
 					for (int i = 0; i < strs.Length; ++i) 
 					{
 						if(i < hitLineLevelModel.width)

@@ -357,10 +357,10 @@ namespace fenvovia
                 return false;
             }
 
-            string[] lv = LevelStr.Split("#".ToCharArray());
-            for(int i=0;i<lv.Length;i++)
+            string[] listedLevels = LevelStr.Split("#".ToCharArray());
+            for(int i=0;i<listedLevels.Length;i++)
             {
-                int listedLevel = int.Parse(lv[i]);
+                int listedLevel = int.Parse(listedLevels[i]);
                 if(listedLevel != level)
                 {
                     continue;
@@ -368,7 +368,7 @@ namespace fenvovia
 
                 // The key is set before the check, so when the level is already rewarded the key
                 // still stays pending.
-                FirstEnterSpecificLevelGiveTool = "LevelReward_" + gameType.ToString() + "_" + lv[i];
+                FirstEnterSpecificLevelGiveTool = "LevelReward_" + gameType.ToString() + "_" + listedLevels[i];
                 if(PlayerPrefs.HasKey(FirstEnterSpecificLevelGiveTool))
                 {
                     continue;
@@ -412,16 +412,16 @@ namespace fenvovia
                 return;
             }
 
-            string[] lv = LevelStr.Split("#".ToCharArray());
-            for (int i = 0; i < lv.Length; i++)
+            string[] listedLevels = LevelStr.Split("#".ToCharArray());
+            for (int i = 0; i < listedLevels.Length; i++)
             {
-                int listedLevel = int.Parse(lv[i]);
+                int listedLevel = int.Parse(listedLevels[i]);
                 if (listedLevel != level)
                 {
                     continue;
                 }
 
-                FirstEnterSpecificLevelGiveTool = "LevelReward_" + gameType.ToString() + "_" + lv[i];
+                FirstEnterSpecificLevelGiveTool = "LevelReward_" + gameType.ToString() + "_" + listedLevels[i];
                 if (PlayerPrefs.HasKey(FirstEnterSpecificLevelGiveTool))
                 {
                     continue;

@@ -33,13 +33,13 @@ namespace fenvovia
                     continue;
                 }
                 // Each line is one level: points separated by ';', written as "x,y" or "x,y,type".
-                string[] line = readline.Split(';');
+                string[] points = readline.Split(';');
                 OneLineLevelModel data = new OneLineLevelModel();
-                for (int i = 0; i < line.Length; i++)
+                for (int i = 0; i < points.Length; i++)
                 {
-                    string[] ele = line[i].Split(',');
+                    string[] coords = points[i].Split(',');
                     // File coordinates are scaled on load, e.g. "1,2" becomes (2.78, 5.56).
-                    Vector2 pos = new Vector2(float.Parse(ele[0]) * DATA_SCALE, float.Parse(ele[1]) * DATA_SCALE);
+                    Vector2 pos = new Vector2(float.Parse(coords[0]) * DATA_SCALE, float.Parse(coords[1]) * DATA_SCALE);
 
                     // A revisited point is stored once, and the path refers to it by its index.
                     if (!data.position.Contains(pos))
@@ -51,7 +51,7 @@ namespace fenvovia
                     // of the segment that reaches them.
                     if (i != 0)
                     {
-                        data.lineType.Add(int.Parse(ele[2]));
+                        data.lineType.Add(int.Parse(coords[2]));
                     }
 
                     int pointIndex = data.position.IndexOf(pos);
