@@ -165,11 +165,11 @@ namespace fenvovia
                     {
                         continue;
                     }
-                    GameObject obj = blockPool[nextIndex];
+                    GameObject blockObject = blockPool[nextIndex];
                     nextIndex++;
-                    obj.name = index.ToString();
-                    RectTransform objRectTransform = obj.GetComponent<RectTransform>();
-                    BaseBlock objBaseBlock = obj.GetComponent<BaseBlock>();
+                    blockObject.name = index.ToString();
+                    RectTransform blockRectTransform = blockObject.GetComponent<RectTransform>();
+                    BaseBlock baseBlock = blockObject.GetComponent<BaseBlock>();
                     Vector2 blockPosition = new Vector2(
                         gridStartPosition.x + j * (_blockWidth + spacing),
                         gridStartPosition.y - i * (_blockWidth + spacing)
@@ -177,14 +177,14 @@ namespace fenvovia
 
                     if (!targetImage.ContainsKey(index))
                     {
-                        objBaseBlock.Init(index, blockPosition, Vector3.one, -1, GetAroundBlock(index));
+                        baseBlock.Init(index, blockPosition, Vector3.one, -1, GetAroundBlock(index));
                     }
                     else
                     {
-                        objBaseBlock.Init(index, blockPosition, Vector3.one, targetImage[index], GetAroundBlock(index));
+                        baseBlock.Init(index, blockPosition, Vector3.one, targetImage[index], GetAroundBlock(index));
                     }
-                    blockDictionary.Add(index, objBaseBlock);
-                    obj.SetActive(true);
+                    blockDictionary.Add(index, baseBlock);
+                    blockObject.SetActive(true);
                 }
             }
             // This is the factor by which the grid overflows its rect on its tighter axis.

@@ -236,9 +236,9 @@ namespace fenvovia
             if (lineDict.ContainsKey(index)) return;
             // The template line is cloned, so its current color from SetPaintColor carries to the
             // new line.
-            var obj = Instantiate(line.gameObject, lineRoot);
-            obj.SetActive(true);
-            lineDict.Add(index, obj.GetComponent<Image>());
+            var lineCopy = Instantiate(line.gameObject, lineRoot);
+            lineCopy.SetActive(true);
+            lineDict.Add(index, lineCopy.GetComponent<Image>());
         }
 
         /// <summary>

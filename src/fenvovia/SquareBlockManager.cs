@@ -81,8 +81,8 @@ namespace fenvovia
             int count = side * side;
             while (blockPool.Count < count)
             {
-                GameObject obj = Instantiate(block.gameObject, transform);
-                blockPool.Add(obj.GetComponent<SquareBlock>());
+                GameObject blockCopy = Instantiate(block.gameObject, transform);
+                blockPool.Add(blockCopy.GetComponent<SquareBlock>());
             }
             foreach (var item in blockPool)
             {
